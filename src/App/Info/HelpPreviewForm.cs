@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+using System.ComponentModel;
+using Manuscript;
+using Manuscript2;
+
+namespace App.Info
+{
+    internal sealed class HelpPreviewForm : Form
+    {
+        private IContainer components;
+        internal Panel ToolbarPanel;
+        internal Panel ContentPanel;
+        internal Label TitleLabel;
+        internal Label SubtitleLabel;
+        internal WebBrowser HtmlBrowser;
+        internal Label FooterLabel;
+        private MainForm mainForm;
+
+        public HelpPreviewForm(MainForm form)
+        {
+            this.components = null;
+            this.mainForm = null;
+            // Control text is applied before the owning main form is stored.
+            AppHelper.PutControlText(this);
+            // The main form this preview belongs to.
+            this.mainForm = form;
+        }
+    }
+}
