@@ -545,7 +545,7 @@ namespace Manuscript
         {
             if (detailTree.SelectedNode == null)
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             if (detailTree.SelectedNode.Tag.ToString() == "Directory")
@@ -556,19 +556,19 @@ namespace Manuscript
                     DirectoryInfo del1 = new DirectoryInfo(dir1);
                     if (del1.GetDirectories().Length > 0 || del1.GetFiles().Length > 0)
                     {
-                        AppHelper.gdh(this, "");
+                        AppHelper.ShowStatus(this, "");
                         return;
                     }
                     try
                     {
                         del1.Delete();
                         detailTree.SelectedNode.Remove();
-                        AppHelper.fhx(this, "已经删除" + dir1, false);
+                        AppHelper.ShowTip(this, "已经删除" + dir1, false);
                     }
                     catch (Exception ex)
                     {
-                        AppHelper.gef(this, ex.ToString());
-                        AppHelper.gdh(this, "");
+                        AppHelper.LogError(this, ex.ToString());
+                        AppHelper.ShowStatus(this, "");
                     }
                 }
             }
@@ -582,35 +582,35 @@ namespace Manuscript
                     {
                         try
                         {
-                            File.Copy(file1, AppHelper.gfw(TextProcessor) + DateTime.Now.ToString("yyyy／MM／dd HH：mm：ss") + "删除时备份" + del1.Name, true);
+                            File.Copy(file1, AppHelper.GetBackupDirectory(TextProcessor) + DateTime.Now.ToString("yyyy／MM／dd HH：mm：ss") + "删除时备份" + del1.Name, true);
                             del1.Delete();
                             detailTree.SelectedNode.Remove();
-                            AppHelper.fhx(this, "已经删除" + file1, false);
+                            AppHelper.ShowTip(this, "已经删除" + file1, false);
                         }
                         catch (Exception ex)
                         {
-                            AppHelper.gef(this, ex.ToString());
-                            AppHelper.gdh(this, "");
+                            AppHelper.LogError(this, ex.ToString());
+                            AppHelper.ShowStatus(this, "");
                         }
                     }
                 }
             }
             else
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
             }
         }
 
         private void RefreshSelectedFolder(object e, EventArgs k)
         {
-            if (!Directory.Exists(cxb))
+            if (!Directory.Exists(cxa))
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             if (detailTree.SelectedNode == null)
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             string kk = "";
@@ -636,9 +636,9 @@ namespace Manuscript
 
         private void SaveDocument(object e, EventArgs k)
         {
-            if ((!startWithWindows) || (AppHelper.gav(this) != "error_save_mzds"))
+            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
-                if (!AppHelper.gby(this))
+                if (!AppHelper.IsBusy(this))
                 {
                     BusyState = 3;
                     try
@@ -658,7 +658,7 @@ namespace Manuscript
 
         private void ShowOpenFileDialog(object e, EventArgs k)
         {
-            if ((!startWithWindows) || (AppHelper.gav(this) != "error_save_mzds"))
+            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
                 this.openFileDialog.Tag = "file";
                 this.openFileDialog.Filter = "文稿(*.txt,*.doc,*.docx)|*.txt;*.doc;*.docx";
@@ -676,8 +676,8 @@ namespace Manuscript
             this.dialogTitleLabel.Text = "改名";
             this.dialogPromptLabel.Text = "新名：";
             this.dialogTextBox.Tag = md;
-            this.dialogTextBox.Text = AppHelper.goo(md, "1", this);
-            this.dialogInput.Text = AppHelper.goo(md, "1", this);
+            this.dialogTextBox.Text = AppHelper.GetFileName(md, "1", this);
+            this.dialogInput.Text = AppHelper.GetFileName(md, "1", this);
             this.DialogPanel.Visible = true;
             this.DialogPanel.BringToFront();
         }
@@ -713,7 +713,7 @@ namespace Manuscript
                 this.exportDialog.ShowDialog();
                 return;
             }
-            if (AppHelper.gav(this) != "error_save_mzds")
+            if (AppHelper.SaveDocument(this) != "error_save_mzds")
             {
                 this.bjn.Text = "上次保存于" + DateTime.Now.ToString("HH:mm:ss");
             }
@@ -721,7 +721,7 @@ namespace Manuscript
 
         private void ShowTextSaveDialog(object e, EventArgs k)
         {
-            if ((!startWithWindows) || (AppHelper.gav(this) != "error_save_mzds"))
+            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
                 this.exportDialog.Tag = "txt";
                 this.exportDialog.Filter = "文本文稿(*.txt)|*.txt";
@@ -733,7 +733,7 @@ namespace Manuscript
         {
             if (this.MainDocument.Tag.ToString() == "")
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 this.exportDialog.Filter = "文本文稿(*.txt)|*.txt";
 
                 this.exportDialog.Tag = "txt";
@@ -745,7 +745,7 @@ namespace Manuscript
             SaveFileDialog saveFileDialog = this.exportDialog;
             string fileName = this.MainDocument.Tag.ToString();
             string v = "y";
-            saveFileDialog.FileName = AppHelper.goo(fileName, v, this);
+            saveFileDialog.FileName = AppHelper.GetFileName(fileName, v, this);
             this.exportDialog.ShowDialog();
         }
 
@@ -753,19 +753,19 @@ namespace Manuscript
         {
             if (this.csj != "")
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
-            if (AppHelper.gby(this))
+            if (AppHelper.IsBusy(this))
             {
                 BusyState = 0;
                 return;
             }
-            if (this.des(""))
+            if (this.CheckLevel(""))
             {
                 if (this.fus())
                 {
-                    this.fuv("BB");
+                    this.RefreshLeftPanel("BB");
                     this.crp = true;
                     base.Close();
                     base.Dispose();
@@ -779,7 +779,7 @@ namespace Manuscript
 
         private void OpenGeneralSettings(object e, EventArgs k)
         {
-            if (AppHelper.gah(this))
+            if (AppHelper.CheckLogin(this))
             {
                 ArrayList al = new ArrayList();
                 al.Add(this);
@@ -826,7 +826,7 @@ namespace Manuscript
             }
             Random random = new Random();
             int num = 1;
-            if (!AppHelper.gah(this))
+            if (!AppHelper.CheckLogin(this))
             {
                 num = random.Next(1, 500);
             }
@@ -837,11 +837,11 @@ namespace Manuscript
             string result = AppHelper.fhx(this, num, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
             else if (num > 2000)
             {
-                __n4bf5122f344554c53bde2ebb(1d, DateTime.Now.ToString("HH:mm:ss") + " 开始随机锁定，系统奖励10000金币，");
+                razorActionExtend(1d, DateTime.Now.ToString("HH:mm:ss") + " 开始随机锁定，系统奖励10000金币，");
             }
         }
 
@@ -854,7 +854,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 500, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -867,7 +867,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 1000, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -880,7 +880,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 2500, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -893,7 +893,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 3000, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -906,7 +906,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 2000, 0);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -919,7 +919,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 0, 30);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -932,7 +932,7 @@ namespace Manuscript
             string result = AppHelper.fhx(this, 0, 60);
             if (result != "Y")
             {
-                AppHelper.gdh(this, result);
+                AppHelper.ShowStatus(this, result);
             }
         }
 
@@ -973,11 +973,11 @@ namespace Manuscript
                 return;
             }
             int num = 0;
-            if (!int.TryParse(AppHelper.gfg(this, blg.Text), out num))
+            if (!int.TryParse(AppHelper.NormalizeNumber(this, blg.Text), out num))
             {
                 blg.Text = "";
                 bom.Text = "";
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             blg.ForeColor = Color.Red;
@@ -1026,7 +1026,7 @@ namespace Manuscript
         {
             if (AppHelper.fzo(this))
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             folderBrowser.Description = "请选择文稿箱所在文件夹";
@@ -1037,11 +1037,11 @@ namespace Manuscript
             string path = folderBrowser.SelectedPath;
             if (!Directory.Exists(path) || path.Length < 4 || (path + "\\").IndexOf(AppHelper.ggg(TextProcessor)) == 0)
             {
-                AppHelper.gdh(this, "");
+                AppHelper.ShowStatus(this, "");
                 return;
             }
             cxa = path;
-            AppHelper.fhx(TextProcessor, "fff", "fd", cxa);
+            AppHelper.WriteSetting(TextProcessor, "fff", "fd", cxa);
             rightTree.Nodes.Clear();
             TreeNode root = new TreeNode("文稿箱");
             root.SelectedImageIndex = 0;

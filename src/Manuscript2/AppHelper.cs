@@ -1,0 +1,370 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using App.Confirmation;
+using Manuscript;
+
+namespace Manuscript2
+{
+	//各窗体共用的方法
+	internal static partial class AppHelper
+	{
+		#region "提示"
+
+		internal static void ShowStatus(MainForm form, string message)
+		{
+			ShowTip(form, message, true);
+		}
+
+		internal static void ShowTip(MainForm form, string message, bool warning)
+		{
+			form.bjn.ForeColor = warning ? Color.Red : Color.Black;
+			form.bjn.Text = message;
+			form.statusText = message;
+		}
+
+		internal static void LogError(MainForm form, string error)
+		{
+			try
+			{
+				File.AppendAllText(form.TextProcessor.DraftsBackupFolder + "error.log", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + error + Environment.NewLine);
+			}
+			catch
+			{ }
+		}
+
+		internal static bool IsBusy(MainForm form)
+		{
+			if (form.BusyState == 0)
+			{
+				return false;
+			}
+			ShowStatus(form, "");
+			return true;
+		}
+
+		//登录：由登录服务的替身回答
+		internal static bool CheckLogin(MainForm form)
+		{
+			if (form.cxe == "")
+			{
+				form.cxe = SignInService.SignIn();
+			}
+			return form.cxe != "";
+		}
+
+		//锁定时不能换文稿箱
+		internal static bool fzo(MainForm form)
+		{
+			return form.csj != "" && form.csj != "6";
+		}
+
+		internal static string NormalizeNumber(MainForm form, string text)
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (char c in text.Trim())
+			{
+				sb.Append(c >= '０' && c <= '９' ? (char)(c - '０' + '0') : c);
+			}
+			return sb.ToString().Replace(",", "").Replace("，", "");
+		}
+
+		#endregion
+
+		#region "设置 shen.ini"
+
+		internal static void WriteSetting(WorkspaceStorage storage, string section, string key, string value)
+		{
+			var lines = new System.Collections.Generic.List<string>(File.ReadAllLines(storage.ShenIniPath));
+			int at = lines.IndexOf("[" + section + "]");
+			if (at < 0)
+			{
+				lines.Add("[" + section + "]");
+				lines.Add(key + "=" + value);
+			}
+			else
+			{
+				int i = at + 1;
+				while (i < lines.Count && !lines[i].StartsWith("[") && !lines[i].StartsWith(key + "="))
+				{
+					i++;
+				}
+				if (i < lines.Count && lines[i].StartsWith(key + "="))
+				{
+					lines[i] = key + "=" + value;
+				}
+				else
+				{
+					lines.Insert(i, key + "=" + value);
+				}
+			}
+			File.WriteAllLines(storage.ShenIniPath, lines.ToArray());
+		}
+
+		internal static string ReadSetting(WorkspaceStorage storage, string section, string key)
+		{
+			bool inSection = false;
+			foreach (string line in File.ReadAllLines(storage.ShenIniPath))
+			{
+				if (line.StartsWith("["))
+				{
+					inSection = line == "[" + section + "]";
+				}
+				else if (inSection && line.StartsWith(key + "="))
+				{
+					return line.Substring(key.Length + 1);
+				}
+			}
+			return "";
+		}
+
+		#endregion
+
+		#region "文稿"
+
+		internal static string GetBackupDirectory(WorkspaceStorage storage)
+		{
+			return storage.DraftsBackupFolder;
+		}
+
+		//程序目录：文稿箱不能选在这里
+		internal static string ggg(WorkspaceStorage storage)
+		{
+			return storage.BaseDirectory;
+		}
+
+		//v 为 "" 时带扩展名，否则不带
+		internal static string GetFileName(string path, string v, MainForm form)
+		{
+			return v == "" ? Path.GetFileName(path) : Path.GetFileNameWithoutExtension(path);
+		}
+
+		internal static string ReadDocument(string path)
+		{
+			string ext = Path.GetExtension(path).ToLower();
+			byte[] head = new byte[2];
+			using (FileStream fs = File.OpenRead(path))
+			{
+				fs.Read(head, 0, 2);
+			}
+			if (ext == ".txt" || head[0] != 'P' || head[1] != 'K')
+			{
+				return File.ReadAllText(path);
+			}
+			using (ZipArchive zip = ZipFile.OpenRead(path))
+			using (StreamReader reader = new StreamReader(zip.GetEntry("word/document.xml").Open()))
+			{
+				string xml = reader.ReadToEnd().Replace("</w:p>", "\n");
+				string text = Regex.Replace(Regex.Replace(xml, "<w:t[ >][^<]*", m => m.Value.Substring(m.Value.IndexOf('>') + 1) + "\u0001"), "<[^>]+>", "");
+				return System.Net.WebUtility.HtmlDecode(text.Replace("\u0001", "")).TrimEnd('\n');
+			}
+		}
+
+		internal static void WriteWordDocument(string path, string text)
+		{
+			StringBuilder body = new StringBuilder();
+			foreach (string line in text.Replace("\r\n", "\n").Split('\n'))
+			{
+				body.Append("<w:p><w:r><w:t xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(line) + "</w:t></w:r></w:p>");
+			}
+			File.Delete(path);
+			using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+			{
+				WriteEntry(zip, "[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/word/document.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>");
+				WriteEntry(zip, "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>");
+				WriteEntry(zip, "word/document.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" + body + "</w:body></w:document>");
+			}
+		}
+
+		private static void WriteEntry(ZipArchive zip, string name, string content)
+		{
+			using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
+			{
+				writer.Write(content);
+			}
+		}
+
+		//打开对话框的确定
+		internal static void OpenDocument(MainForm form, string path)
+		{
+			try
+			{
+				form.SuppressMainTextSync = true;
+				form.SecondaryDocument.Text = "";
+				form.MainDocument.Text = ReadDocument(path);
+				form.MainDocument.Tag = path;
+				form.SecondaryDocument.Tag = path;
+				form.cxi = path + "|" + form.cxi.Replace(path + "|", "");
+				form.startWithWindows = false;
+				form.Text = GetFileName(path, "", form) + " - 大神码字";
+			}
+			catch (Exception ex)
+			{
+				LogError(form, ex.ToString());
+				ShowStatus(form, "");
+			}
+			form.SuppressMainTextSync = false;
+		}
+
+		//保存对话框的确定
+		internal static void ExportDocument(MainForm form, string path, string kind)
+		{
+			string text = form.__n4bf5122f344554c53bde2ebb("");
+			try
+			{
+				if (kind == "word")
+				{
+					WriteWordDocument(path, text);
+				}
+				else
+				{
+					File.WriteAllText(path, text);
+				}
+				if (form.MainDocument.Tag.ToString() == "")
+				{
+					form.MainDocument.Tag = path;
+					form.SecondaryDocument.Tag = path;
+					form.startWithWindows = false;
+				}
+				ShowTip(form, "已经保存到" + path, false);
+			}
+			catch (Exception ex)
+			{
+				LogError(form, ex.ToString());
+				ShowStatus(form, "");
+			}
+		}
+
+		internal static string SaveDocument(MainForm form)
+		{
+			string path = form.MainDocument.Tag.ToString();
+			if (path == "")
+			{
+				return "";
+			}
+			try
+			{
+				string text = form.__n4bf5122f344554c53bde2ebb("");
+				if (Path.GetExtension(path).ToLower() == ".txt")
+				{
+					File.WriteAllText(path, text);
+				}
+				else
+				{
+					WriteWordDocument(path, text);
+				}
+				form.startWithWindows = false;
+				form.lastSaveTime = DateTime.Now;
+				return "";
+			}
+			catch (Exception ex)
+			{
+				LogError(form, ex.ToString());
+				ShowStatus(form, "保存失败：" + path);
+				return "error_save_mzds";
+			}
+		}
+
+		//保存后在备份文件夹留一份
+		internal static void gdt(MainForm form, string text)
+		{
+			string path = form.MainDocument.Tag.ToString();
+			if (path == "")
+			{
+				return;
+			}
+			File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_备份.txt", text);
+			ShowTip(form, "已经保存" + GetFileName(path, "", form), false);
+		}
+
+		#endregion
+
+		#region "文稿箱"
+
+		//把文件夹读进树：子文件夹在前，文件在后
+		internal static void fhx(string path, TreeNode parent, MainForm form, int fileImage)
+		{
+			foreach (string dir in Directory.GetDirectories(path))
+			{
+				TreeNode node = new TreeNode(Path.GetFileName(dir), 0, 0);
+				node.Name = dir;
+				node.Tag = "Directory";
+				parent.Nodes.Add(node);
+				fhx(dir, node, form, fileImage);
+			}
+			foreach (string file in Directory.GetFiles(path))
+			{
+				TreeNode node = new TreeNode(Path.GetFileName(file), fileImage, fileImage);
+				node.Name = file;
+				node.Tag = "File";
+				parent.Nodes.Add(node);
+			}
+		}
+
+		internal static TreeNode fhx(MainForm form, TreeNode parent, string name)
+		{
+			TreeNode[] found = parent.Nodes.Find(name, true);
+			return name == "" || found.Length == 0 ? null : found[0];
+		}
+
+		//最近文稿菜单，点击打开
+		internal static void geg(MainForm form, string category)
+		{
+			form.boq.Items.Clear();
+			foreach (string path in category.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string file = path;
+				form.boq.Items.Add(GetFileName(file, "", form), null, (s, a) => OpenDocument(form, file));
+			}
+		}
+
+		#endregion
+
+		#region "锁定"
+
+		internal static string fhx(MainForm form, int words, int minutes)
+		{
+			if (form.csj != "")
+			{
+				return "已经锁定，解锁后才能再次锁定";
+			}
+			if (words > 0)
+			{
+				form.csj = "1";
+				form.csk = CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) + words;
+				ShowTip(form, "已锁定" + words + "字，写满才能解锁", false);
+			}
+			else
+			{
+				form.csj = "2";
+				form.lastRunTime = DateTime.Now.AddMinutes(minutes);
+				ShowTip(form, "已锁定" + minutes + "分钟，" + form.lastRunTime.ToString("HH:mm") + "解锁", false);
+			}
+			form.lockTimer.Start();
+			return "Y";
+		}
+
+		//锁定计时：字数写满或时间到就解锁
+		internal static void OnLockTimerTick(MainForm form)
+		{
+			if ((form.csj == "1" && CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
+			{
+				form.csj = "";
+				form.lockTimer.Stop();
+				ShowTip(form, "已经解锁", false);
+			}
+		}
+
+		//字数：汉字每字一个，英文和数字每词一个
+		internal static int CountWords(MainForm form, string text)
+		{
+			return form.searchRegex.Matches(text).Count;
+		}
+
+		#endregion
+	}
+}
