@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using App.Main;
+using Manuscript;
+using Manuscript2;
+using Xunit;
+
+namespace ixnera.Tests
+{
+	// The jobs whose handlers stand in src/Manuscript/Program.cs.
+	public class ProgramJobsTests
+	{
+		[Fact]
+		public void StartMakesTheWorkspaceBesideTheExe()
+		{
+			MainForm form = Ui.NewForm();
+			Assert.True(Directory.Exists(form.TextProcessor.DraftsFolder));
+			Assert.True(File.Exists(form.TextProcessor.ShenIniPath));
+			Assert.True(File.Exists(form.TextProcessor.InspirationFilePath));
+			Assert.True(form.Visible);
+			Assert.Equal("", form.MainDocument.Tag);
+		}
+
+		[Fact]
+		public void OpenReadsTextAndWordDocuments()
+		{
+			MainForm form = Ui.NewForm();
+			string dir = Ui.TempDir();
+			string txt = Path.Combine(dir, "第一卷.txt");
+			File.WriteAllText(txt, "第1章 开端\n正文");
+			AppHelper.OpenDocument(form, txt);
+			Assert.Equal("第1章 开端\n正文", form.MainDocument.Text);
+			Assert.Equal(txt, form.MainDocument.Tag);
+			Assert.False(form.startWithWindows);
+
+			string docx = Path.Combine(dir, "二.docx");
+			AppHelper.WriteWordDocument(docx, "甲 & 乙\n第二段");
+			AppHelper.OpenDocument(form, docx);
+			Assert.Equal("甲 & 乙\n第二段", form.MainDocument.Text);
+			Assert.Equal(docx + "|" + txt + "|", form.cxi);
+		}
+
+		[Fact]
+		public void SaveWritesTheFileAndAFailedSaveSaysSo()
+		{
+			MainForm form = Ui.NewForm();
+			string txt = Path.Combine(Ui.TempDir(), "稿.txt");
+			File.WriteAllText(txt, "旧");
+			AppHelper.OpenDocument(form, txt);
+			form.MainDocument.Text = "新的正文";
+			Assert.True(form.startWithWindows);
+			Ui.Click(form, "SaveDocument");
+			Assert.Equal("新的正文", File.ReadAllText(txt));
+			Assert.False(form.startWithWindows);
+			Assert.True(File.Exists(AppHelper.GetBackupDirectory(form.TextProcessor) + "稿_备份.txt"));
+
+			form.MainDocument.Tag = Path.Combine(Ui.TempDir(), "无此目录", "稿.txt");
+			Assert.Equal("error_save_mzds", AppHelper.SaveDocument(form));
+			Assert.Contains("保存失败", form.bjn.Text);
+		}
+
+		[Fact]
+		public void SaveAsTextAndWordWritesTheChosenFile()
+		{
+			MainForm form = Ui.NewForm();
+			form.MainDocument.Text = "无题的文字";
+			string dir = Ui.TempDir();
+			AppHelper.ExportDocument(form, Path.Combine(dir, "a.txt"), "txt");
+			Assert.Equal("无题的文字", File.ReadAllText(Path.Combine(dir, "a.txt")));
+			Assert.Equal(Path.Combine(dir, "a.txt"), form.MainDocument.Tag);
+
+			AppHelper.ExportDocument(form, Path.Combine(dir, "a.doc"), "word");
+			Assert.Equal("无题的文字", AppHelper.ReadDocument(Path.Combine(dir, "a.doc")));
+		}
+
+		[Fact]
+		public void DocumentBoxRefreshesAndDeletes()
+		{
+			MainForm form = Ui.NewForm();
+			string dir = Ui.TempDir();
+			Directory.CreateDirectory(Path.Combine(dir, "空"));
+			Directory.CreateDirectory(Path.Combine(dir, "卷一"));
+			File.WriteAllText(Path.Combine(dir, "卷一", "章.txt"), "x");
+			form.cxa = dir;
+			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
+			form.rightTree.Nodes.Add(root);
+			form.detailTree.SelectedNode = root;
+			Ui.Click(form, "RefreshSelectedFolder");
+			Assert.Equal(2, root.Nodes.Count);
+
+			form.detailTree.SelectedNode = root.Nodes[Path.Combine(dir, "卷一")];
+			Ui.Click(form, "DeleteSelectedNode");
+			Assert.True(Directory.Exists(Path.Combine(dir, "卷一")));
+
+			form.detailTree.SelectedNode = root.Nodes[Path.Combine(dir, "空")];
+			Ui.Click(form, "DeleteSelectedNode");
+			Assert.False(Directory.Exists(Path.Combine(dir, "空")));
+
+			form.detailTree.SelectedNode = root.Nodes.Find(Path.Combine(dir, "卷一", "章.txt"), true)[0];
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "DeleteSelectedNode");
+			Assert.False(File.Exists(Path.Combine(dir, "卷一", "章.txt")));
+			Assert.NotEmpty(Directory.GetFiles(AppHelper.GetBackupDirectory(form.TextProcessor), "*删除时备份章.txt"));
+		}
+
+		[Fact]
+		public void ChoosingAFolderFillsTheBoxAndIsKept()
+		{
+			MainForm form = Ui.NewForm();
+			string dir = Ui.TempDir();
+			File.WriteAllText(Path.Combine(dir, "章.txt"), "x");
+			form.folderBrowser.SelectedPath = dir;
+			Ui.Answer(DialogResult.OK);
+			Ui.Click(form, "ChooseDocumentFolder");
+			Assert.Equal(dir, form.cxa);
+			Assert.Equal("文稿箱", form.rightTree.Nodes[0].Text);
+			Assert.Equal("章.txt", form.rightTree.Nodes[0].Nodes[0].Text);
+			Assert.Equal(dir, AppHelper.ReadSetting(form.TextProcessor, "fff", "fd"));
+		}
+
+		[Fact]
+		public void RenameShowsTheDialogWithTheFileName()
+		{
+			MainForm form = Ui.NewForm();
+			form.MainDocument.Tag = "/tmp/卷/第一章.txt";
+			Ui.Click(form, "ShowRenameBox");
+			Assert.True(form.DialogPanel.Visible);
+			Assert.Equal("第一章", form.dialogInput.Text);
+			Assert.Equal("set_leftopenfolder_name", form.dialogTitleLabel.Tag);
+		}
+
+		[Fact]
+		public void LocksHoldUntilWrittenAndRefuseExit()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "Lock500Words");
+			Assert.Equal("1", form.csj);
+			Assert.NotEqual("Y", AppHelper.fhx(form, 0, 30));
+
+			Ui.Click(form, "ExitApplication");
+			Assert.False(form.IsDisposed);
+
+			form.MainDocument.Text = new string('字', 500);
+			AppHelper.OnLockTimerTick(form);
+			Assert.Equal("", form.csj);
+
+			Assert.Equal("Y", AppHelper.fhx(form, 0, 30));
+			Assert.Equal("2", form.csj);
+
+			form.blg.Text = "五百";
+			Assert.Equal("", form.blg.Text);
+			form.blg.Text = "２５０００";
+			Assert.Equal("2万多", form.bom.Text);
+		}
+
+		[Fact]
+		public void ExitSavesThenCloses()
+		{
+			MainForm form = Ui.NewForm();
+			string txt = Path.Combine(Ui.TempDir(), "稿.txt");
+			File.WriteAllText(txt, "");
+			AppHelper.OpenDocument(form, txt);
+			form.MainDocument.Text = "没保存的字";
+			form.BusyState = 1;
+			Ui.Click(form, "ExitApplication");
+			Assert.False(form.IsDisposed);
+			Ui.Click(form, "ExitApplication");
+			Assert.Equal("没保存的字", File.ReadAllText(txt));
+			Assert.True(form.IsDisposed);
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void SettingsAndSecondaryWindowsOpenOwned()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "OpenGeneralSettings");
+			Assert.IsType<GeneralSettingsForm>(form.dcr);
+			Assert.Same(form, form.dcr.Owner);
+			Ui.Click(form, "OpenSecondaryWindow");
+			Assert.IsType<l.SecondaryForm>(form.settingsStore);
+			Assert.Same(form, form.settingsStore.Owner);
+		}
+
+		[Fact]
+		public void TreeMenuListsRecentDocumentsButTheOpenOne()
+		{
+			MainForm form = Ui.NewForm();
+			form.cxi = "/tmp/甲.txt|/tmp/乙.txt|";
+			form.MainDocument.Tag = "/tmp/甲.txt";
+			Ui.Click(form, "ShowTreeContextMenu");
+			Assert.Single(form.boq.Items);
+			Assert.Equal("乙.txt", form.boq.Items[0].Text);
+			Ui.Click(form, "CloseTreeContextMenu");
+			Ui.Click(form, "ShowPopupMenu");
+			Assert.True(form.bvw.Items.Count > 10);
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Manuscript;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ixnera.Tests
+{
+	// Drives the main window the way its menus and buttons do.
+	internal static class Ui
+	{
+		internal static MainForm NewForm()
+		{
+			MainForm form = new MainForm();
+			form.Show();
+			return form;
+		}
+
+		// Calls a handler of the window as its control would.
+		internal static void Click(object form, string handler, object sender = null)
+		{
+			form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, new object[] { sender ?? form, EventArgs.Empty });
+		}
+
+		// Answers the next message box or dialog with the given button, as a user would.
+		internal static void Answer(DialogResult result)
+		{
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += (s, a) =>
+			{
+				foreach (Form open in Application.OpenForms)
+				{
+					if (open.Modal)
+					{
+						timer.Stop();
+						Button button = FindButton(open, result);
+						if (button != null)
+						{
+							button.PerformClick();
+						}
+						else
+						{
+							open.DialogResult = result;
+						}
+						return;
+					}
+				}
+			};
+			timer.Start();
+		}
+
+		private static Button FindButton(Control parent, DialogResult result)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				Button found = child is Button b && b.DialogResult == result ? b : FindButton(child, result);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		internal static string TempDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "ixnera-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+	}
+}
