@@ -406,6 +406,24 @@ namespace Manuscript
 		internal SaveFileDialog exportDialog;
 		internal FolderBrowserDialog folderBrowser;
 		internal Timer lockTimer;
+		internal Panel rightPanel;
+		internal Panel tabStrip;
+		internal Label bny, bnx, bnw, bnv, bpj, brn, buc, cgk, coz;
+		internal Label bnz;
+		internal Panel bmo, bmi, chi, InspirationListPanel, bzq, brl, cge, TimelineListPanel;
+		internal Panel cbd, bmj, ciu, ckw, byn, bre, clc, cig, bsb, ckh;
+		internal Panel cfd, InspirationMainPanel, cfp, TimelineMainPanel, cgj, cpz, cpy;
+		internal TextBox cgh;
+		internal Panel findBar;
+		internal TextBox findBox;
+		internal TextBox replaceWithBox;
+		internal Label SecondaryViewLabel;
+		internal Label bvv;
+		internal Label ReplaceHint;
+		internal ListBox bsz;
+		internal Label bxz, chh, cck, cmw;
+		internal ToolStripMenuItem bmp;
+		internal Label outlineNameLabelA, outlineNameLabelB, outlineNameLabelC;
 		internal BackgroundWorker loadWorker;
 		#endregion
 
@@ -418,11 +436,61 @@ namespace Manuscript
 			blg = new TextBox { Text = "输入锁定字数", Location = new Point(130, 4), Width = 90, ForeColor = Color.DarkGray };
 			bom = new Label { Location = new Point(222, 8), AutoSize = true };
 			bkp = new TextBox { Text = "输入锁定时间", Location = new Point(270, 4), Width = 90, ForeColor = Color.DarkGray };
-			cbp.Controls.AddRange(new Control[] { menuButton, bwj, blg, bom, bkp });
+			bxz = new Label { Text = "关灯", Location = new Point(370, 8), AutoSize = true };
+			cmw = new Label { Text = "夜晚", Location = new Point(410, 8), AutoSize = true };
+			cbp.Controls.AddRange(new Control[] { menuButton, bwj, blg, bom, bkp, bxz, cmw });
 			bjn = new Label { Dock = DockStyle.Bottom, Height = 22 };
-			detailTree = rightTree = new TreeView { Dock = DockStyle.Left, Width = 220, HideSelection = false };
+			detailTree = rightTree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
+			rightPanel = new Panel { Dock = DockStyle.Right, Width = 220 };
+			rightPanel.Controls.Add(rightTree);
 			MainDocument = new DocumentView { Dock = DockStyle.Fill };
-			SecondaryDocument = new DocumentView { Dock = DockStyle.Top, Height = 200, Visible = false };
+			SecondaryDocument = new DocumentView { Dock = DockStyle.Fill, Visible = false };
+			SecondaryViewLabel = new Label { Text = "▲ 上一部分", Dock = DockStyle.Top, Height = 20, Visible = false };
+			bvv = new Label { Text = "▼ 下一部分", Dock = DockStyle.Bottom, Height = 20, Visible = false };
+			findBar = new Panel { Dock = DockStyle.Top, Height = 28 };
+			findBox = new TextBox { Location = new Point(2, 3), Width = 120 };
+			replaceWithBox = new TextBox { Location = new Point(126, 3), Width = 120 };
+			Button findNextButton = new Button { Text = "下一个", Location = new Point(250, 2), Width = 60 };
+			Button findPreviousButton = new Button { Text = "上一个", Location = new Point(312, 2), Width = 60 };
+			Button replaceButton = new Button { Text = "替换", Location = new Point(374, 2), Width = 60 };
+			findBar.Controls.AddRange(new Control[] { findBox, replaceWithBox, findNextButton, findPreviousButton, replaceButton });
+			ReplaceHint = new Label { AutoSize = true, BackColor = Color.LightYellow, Visible = false };
+			bsz = new ListBox { Size = new Size(120, 100), Visible = false };
+			bnz = new Label { AutoSize = true, BackColor = Color.LightYellow, Visible = false };
+
+			//侧边标签和面板：面板放在 cys 指定的一侧
+			tabStrip = new Panel { Dock = DockStyle.Left, Width = 26 };
+			Label[] tabs = { bny = new Label(), bnx = new Label(), bnw = new Label(), bnv = new Label(), bpj = new Label(), brn = new Label(), buc = new Label(), cgk = new Label(), coz = new Label() };
+			string[] tabTexts = { "章\n节", "文\n稿", "细\n纲", "拼\n字", "灵\n感", "资\n料", "人\n物", "阅\n读", "时\n间" };
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				tabs[i].Text = tabTexts[i];
+				tabs[i].Bounds = new Rectangle(1, 4 + i * 44, 24, 40);
+				tabs[i].TextAlign = ContentAlignment.MiddleCenter;
+			}
+			tabStrip.Controls.AddRange(tabs);
+			Panel[] sides = { bmo = new Panel(), bmi = new Panel(), chi = new Panel(), InspirationListPanel = new Panel(), bzq = new Panel(), brl = new Panel(), cge = new Panel(), TimelineListPanel = new Panel() };
+			Panel[] scrolls = { cbd = new Panel(), bmj = new Panel(), ciu = new Panel(), ckw = new Panel(), byn = new Panel(), bre = new Panel(), clc = new Panel(), cig = new Panel() };
+			for (int i = 0; i < sides.Length; i++)
+			{
+				sides[i].Width = 240;
+				sides[i].Visible = false;
+				sides[i].Tag = "0";
+				sides[i].BorderStyle = BorderStyle.FixedSingle;
+				scrolls[i].Dock = DockStyle.Fill;
+				scrolls[i].AutoScroll = true;
+				sides[i].Controls.Add(scrolls[i]);
+			}
+			cbd.Controls.Add(cfd = new Panel { Dock = DockStyle.Fill });
+			ckw.Controls.Add(InspirationMainPanel = new Panel { Dock = DockStyle.Fill });
+			byn.Controls.Add(cfp = new Panel { Dock = DockStyle.Fill });
+			cig.Controls.Add(TimelineMainPanel = new Panel { Dock = DockStyle.Fill });
+			clc.Controls.Add(cgh = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Tag = "0" });
+			cge.Controls.AddRange(new Control[] { cgj = new Panel { Dock = DockStyle.Bottom, Height = 30, Visible = false }, cpz = new Panel { Visible = false }, cpy = new Panel { Visible = false } });
+			bmi.Controls.Add(bsb = new Panel { Dock = DockStyle.Top, Height = 30 });
+			chi.Controls.Add(ckh = new Panel { Dock = DockStyle.Top, Height = 30 });
+			bsb.Controls.Add(chh = new Label { Text = "关灯", Location = new Point(4, 8), AutoSize = true });
+			brl.Controls.Add(cck = new Label { Text = "关灯", Dock = DockStyle.Top });
 			DialogPanel = new Panel { Size = new Size(320, 130), BorderStyle = BorderStyle.FixedSingle, BackColor = Color.WhiteSmoke, Visible = false };
 			dialogTitleLabel = new Label { Location = new Point(8, 8), AutoSize = true, Font = new Font(Font, FontStyle.Bold) };
 			dialogTextBox = new Label { Location = new Point(8, 32), Size = new Size(300, 18), ForeColor = Color.DimGray, Tag = "" };
@@ -460,6 +528,27 @@ namespace Manuscript
 			lockMenu.DropDownItems.Add("锁定30分钟", null, Lock30Minutes);
 			lockMenu.DropDownItems.Add("锁定60分钟", null, Lock60Minutes);
 			bvw.Items.Add(lockMenu);
+			bvw.Items.Add("刷新文稿箱", null, LoadSelectedFolder);
+			bvw.Items.Add("小目标", null, ShowTodayTargetPopup);
+			bvw.Items.Add(bmp = new ToolStripMenuItem("关灯", null, ToggleLightsMode));
+			ToolStripMenuItem raceMenu = new ToolStripMenuItem("拼字");
+			raceMenu.DropDownItems.Add("挖坑", null, ShowPlanPopup);
+			raceMenu.DropDownItems.Add("新建战队", null, ShowCreateArmyPopup);
+			raceMenu.DropDownItems.Add("搜索战队", null, ShowSearchArmyPopup);
+			raceMenu.DropDownItems.Add("战队改名", null, ShowRenameArmyPopup);
+			raceMenu.DropDownItems.Add("锁定战队", null, ShowLockArmyPopup);
+			raceMenu.DropDownItems.Add("解锁战队", null, UnlockArmyRequest);
+			raceMenu.DropDownItems.Add("解散战队", null, DisbandArmyRequest);
+			raceMenu.DropDownItems.Add("新建房间", null, ShowCreateHousePopup);
+			raceMenu.DropDownItems.Add("搜索房间", null, ShowSearchHousePopup);
+			raceMenu.DropDownItems.Add("房间改名", null, ShowRenameHousePopup);
+			raceMenu.DropDownItems.Add("锁定房间", null, ShowLockHousePopup);
+			raceMenu.DropDownItems.Add("解锁房间", null, UnlockHouseRequest);
+			raceMenu.DropDownItems.Add("拆除房间", null, DemolishHouseRequest);
+			bvw.Items.Add(raceMenu);
+			bvw.Items.Add("工具", null, OpenToolWindow);
+			bvw.Items.Add("副窗口二", null, OpenSecondaryWindow2);
+			bvw.Items.Add("帮助", null, OpenUrlWindow);
 			bvw.Items.Add("常规设置", null, OpenGeneralSettings);
 			bvw.Items.Add("副窗口", null, OpenSecondaryWindow);
 			bvw.Items.Add(new ToolStripSeparator());
@@ -478,14 +567,63 @@ namespace Manuscript
 			bkp.GotFocus += OnLockTimeGotFocus;
 			bkp.MouseEnter += FocusLockTime;
 			dialogCloseButton.Click += OnDialogCloseClick;
-			MainDocument.TextChanged += (s, a) => startWithWindows = true;
+			foreach (DocumentView view in new DocumentView[] { MainDocument, SecondaryDocument })
+			{
+				view.MouseDown += FocusEditorAndHideSuggest;
+				view.SelectionChanged += RememberCaretPosition;
+				view.MouseUp += RememberSearchStart;
+				view.MouseUp += UpdateSelectionTooltip;
+				view.TextChanged += ApplyPendingFont;
+			}
+			SecondaryViewLabel.Click += dpq;
+			bvv.Click += dpq;
+			findNextButton.Click += FindNextMatch;
+			findPreviousButton.Click += FindPreviousMatch;
+			replaceButton.Click += ReplaceAndFindNext;
+			bxz.Click += ToggleLightsMode;
+			chh.Click += ToggleLightsMode;
+			cck.Click += ToggleLightsMode;
+			cmw.Click += ToggleDayNightMode;
+			bny.MouseEnter += HighlightChaptersTab;
+			bny.MouseLeave += ClearChaptersHighlight;
+			bnx.MouseEnter += HighlightDraftsTab;
+			bnx.MouseLeave += ClearDraftsHighlight;
+			brn.MouseEnter += HighlightMaterialsTab;
+			brn.MouseLeave += ClearMaterialsHighlight;
+			cgk.MouseEnter += HighlightOpenNotesTab;
+			cgk.MouseLeave += ClearOpenNotesHighlight;
+			coz.MouseEnter += HighlightTimelineTab;
+			coz.MouseLeave += ClearTimelineHighlight;
+			bnw.MouseEnter += HighlightOutlineTab;
+			bnw.MouseLeave += ClearOutlineHighlight;
+			bnv.MouseEnter += HighlightPinyinTab;
+			bnv.MouseLeave += ClearPinyinHighlight;
+			bnw.Click += ToggleChaptersPanel;
+			bnv.Click += ToggleNavigationPanel;
+			bpj.Click += ToggleMembersPanel;
+			buc.Click += ToggleReferencePanel;
+			brn.Click += ToggleStatsPanel;
+			cgk.Click += ToggleCharacterPanel;
+			coz.Click += ToggleNotesPanel;
+			bre.MouseEnter += FocusNotesBox;
+			clc.MouseEnter += FocusClipBox;
+			bmj.MouseEnter += FocusSideBox;
+			ciu.MouseEnter += FocusCiuBox;
+			cbd.MouseEnter += FocusCbdBox;
+			ckw.MouseEnter += FocusCkwBox;
+			byn.MouseEnter += FocusBynBox;
+			cig.MouseEnter += FocusCigBox;
+			bsb.MouseEnter += FocusSearchInputBox;
+			ckh.MouseEnter += FocusCommandBox;
 			lockTimer.Tick += (s, a) => AppHelper.OnLockTimerTick(this);
 			openFileDialog.FileOk += (s, a) => AppHelper.OpenDocument(this, openFileDialog.FileName);
 			exportDialog.FileOk += (s, a) => AppHelper.ExportDocument(this, exportDialog.FileName, exportDialog.Tag as string);
 
 			Text = "大神码字";
 			ClientSize = new Size(ScreenWidth, 700);
-			Controls.AddRange(new Control[] { DialogPanel, MainDocument, SecondaryDocument, detailTree, cbp, bjn });
+			Controls.AddRange(new Control[] { DialogPanel, bnz, ReplaceHint, bsz, MainDocument, SecondaryDocument, SecondaryViewLabel, bvv, findBar });
+			Controls.AddRange(sides);
+			Controls.AddRange(new Control[] { rightPanel, tabStrip, cbp, bjn });
 			DialogPanel.BringToFront();
 		}
 	}

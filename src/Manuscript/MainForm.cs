@@ -14,11 +14,11 @@ namespace Manuscript
 		{
 			if (!System.IO.Directory.Exists(cxa))
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 			}
 			else if (rightTree.SelectedNode == null)
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 			}
 			else
 			{
@@ -42,7 +42,7 @@ namespace Manuscript
 
 		void ToggleChaptersPanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!bmo.Visible)
 				{
@@ -71,7 +71,7 @@ namespace Manuscript
 					bmo.Visible = false;
 					bmo.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 				bmo.Focus();
 			}
 		}
@@ -159,26 +159,26 @@ namespace Manuscript
 				chi.Visible = false;
 				chi.Tag = "0";
 			}
-			AppHelper.gmt(this ,Size.Width ,Size.Height);
+			AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			if (cxc == "4")
 			{
 				if (!czt)
 				{
 					resultTable.Rows.Clear();
 				}
-				fuv("");
+				RefreshLeftPanel("");
 			}
 		}
 
 		void ToggleMembersPanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!InspirationListPanel.Visible)
 				{
 					if (InspirationTitle == "")
 					{
-						AppHelper.fyl(this);
+						AppHelper.InitInspirationBook(this);
 					}
 					if (InspirationMainPanel.Controls.Count < 1)
 					{
@@ -201,20 +201,20 @@ namespace Manuscript
 					InspirationListPanel.Visible = false;
 					InspirationListPanel.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 				InspirationListPanel.Focus();
 			}
 		}
 
 		void ToggleReferencePanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!bzq.Visible)
 				{
 					if (PeopleTitle == "")
 					{
-						AppHelper.gat(this);
+						AppHelper.InitPeopleBook(this);
 					}
 					if (cfp.Controls.Count < 1)
 					{
@@ -237,14 +237,14 @@ namespace Manuscript
 					bzq.Visible = false;
 					bzq.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 				bzq.Focus();
 			}
 		}
 
 		void ToggleStatsPanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!brl.Visible)
 				{
@@ -265,13 +265,13 @@ namespace Manuscript
 					brl.Visible = false;
 					brl.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			}
 		}
 
 		void ToggleCharacterPanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!cge.Visible)
 				{
@@ -300,13 +300,13 @@ namespace Manuscript
 					cpy.Visible = false;
 					cge.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			}
 		}
 
 		void ToggleNotesPanel(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				if (!TimelineListPanel.Visible)
 				{
@@ -335,7 +335,7 @@ namespace Manuscript
 					TimelineListPanel.Visible = false;
 					TimelineListPanel.Tag = "0";
 				}
-				AppHelper.gmt(this ,Size.Width ,Size.Height);
+				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 				TimelineListPanel.Focus();
 			}
 		}
@@ -553,7 +553,7 @@ namespace Manuscript
 
 		void ShowRenameArmyPopup(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				Point point = PointToClient(Control.MousePosition);
 				DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);
@@ -570,9 +570,9 @@ namespace Manuscript
 
 		void ShowLockArmyPopup(object e, EventArgs k)
 		{
-			if (!AppHelper.gha(this ,100000))
+			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定战队，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定战队，欲了解您的财产状况，请右键“统计”菜单");
 			}
 			else if (czi == currentFile)
 			{
@@ -591,9 +591,9 @@ namespace Manuscript
 
 		void UnlockArmyRequest(object e, EventArgs k)
 		{
-			if (!AppHelper.gha(this ,100000))
+			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能解除战队锁定，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能解除战队锁定，欲了解您的财产状况，请右键“统计”菜单");
 			}
 			else if (czi == currentFile)
 			{
@@ -607,7 +607,7 @@ namespace Manuscript
 				}
 				else
 				{
-					AppHelper.fhx(this ,"" ,false);
+					AppHelper.ShowTip(this ,"" ,false);
 				}
 			}
 		}
@@ -630,7 +630,7 @@ namespace Manuscript
 				}
 				else
 				{
-					AppHelper.fhx(this ,"" ,false);
+					AppHelper.ShowTip(this ,"" ,false);
 				}
 			}
 			else
@@ -657,12 +657,12 @@ namespace Manuscript
 		{
 			if (csh + cse < 350000)
 			{
-				AppHelper.gdh(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - csh) + "字，加油！");
+				AppHelper.ShowStatus(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - csh) + "字，加油！");
 				return;
 			}
-			if (!AppHelper.gha(this ,1000000))
+			if (!AppHelper.HasEnoughCoins(this ,1000000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 1000000 + " 金币，不能建立战队，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 1000000 + " 金币，不能建立战队，欲了解您的财产状况，请右键“统计”菜单");
 				return;
 			}
 			Point point = PointToClient(Control.MousePosition);
@@ -679,7 +679,7 @@ namespace Manuscript
 
 		void ShowRenameHousePopup(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				Point point = PointToClient(Control.MousePosition);
 				DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);
@@ -712,7 +712,7 @@ namespace Manuscript
 				}
 				else
 				{
-					AppHelper.fhx(this ,"" ,false);
+					AppHelper.ShowTip(this ,"" ,false);
 				}
 			}
 			else
@@ -735,16 +735,16 @@ namespace Manuscript
 				}
 				else
 				{
-					AppHelper.fhx(this ,"" ,false);
+					AppHelper.ShowTip(this ,"" ,false);
 				}
 			}
 		}
 
 		void ShowLockHousePopup(object e, EventArgs k)
 		{
-			if (!AppHelper.gha(this ,100000))
+			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定房间，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定房间，欲了解您的财产状况，请右键“统计”菜单");
 			}
 			else if (czm == currentFile)
 			{
@@ -763,9 +763,9 @@ namespace Manuscript
 
 		void ShowSearchHousePopup(object e, EventArgs k)
 		{
-			if (!(tooltipText == "2") && !AppHelper.gha(this ,200000))
+			if (!(tooltipText == "2") && !AppHelper.HasEnoughCoins(this ,200000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 200000 + " 金币，不能使用搜索，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 200000 + " 金币，不能使用搜索，欲了解您的财产状况，请右键“统计”菜单");
 				return;
 			}
 			Point point = PointToClient(Control.MousePosition);
@@ -782,9 +782,9 @@ namespace Manuscript
 
 		void ShowCreateHousePopup(object e, EventArgs k)
 		{
-			if (!AppHelper.gha(this ,1000000))
+			if (!AppHelper.HasEnoughCoins(this ,1000000))
 			{
-				AppHelper.gdh(this ,"对不起，您的财富不足 " + 1000000 + " 金币，不能建立房间，欲了解您的财产状况，请右键“统计”菜单");
+				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 1000000 + " 金币，不能建立房间，欲了解您的财产状况，请右键“统计”菜单");
 				return;
 			}
 			Point point = PointToClient(Control.MousePosition);
@@ -811,7 +811,7 @@ namespace Manuscript
 
 		void OpenToolWindow(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				ddb = new ToolWindow(this);
 				ddb.Owner = (Form)this;
@@ -826,7 +826,7 @@ namespace Manuscript
 
 		void OpenSecondaryWindow2(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this))
+			if (AppHelper.CheckLogin(this))
 			{
 				ddf = new SecondaryWindow(this);
 				ddf.Owner = (Form)this;
@@ -841,7 +841,7 @@ namespace Manuscript
 
 		void ShowTodayTargetPopup(object e, EventArgs k)
 		{
-			if (AppHelper.gah(this) && des("5"))
+			if (AppHelper.CheckLogin(this) && CheckLevel("5"))
 			{
 				if (ddx > 9)
 				{
@@ -863,7 +863,7 @@ namespace Manuscript
 		{
 			if (!(csj == "") && !(csj == "6"))
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 				return;
 			}
 			if (csj == "6")
@@ -908,7 +908,7 @@ namespace Manuscript
 		{
 			try
 			{
-				if (AppHelper.gah(this))
+				if (AppHelper.CheckLogin(this))
 				{
 					System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
 					arrayList.Add(this);
@@ -925,7 +925,7 @@ namespace Manuscript
 			}
 			catch (Exception error)
 			{
-				AppHelper.gef(this ,error.ToString());
+				AppHelper.LogError(this ,error.ToString());
 			}
 		}
 
@@ -970,7 +970,7 @@ namespace Manuscript
 						ReplaceHint.Visible = false;
 						return;
 					}
-					ReplaceHint.Text = AppHelper.gfd(this ,((DocumentView)e).SelectedText).ToString();
+					ReplaceHint.Text = AppHelper.CountWords(this ,((DocumentView)e).SelectedText).ToString();
 					ReplaceHint.Location = new Point(PointToClient(Control.MousePosition).X + 10 ,PointToClient(Control.MousePosition).Y + 10);
 					ReplaceHint.Visible = true;
 					ReplaceHint.BringToFront();
@@ -994,7 +994,7 @@ namespace Manuscript
 			string text = findBox.Text;
 			if (text == "")
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 				return;
 			}
 			if (cvk < 0 || cvk >= view.Text.Length)
@@ -1012,7 +1012,7 @@ namespace Manuscript
 			if (MainDocument.Visible)
 			{
 				cvk = view.TextLength - 1;
-				AppHelper.gdh(this ,"已经到文末，找不到" + text);
+				AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				return;
 			}
 			dpq(bvv ,new EventArgs());
@@ -1027,7 +1027,7 @@ namespace Manuscript
 			string text = findBox.Text;
 			if (text == "")
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 				return;
 			}
 			if (cvk < 0 || cvk >= view.Text.Length)
@@ -1050,7 +1050,7 @@ namespace Manuscript
 				return;
 			}
 			cvk = 0;
-			AppHelper.gdh(this ,"已经到开头，找不到" + text);
+			AppHelper.ShowStatus(this ,"已经到开头，找不到" + text);
 		}
 
 		void ReplaceAndFindNext(object e, EventArgs k)
@@ -1060,7 +1060,7 @@ namespace Manuscript
 			string text = findBox.Text;
 			if (text == "")
 			{
-				AppHelper.gdh(this ,"");
+				AppHelper.ShowStatus(this ,"");
 			}
 			else
 			{
@@ -1085,7 +1085,7 @@ namespace Manuscript
 				else if (MainDocument.Visible)
 				{
 					cvk = view.TextLength - 1;
-					AppHelper.gdh(this ,"已经到文末，找不到" + text);
+					AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				}
 				else
 				{
@@ -1093,7 +1093,7 @@ namespace Manuscript
 					cvk = 0;
 					FindNextMatch(e ,k);
 				}
-				AppHelper.ggv(this ,1);
+				AppHelper.RecordHistory(this ,1);
 			}
 		}
 	}

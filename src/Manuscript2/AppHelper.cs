@@ -281,6 +281,16 @@ namespace Manuscript2
 			ShowTip(form, "已经保存" + GetFileName(path, "", form), false);
 		}
 
+		//替换等改动后在备份文件夹留一份历史
+		internal static void RecordHistory(MainForm form, int kind)
+		{
+			string path = form.MainDocument.Tag.ToString();
+			if (path != "")
+			{
+				File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_历史" + kind + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt", form.__n4bf5122f344554c53bde2ebb(""));
+			}
+		}
+
 		#endregion
 
 		#region "文稿箱"

@@ -1,0 +1,127 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Manuscript;
+
+namespace Manuscript2
+{
+	internal static partial class AppHelper
+	{
+		//cxc 指定的侧边面板
+		private static Panel SidePanel(MainForm form)
+		{
+			switch (form.cxc)
+			{
+				case "3": return form.bmo;
+				case "4": return form.cyr == "" ? form.bmi : form.chi;
+				case "5": return form.InspirationListPanel;
+				case "6": return form.brl;
+				case "7": return form.bzq;
+				case "8": return form.cge;
+				default: return form.TimelineListPanel;
+			}
+		}
+
+		private static void ShowSidePanel(MainForm form, DockStyle side)
+		{
+			Panel panel = SidePanel(form);
+			foreach (Control other in form.Controls)
+			{
+				if (other != panel && other.Dock == side && other.Parent == form && other.Tag as string == "1")
+				{
+					other.Visible = false;
+					other.Tag = "0";
+				}
+			}
+			panel.Dock = side;
+			panel.Visible = true;
+		}
+
+		//在左侧显示
+		internal static void fwo(MainForm form)
+		{
+			ShowSidePanel(form, DockStyle.Left);
+		}
+
+		//在右侧显示
+		internal static void gaj(MainForm form)
+		{
+			ShowSidePanel(form, DockStyle.Right);
+		}
+
+		//按窗口大小重新排列
+		internal static void RestoreLayout(MainForm form, int width, int height)
+		{
+			form.rightPanel.Visible = form.csj != "6";
+			form.rightPanel.Width = Math.Max(200, width / 5);
+			foreach (Panel panel in new Panel[] { form.bmo, form.bmi, form.chi, form.InspirationListPanel, form.bzq, form.brl, form.cge, form.TimelineListPanel })
+			{
+				panel.Width = Math.Max(200, width / 5);
+			}
+			form.DialogPanel.BringToFront();
+		}
+
+		//侧边标签的提示
+		internal static void fhx(MainForm form, string tip, Point at)
+		{
+			form.bnz.Text = tip;
+			form.bnz.Location = at;
+			form.bnz.Visible = true;
+			form.bnz.BringToFront();
+		}
+
+		//章节细纲
+		internal static void gbt(MainForm form)
+		{
+			form.cwx = form.TextProcessor.ChapterOutlineFilePath;
+		}
+
+		//打开资料（仅浏览）
+		internal static void ged(MainForm form, string path)
+		{
+			try
+			{
+				form.cgh.Text = ReadDocument(path);
+			}
+			catch (Exception ex)
+			{
+				LogError(form, ex.ToString());
+				ShowStatus(form, "");
+			}
+		}
+
+		//正在查找的文稿
+		internal static DocumentView gbu(MainForm form)
+		{
+			return form.MainDocument.Visible ? form.MainDocument : form.SecondaryDocument;
+		}
+
+		//夜晚为 100，白天为 0
+		internal static void ggo(MainForm form, int night)
+		{
+			int level = 255 - night * 215 / 100;
+			foreach (DocumentView view in new DocumentView[] { form.MainDocument, form.SecondaryDocument })
+			{
+				view.BackColor = Color.FromArgb(level, level, level);
+				view.ForeColor = night > 50 ? Color.LightGray : Color.Black;
+			}
+		}
+
+		internal static bool HasEnoughCoins(MainForm form, int coins)
+		{
+			return form.cuf * 10000 >= coins;
+		}
+
+		//不是队长
+		internal static void gcf(MainForm form)
+		{
+			ShowStatus(form, "只有队长才能解散战队");
+		}
+
+		//不是房主
+		internal static void gcb(MainForm form)
+		{
+			ShowStatus(form, "只有房主才能拆除房间");
+		}
+	}
+}
