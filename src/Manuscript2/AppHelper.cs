@@ -15,19 +15,19 @@ namespace Manuscript2
 	{
 		#region "提示"
 
-		internal static void ShowStatus(MainForm form, string message)
+		internal static void ShowStatus(Manuscript.MainForm form, string message)
 		{
 			ShowTip(form, message, true);
 		}
 
-		internal static void ShowTip(MainForm form, string message, bool warning)
+		internal static void ShowTip(Manuscript.MainForm form, string message, bool warning)
 		{
 			form.bjn.ForeColor = warning ? Color.Red : Color.Black;
 			form.bjn.Text = message;
 			form.statusText = message;
 		}
 
-		internal static void LogError(MainForm form, string error)
+		internal static void LogError(Manuscript.MainForm form, string error)
 		{
 			try
 			{
@@ -37,7 +37,7 @@ namespace Manuscript2
 			{ }
 		}
 
-		internal static bool IsBusy(MainForm form)
+		internal static bool IsBusy(Manuscript.MainForm form)
 		{
 			if (form.BusyState == 0)
 			{
@@ -48,7 +48,7 @@ namespace Manuscript2
 		}
 
 		//登录：由登录服务的替身回答
-		internal static bool CheckLogin(MainForm form)
+		internal static bool CheckLogin(Manuscript.MainForm form)
 		{
 			if (form.cxe == "")
 			{
@@ -58,12 +58,12 @@ namespace Manuscript2
 		}
 
 		//锁定时不能换文稿箱
-		internal static bool fzo(MainForm form)
+		internal static bool fzo(Manuscript.MainForm form)
 		{
 			return form.csj != "" && form.csj != "6";
 		}
 
-		internal static string NormalizeNumber(MainForm form, string text)
+		internal static string NormalizeNumber(Manuscript.MainForm form, string text)
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (char c in text.Trim())
@@ -138,7 +138,7 @@ namespace Manuscript2
 		}
 
 		//v 为 "" 时带扩展名，否则不带
-		internal static string GetFileName(string path, string v, MainForm form)
+		internal static string GetFileName(string path, string v, Manuscript.MainForm form)
 		{
 			return v == "" ? Path.GetFileName(path) : Path.GetFileNameWithoutExtension(path);
 		}
@@ -189,7 +189,7 @@ namespace Manuscript2
 		}
 
 		//打开对话框的确定
-		internal static void OpenDocument(MainForm form, string path)
+		internal static void OpenDocument(Manuscript.MainForm form, string path)
 		{
 			try
 			{
@@ -211,7 +211,7 @@ namespace Manuscript2
 		}
 
 		//保存对话框的确定
-		internal static void ExportDocument(MainForm form, string path, string kind)
+		internal static void ExportDocument(Manuscript.MainForm form, string path, string kind)
 		{
 			string text = form.__n4bf5122f344554c53bde2ebb("");
 			try
@@ -239,7 +239,7 @@ namespace Manuscript2
 			}
 		}
 
-		internal static string SaveDocument(MainForm form)
+		internal static string SaveDocument(Manuscript.MainForm form)
 		{
 			string path = form.MainDocument.Tag.ToString();
 			if (path == "")
@@ -270,7 +270,7 @@ namespace Manuscript2
 		}
 
 		//保存后在备份文件夹留一份
-		internal static void gdt(MainForm form, string text)
+		internal static void gdt(Manuscript.MainForm form, string text)
 		{
 			string path = form.MainDocument.Tag.ToString();
 			if (path == "")
@@ -286,7 +286,7 @@ namespace Manuscript2
 		#region "文稿箱"
 
 		//把文件夹读进树：子文件夹在前，文件在后
-		internal static void fhx(string path, TreeNode parent, MainForm form, int fileImage)
+		internal static void fhx(string path, TreeNode parent, Manuscript.MainForm form, int fileImage)
 		{
 			foreach (string dir in Directory.GetDirectories(path))
 			{
@@ -305,14 +305,14 @@ namespace Manuscript2
 			}
 		}
 
-		internal static TreeNode fhx(MainForm form, TreeNode parent, string name)
+		internal static TreeNode fhx(Manuscript.MainForm form, TreeNode parent, string name)
 		{
 			TreeNode[] found = parent.Nodes.Find(name, true);
 			return name == "" || found.Length == 0 ? null : found[0];
 		}
 
 		//最近文稿菜单，点击打开
-		internal static void geg(MainForm form, string category)
+		internal static void geg(Manuscript.MainForm form, string category)
 		{
 			form.boq.Items.Clear();
 			foreach (string path in category.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
@@ -326,7 +326,7 @@ namespace Manuscript2
 
 		#region "锁定"
 
-		internal static string fhx(MainForm form, int words, int minutes)
+		internal static string fhx(Manuscript.MainForm form, int words, int minutes)
 		{
 			if (form.csj != "")
 			{
@@ -349,7 +349,7 @@ namespace Manuscript2
 		}
 
 		//锁定计时：字数写满或时间到就解锁
-		internal static void OnLockTimerTick(MainForm form)
+		internal static void OnLockTimerTick(Manuscript.MainForm form)
 		{
 			if ((form.csj == "1" && CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
 			{
@@ -360,7 +360,7 @@ namespace Manuscript2
 		}
 
 		//字数：汉字每字一个，英文和数字每词一个
-		internal static int CountWords(MainForm form, string text)
+		internal static int CountWords(Manuscript.MainForm form, string text)
 		{
 			return form.searchRegex.Matches(text).Count;
 		}

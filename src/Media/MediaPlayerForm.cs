@@ -30,7 +30,7 @@ namespace Media
         internal ToolStripMenuItem RemoveItem;
         internal ToolStripMenuItem ClearItem;
 
-        private MainForm mainForm;
+        private Manuscript.MainForm mainForm;
         /// <summary>
         /// Storage owned by this player window, created with the form.
         /// </summary>
@@ -40,7 +40,7 @@ namespace Media
         /// </summary>
         private string currentPath = "";
 
-        public MediaPlayerForm(MainForm form)
+        public MediaPlayerForm(Manuscript.MainForm form)
         {
             // Control text is applied first; the owning main form is stored afterwards.
             AppHelper.PutControlText(this);

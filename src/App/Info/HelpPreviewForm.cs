@@ -14,9 +14,9 @@ namespace App.Info
         internal Label SubtitleLabel;
         internal WebBrowser HtmlBrowser;
         internal Label FooterLabel;
-        private MainForm mainForm;
+        private Manuscript.MainForm mainForm;
 
-        public HelpPreviewForm(MainForm form)
+        public HelpPreviewForm(Manuscript.MainForm form)
         {
             this.components = null;
             this.mainForm = null;
