@@ -4,15 +4,15 @@ namespace Manuscript2
 {
 	internal static partial class AppHelper
 	{
-		internal static void InitInspirationBook(MainForm form)
+		internal static void InitInspirationBook(Manuscript.MainForm form)
 		{
 		}
 
-		internal static void InitPeopleBook(MainForm form)
+		internal static void InitPeopleBook(Manuscript.MainForm form)
 		{
 		}
 
-		internal static void gbb(MainForm form)
+		internal static void gbb(Manuscript.MainForm form)
 		{
 		}
 	}

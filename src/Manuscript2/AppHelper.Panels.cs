@@ -8,7 +8,7 @@ namespace Manuscript2
 	internal static partial class AppHelper
 	{
 		//cxc 指定的侧边面板
-		private static Panel SidePanel(MainForm form)
+		private static Panel SidePanel(Manuscript.MainForm form)
 		{
 			switch (form.cxc)
 			{
@@ -22,7 +22,7 @@ namespace Manuscript2
 			}
 		}
 
-		private static void ShowSidePanel(MainForm form, DockStyle side)
+		private static void ShowSidePanel(Manuscript.MainForm form, DockStyle side)
 		{
 			Panel panel = SidePanel(form);
 			foreach (Control other in form.Controls)
@@ -38,19 +38,19 @@ namespace Manuscript2
 		}
 
 		//在左侧显示
-		internal static void fwo(MainForm form)
+		internal static void fwo(Manuscript.MainForm form)
 		{
 			ShowSidePanel(form, DockStyle.Left);
 		}
 
 		//在右侧显示
-		internal static void gaj(MainForm form)
+		internal static void gaj(Manuscript.MainForm form)
 		{
 			ShowSidePanel(form, DockStyle.Right);
 		}
 
 		//按窗口大小重新排列
-		internal static void RestoreLayout(MainForm form, int width, int height)
+		internal static void RestoreLayout(Manuscript.MainForm form, int width, int height)
 		{
 			form.rightPanel.Visible = form.csj != "6";
 			form.rightPanel.Width = Math.Max(200, width / 5);
@@ -62,7 +62,7 @@ namespace Manuscript2
 		}
 
 		//侧边标签的提示
-		internal static void fhx(MainForm form, string tip, Point at)
+		internal static void fhx(Manuscript.MainForm form, string tip, Point at)
 		{
 			form.bnz.Text = tip;
 			form.bnz.Location = at;
@@ -71,13 +71,13 @@ namespace Manuscript2
 		}
 
 		//章节细纲
-		internal static void gbt(MainForm form)
+		internal static void gbt(Manuscript.MainForm form)
 		{
 			form.cwx = form.TextProcessor.ChapterOutlineFilePath;
 		}
 
 		//打开资料（仅浏览）
-		internal static void ged(MainForm form, string path)
+		internal static void ged(Manuscript.MainForm form, string path)
 		{
 			try
 			{
@@ -91,13 +91,13 @@ namespace Manuscript2
 		}
 
 		//正在查找的文稿
-		internal static DocumentView gbu(MainForm form)
+		internal static DocumentView gbu(Manuscript.MainForm form)
 		{
 			return form.MainDocument.Visible ? form.MainDocument : form.SecondaryDocument;
 		}
 
 		//夜晚为 100，白天为 0
-		internal static void ggo(MainForm form, int night)
+		internal static void ggo(Manuscript.MainForm form, int night)
 		{
 			int level = 255 - night * 215 / 100;
 			foreach (DocumentView view in new DocumentView[] { form.MainDocument, form.SecondaryDocument })
@@ -107,19 +107,19 @@ namespace Manuscript2
 			}
 		}
 
-		internal static bool HasEnoughCoins(MainForm form, int coins)
+		internal static bool HasEnoughCoins(Manuscript.MainForm form, int coins)
 		{
 			return form.cuf * 10000 >= coins;
 		}
 
 		//不是队长
-		internal static void gcf(MainForm form)
+		internal static void gcf(Manuscript.MainForm form)
 		{
 			ShowStatus(form, "只有队长才能解散战队");
 		}
 
 		//不是房主
-		internal static void gcb(MainForm form)
+		internal static void gcb(Manuscript.MainForm form)
 		{
 			ShowStatus(form, "只有房主才能拆除房间");
 		}
