@@ -5,6 +5,7 @@ using App.Main;
 using Manuscript;
 using Manuscript2;
 using Xunit;
+using MainForm = Manuscript.MainForm;
 
 namespace ixnera.Tests
 {

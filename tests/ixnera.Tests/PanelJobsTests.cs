@@ -1,0 +1,190 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using App.Info;
+using Manuscript2;
+using Views;
+using Xunit;
+using MainForm = Manuscript.MainForm;
+
+namespace ixnera.Tests
+{
+	// The jobs whose handlers stand in src/Manuscript/MainForm.cs.
+	public class PanelJobsTests
+	{
+		[Fact]
+		public void LoadSelectedFolderReadsItAgainAndKeepsTheSelection()
+		{
+			MainForm form = Ui.NewForm();
+			string dir = Ui.TempDir();
+			File.WriteAllText(Path.Combine(dir, "一.txt"), "");
+			form.cxa = dir;
+			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
+			form.rightTree.Nodes.Add(root);
+			AppHelper.fhx(dir, root, form, 1);
+			form.rightTree.SelectedNode = root.Nodes[0];
+			File.WriteAllText(Path.Combine(dir, "二.txt"), "");
+			Ui.Click(form, "LoadSelectedFolder");
+			Assert.Equal(2, root.Nodes.Count);
+			Assert.Equal(Path.Combine(dir, "一.txt"), form.rightTree.SelectedNode.Name);
+		}
+
+		[Fact]
+		public void SidePanelsBuildShowOnTheirSideAndHide()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "ToggleChaptersPanel");
+			Assert.True(form.bmo.Visible);
+			Assert.Equal(DockStyle.Left, form.bmo.Dock);
+			Assert.NotEmpty(form.cfd.Controls);
+			form.cys = "|6|";
+			Ui.Click(form, "ToggleStatsPanel");
+			Assert.Equal(DockStyle.Right, form.brl.Dock);
+			Assert.True(form.bmo.Visible && form.brl.Visible);
+			Ui.Click(form, "ToggleNavigationPanel");
+			Assert.False(form.bmo.Visible);
+			Assert.True(form.bmi.Visible);
+			Ui.Click(form, "ToggleStatsPanel");
+			Assert.False(form.brl.Visible);
+			Assert.Equal("0", form.brl.Tag);
+		}
+
+		[Fact]
+		public void TabsHighlightWithTheirTipAndClear()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "HighlightDraftsTab");
+			Assert.Equal(Color.Red, form.bnx.BackColor);
+			Assert.True(form.bnz.Visible);
+			Assert.Equal("文稿箱", form.bnz.Text);
+			Assert.True(form.bnz.Left > form.bnx.Right);
+			Ui.Click(form, "ClearDraftsHighlight");
+			Assert.Equal(Color.Transparent, form.bnx.BackColor);
+			Assert.False(form.bnz.Visible);
+		}
+
+		[Fact]
+		public void FocusHandlersFocusTheirBox()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "ToggleNavigationPanel");
+			Ui.Click(form, "FocusSideBox");
+			Assert.True(form.bmj.ContainsFocus);
+			Ui.Click(form, "FocusLockTime");
+			Assert.True(form.bkp.Focused);
+		}
+
+		[Fact]
+		public void EditorViewsTrackCaretDirtTextAndSelectionCount()
+		{
+			MainForm form = Ui.NewForm();
+			form.bsz.Visible = true;
+			Ui.Click(form, "FocusEditorAndHideSuggest", form.MainDocument);
+			Assert.False(form.bsz.Visible);
+			form.MainDocument.Text = "春眠不觉晓 hello";
+			Assert.True(form.startWithWindows);
+			form.MainDocument.Select(2, 3);
+			Ui.Click(form, "RememberCaretPosition", form.MainDocument);
+			Assert.Equal(2, form.cvd);
+			Ui.Click(form, "UpdateSelectionTooltip", form.MainDocument);
+			Ui.Click(form, "UpdateSelectionTooltip", form.MainDocument);
+			Assert.True(form.ReplaceHint.Visible);
+			Assert.Equal("3", form.ReplaceHint.Text);
+		}
+
+		[Fact]
+		public void SearchFindsReplacesAndCrossesBetweenParts()
+		{
+			MainForm form = Ui.NewForm();
+			form.SecondaryDocument.Text = "甲乙乙";
+			form.MainDocument.Text = "乙甲乙";
+			form.SecondaryViewLabel.Visible = true;
+			Ui.Click(form, "FindNextMatch");
+			Assert.Equal(Color.Red, form.bjn.ForeColor);
+
+			form.findBox.Text = "甲";
+			Ui.Click(form, "FindNextMatch");
+			Assert.Equal(1, form.MainDocument.SelectionStart);
+			Ui.Click(form, "FindNextMatch");
+			Assert.Contains("已经到文末", form.bjn.Text);
+			form.cvk = 0;
+			Ui.Click(form, "FindPreviousMatch");
+			Assert.True(form.SecondaryDocument.Visible);
+			Assert.Equal(0, form.SecondaryDocument.SelectionStart);
+			form.cvk = 1;
+			Ui.Click(form, "FindNextMatch");
+			Assert.True(form.MainDocument.Visible);
+
+			form.replaceWithBox.Text = "丙";
+			Ui.Click(form, "ReplaceAndFindNext");
+			Assert.Equal("乙丙乙", form.MainDocument.Text);
+		}
+
+		[Fact]
+		public void ArmyAndHousePopupsCheckThenShowTheDialog()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "ShowCreateArmyPopup");
+			Assert.Contains("蓝钻级别以上", form.bjn.Text);
+			form.csh = 350000;
+			Ui.Click(form, "ShowCreateArmyPopup");
+			Assert.Contains("财富不足 1000000", form.bjn.Text);
+			Assert.False(form.DialogPanel.Visible);
+			form.cuf = 100;
+			Ui.Click(form, "ShowCreateArmyPopup");
+			Assert.True(form.DialogPanel.Visible);
+			Assert.Equal("add_army_name", form.dialogTitleLabel.Tag);
+
+			form.czm = form.currentFile;
+			Ui.Click(form, "UnlockHouseRequest");
+			Assert.True(form.loadWorker.IsBusy);
+			Ui.Click(form, "UnlockHouseRequest");
+			Assert.Equal(Color.Black, form.bjn.ForeColor);
+			form.czm = "别人的房间";
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "DemolishHouseRequest");
+			Assert.Contains("房主", form.bjn.Text);
+		}
+
+		[Fact]
+		public void TodayTargetNeedsLevelAndLightsAndNightSwitch()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "ShowTodayTargetPopup");
+			Assert.False(form.DialogPanel.Visible);
+			form.csh = 250000;
+			Ui.Click(form, "ShowTodayTargetPopup");
+			Assert.Equal("set_todayTarget", form.dialogTitleLabel.Tag);
+			Assert.True(form.DialogPanel.Visible);
+
+			Ui.Click(form, "ToggleLightsMode");
+			Assert.Equal("6", form.csj);
+			Assert.Equal("开灯", form.bxz.Text);
+			Assert.False(form.tabStrip.Visible);
+			Ui.Click(form, "ToggleLightsMode");
+			Assert.Equal("", form.csj);
+			Assert.True(form.tabStrip.Visible);
+
+			Ui.Click(form, "ToggleDayNightMode");
+			Assert.Equal("白天", form.cmw.Text);
+			Assert.Equal(Color.FromArgb(40, 40, 40), form.MainDocument.BackColor);
+			Ui.Click(form, "ToggleDayNightMode");
+			Assert.Equal(Color.FromArgb(255, 255, 255), form.MainDocument.BackColor);
+		}
+
+		[Fact]
+		public void ToolSecondaryAndHelpWindowsOpenOwned()
+		{
+			MainForm form = Ui.NewForm();
+			Ui.Click(form, "OpenToolWindow");
+			Assert.IsType<ToolWindow>(form.ddb);
+			Ui.Click(form, "OpenSecondaryWindow2");
+			Assert.IsType<SecondaryWindow>(form.ddf);
+			Ui.Click(form, "OpenUrlWindow");
+			Assert.IsType<PreviewForm>(form.dcs);
+			Assert.Same(form, form.dcs.Owner);
+			Assert.True(form.dcs.Visible);
+		}
+	}
+}
