@@ -23,7 +23,7 @@ namespace Manuscript
                 string[] _edit;
                 if ((dialogTitleLabel.Tag as string) == "set_leftpinzi_nicheng")
                 {
-                    if (!AppHelper.TrySpendCoins(this, 100000))
+                    if (!AppHelper.HasEnoughCoins(this, 100000))
                     {
                         AppHelper.ShowStatus(this, "对不起，您的财富不足 " + 100000 + " 金币，不能备注好友昵称，欲了解您的财产状况，请右键“统计”菜单");
                         return;
@@ -204,7 +204,7 @@ namespace Manuscript
                     {
                         return;
                     }
-                    if (!AppHelper.TrySpendCoins(this, _int4 + _int14))
+                    if (!AppHelper.HasEnoughCoins(this, _int4 + _int14))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
@@ -307,7 +307,7 @@ namespace Manuscript
 
                     _int27 = 10000;
                     if (_int26 > 10000) _int27 = 200000;
-                    if (!AppHelper.TrySpendCoins(this, _int27))
+                    if (!AppHelper.HasEnoughCoins(this, _int27))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
@@ -360,7 +360,7 @@ namespace Manuscript
                         return;
                     }
 
-                    if (!AppHelper.TrySpendCoins(this, _int31))
+                    if (!AppHelper.HasEnoughCoins(this, _int31))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
@@ -412,7 +412,7 @@ namespace Manuscript
                         return;
                     }
 
-                    if (!AppHelper.TrySpendCoins(this, _int39 * (20) + 1000))
+                    if (!AppHelper.HasEnoughCoins(this, _int39 * (20) + 1000))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
@@ -896,7 +896,7 @@ namespace Manuscript
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    if (AppHelper.IsWorking(this)) return;
+                    if (AppHelper.IsBusy(this)) return;
                     BusyState = 5;
                     AppHelper.ShowStatus(this, "");
                     bool shengyuanValue = false;

@@ -188,7 +188,7 @@ namespace Manuscript
 		internal string cxb;
 		internal string cxc;
 		internal string PopupHandles;
-		internal string cxe;
+		internal string userId;
 		internal string cxf;
 		internal string cxg;
 		internal string cxh;
@@ -242,13 +242,13 @@ namespace Manuscript
 		internal string czd;
 		internal string cze;
 		internal string czf;
-		internal string czg;
+		internal string armyName;
 		internal string czh;
-		internal string czi;
+		internal string armyId;
 		internal string czj;
-		internal string czk;
+		internal string houseName;
 		internal string czl;
-		internal string czm;
+		internal string houseId;
 		internal string czn;
 		internal string czo;
 		internal int czp;
@@ -424,6 +424,17 @@ namespace Manuscript
 		internal Label bxz, chh, cck, cmw;
 		internal ToolStripMenuItem bmp;
 		internal Label outlineNameLabelA, outlineNameLabelB, outlineNameLabelC;
+		internal TreeView leftTree;
+		internal Label targetView;
+		internal Panel userListPanel, armyListPanel, houseListPanel;
+		internal Label userLabel, armyLabel, houseLabel, mainRoomLabel, secondaryRoomLabel;
+		#endregion
+
+		#region "拼字"
+		internal int dailyTarget, dailyTargetDone, dailyTargetStart, listPageIndex, todayPkTotal, todayRewardTotal;
+		internal bool inRoom;
+		internal string roomId = "0", roomNumber = "", rememberRoom = "", searchKey = "", secondaryFile = "", nickname = "";
+		internal Dictionary<string, string> friendNicknames = new Dictionary<string, string>();
 		internal BackgroundWorker loadWorker;
 		#endregion
 
@@ -491,6 +502,25 @@ namespace Manuscript
 			chi.Controls.Add(ckh = new Panel { Dock = DockStyle.Top, Height = 30 });
 			bsb.Controls.Add(chh = new Label { Text = "关灯", Location = new Point(4, 8), AutoSize = true });
 			brl.Controls.Add(cck = new Label { Text = "关灯", Dock = DockStyle.Top });
+			bre.Controls.Add(targetView = new Label { Dock = DockStyle.Top, Visible = false });
+			leftTree = new TreeView { Dock = DockStyle.Left, Width = 160 };
+			Panel raceHead = new Panel { Dock = DockStyle.Top, Height = 44 };
+			raceHead.Controls.AddRange(new Control[] {
+				userLabel = new Label { Text = "用户", Location = new Point(4, 4), AutoSize = true },
+				armyLabel = new Label { Text = "战队", Location = new Point(50, 4), AutoSize = true },
+				houseLabel = new Label { Text = "房间", Location = new Point(130, 4), AutoSize = true },
+				mainRoomLabel = new Label { Text = "未进入房间", Location = new Point(4, 24), AutoSize = true },
+				secondaryRoomLabel = new Label { Location = new Point(120, 24), AutoSize = true } });
+			Panel[] lists = { userListPanel = new FlowLayoutPanel(), armyListPanel = new FlowLayoutPanel(), houseListPanel = new FlowLayoutPanel() };
+			foreach (FlowLayoutPanel list in lists)
+			{
+				list.Dock = DockStyle.Fill;
+				list.FlowDirection = FlowDirection.TopDown;
+				list.AutoScroll = true;
+				list.Visible = list == userListPanel;
+			}
+			bmj.Controls.AddRange(lists);
+			bmj.Controls.Add(raceHead);
 			DialogPanel = new Panel { Size = new Size(320, 130), BorderStyle = BorderStyle.FixedSingle, BackColor = Color.WhiteSmoke, Visible = false };
 			dialogTitleLabel = new Label { Location = new Point(8, 8), AutoSize = true, Font = new Font(Font, FontStyle.Bold) };
 			dialogTextBox = new Label { Location = new Point(8, 32), Size = new Size(300, 18), ForeColor = Color.DimGray, Tag = "" };
@@ -513,6 +543,7 @@ namespace Manuscript
 			bvw.Items.Add("另存为文本", null, ShowTextSaveDialog);
 			bvw.Items.Add("另存为word", null, SaveAsDocument);
 			bvw.Items.Add("改名", null, ShowRenameBox);
+			bvw.Items.Add("批量分章", null, (s, a) => AppHelper.ShowDialogPanel(this, "add_zhangjie_batch", "批量分章", "字数：", "每章字数", ""));
 			bvw.Items.Add(new ToolStripSeparator());
 			bvw.Items.Add("选择文稿箱", null, ChooseDocumentFolder);
 			bvw.Items.Add("刷新文件夹", null, RefreshSelectedFolder);
@@ -545,6 +576,9 @@ namespace Manuscript
 			raceMenu.DropDownItems.Add("锁定房间", null, ShowLockHousePopup);
 			raceMenu.DropDownItems.Add("解锁房间", null, UnlockHouseRequest);
 			raceMenu.DropDownItems.Add("拆除房间", null, DemolishHouseRequest);
+			raceMenu.DropDownItems.Add("搜索用户", null, (s, a) => AppHelper.ShowDialogPanel(this, "pinzi_sou_name", "搜索用户", "名称：", "输入想要搜索的用户", ""));
+			raceMenu.DropDownItems.Add("修改昵称", null, (s, a) => AppHelper.ShowDialogPanel(this, "edit_nicheng", "修改昵称", "昵称：", nickname, ""));
+			raceMenu.DropDownItems.Add("离开房间", null, (s, a) => AppHelper.LeaveRoom(this));
 			bvw.Items.Add(raceMenu);
 			bvw.Items.Add("工具", null, OpenToolWindow);
 			bvw.Items.Add("副窗口二", null, OpenSecondaryWindow2);
@@ -567,6 +601,14 @@ namespace Manuscript
 			bkp.GotFocus += OnLockTimeGotFocus;
 			bkp.MouseEnter += FocusLockTime;
 			dialogCloseButton.Click += OnDialogCloseClick;
+			dialogOkButton.Click += OnActionButtonClick;
+			loadWorker.DoWork += (s, a) => AppHelper.OnLoadWork(this, a);
+			loadWorker.RunWorkerCompleted += (s, a) => AppHelper.OnLoadDone(this, a);
+			userLabel.Click += (s, a) => ShowRaceList(userListPanel, "seach1_");
+			armyLabel.Click += OnArmyLabelClick;
+			houseLabel.Click += OnMainRoomLabelClick;
+			mainRoomLabel.Click += OnMainRoomLabelClick;
+			secondaryRoomLabel.Click += OnSecondaryRoomLabelClick;
 			foreach (DocumentView view in new DocumentView[] { MainDocument, SecondaryDocument })
 			{
 				view.MouseDown += FocusEditorAndHideSuggest;
@@ -623,7 +665,9 @@ namespace Manuscript
 			ClientSize = new Size(ScreenWidth, 700);
 			Controls.AddRange(new Control[] { DialogPanel, bnz, ReplaceHint, bsz, MainDocument, SecondaryDocument, SecondaryViewLabel, bvv, findBar });
 			Controls.AddRange(sides);
-			Controls.AddRange(new Control[] { rightPanel, tabStrip, cbp, bjn });
+			Controls.AddRange(new Control[] { leftTree, rightPanel, tabStrip, cbp, bjn });
+			AppHelper.LoadSettings(this);
+			lockTimer.Start();
 			DialogPanel.BringToFront();
 		}
 	}

@@ -561,7 +561,7 @@ namespace Manuscript
 				dialogTitleLabel.Text = "修改战队名称";
 				dialogPromptLabel.Text = "名称：";
 				dialogTextBox.Tag = "";
-				dialogTextBox.Text = czg;
+				dialogTextBox.Text = armyName;
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -574,7 +574,7 @@ namespace Manuscript
 			{
 				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定战队，欲了解您的财产状况，请右键“统计”菜单");
 			}
-			else if (czi == currentFile)
+			else if (armyId == currentFile)
 			{
 				Point point = PointToClient(Control.MousePosition);
 				DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);
@@ -595,11 +595,11 @@ namespace Manuscript
 			{
 				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能解除战队锁定，欲了解您的财产状况，请右键“统计”菜单");
 			}
-			else if (czi == currentFile)
+			else if (armyId == currentFile)
 			{
 				string[] argument = new string[6]
 				{
-					"pinzi_army_Nolock" ,czi ,czg ,cxe ,currentFile ,"0"
+					"pinzi_army_Nolock" ,armyId ,armyName ,userId ,currentFile ,"0"
 				};
 				if (!loadWorker.IsBusy)
 				{
@@ -618,11 +618,11 @@ namespace Manuscript
 			{
 				return;
 			}
-			if (czi == currentFile)
+			if (armyId == currentFile)
 			{
 				string[] argument = new string[6]
 				{
-					"pinzi_army_del" ,czi ,czg ,cxe ,currentFile ,"0"
+					"pinzi_army_del" ,armyId ,armyName ,userId ,currentFile ,"0"
 				};
 				if (!loadWorker.IsBusy)
 				{
@@ -687,7 +687,7 @@ namespace Manuscript
 				dialogTitleLabel.Text = "修改房间名称";
 				dialogPromptLabel.Text = "名称：";
 				dialogTextBox.Tag = "";
-				dialogTextBox.Text = czk;
+				dialogTextBox.Text = houseName;
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -700,11 +700,11 @@ namespace Manuscript
 			{
 				return;
 			}
-			if (czm == currentFile)
+			if (houseId == currentFile)
 			{
 				string[] argument = new string[6]
 				{
-					"pinzi_house_del" ,czm ,czk ,cxe ,currentFile ,"0"
+					"pinzi_house_del" ,houseId ,houseName ,userId ,currentFile ,"0"
 				};
 				if (!loadWorker.IsBusy)
 				{
@@ -723,11 +723,11 @@ namespace Manuscript
 
 		void UnlockHouseRequest(object e, EventArgs k)
 		{
-			if (czm == currentFile)
+			if (houseId == currentFile)
 			{
 				string[] argument = new string[6]
 				{
-					"pinzi_house_Nolock" ,czm ,czk ,cxe ,currentFile ,"0"
+					"pinzi_house_Nolock" ,houseId ,houseName ,userId ,currentFile ,"0"
 				};
 				if (!loadWorker.IsBusy)
 				{
@@ -746,7 +746,7 @@ namespace Manuscript
 			{
 				AppHelper.ShowStatus(this ,"对不起，您的财富不足 " + 100000 + " 金币，不能锁定房间，欲了解您的财产状况，请右键“统计”菜单");
 			}
-			else if (czm == currentFile)
+			else if (houseId == currentFile)
 			{
 				Point point = PointToClient(Control.MousePosition);
 				DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);

@@ -268,7 +268,7 @@ namespace Manuscript
             cxb = "";
             cxc = "";
             PopupHandles = ",";
-            cxe = "";
+            userId = "";
             cxf = "";
             cxg = "";
             cxh = "";
@@ -332,16 +332,16 @@ namespace Manuscript
             czd = "";
             cze = "";
             czf = "";
-            czg = "";
+            armyName = "";
 
             czh = "0";
-            czi = "";
+            armyId = "";
 
             czj = "0";
-            czk = "";
+            houseName = "";
 
             czl = "0";
-            czm = "";
+            houseId = "";
 
             czn = "0";
             czo = "";

@@ -50,11 +50,11 @@ namespace Manuscript2
 		//登录：由登录服务的替身回答
 		internal static bool CheckLogin(Manuscript.MainForm form)
 		{
-			if (form.cxe == "")
+			if (form.userId == "")
 			{
-				form.cxe = SignInService.SignIn();
+				form.userId = form.currentFile = SignInService.SignIn();
 			}
-			return form.cxe != "";
+			return form.userId != "";
 		}
 
 		//锁定时不能换文稿箱
@@ -103,6 +103,18 @@ namespace Manuscript2
 				}
 			}
 			File.WriteAllLines(storage.ShenIniPath, lines.ToArray());
+		}
+
+		//启动时读回设置：金币、好友昵称、自己的昵称
+		internal static void LoadSettings(Manuscript.MainForm form)
+		{
+			decimal.TryParse(ReadSetting(form.TextProcessor, "jjj", "jb"), out form.cuf);
+			foreach (string pair in ReadSetting(form.TextProcessor, "ppp", "qa").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] parts = pair.Split(':');
+				form.friendNicknames[parts[0]] = parts[1];
+			}
+			form.nickname = ReadSetting(form.TextProcessor, "ppp", "nc");
 		}
 
 		internal static string ReadSetting(WorkspaceStorage storage, string section, string key)
@@ -201,6 +213,7 @@ namespace Manuscript2
 				form.cxi = path + "|" + form.cxi.Replace(path + "|", "");
 				form.startWithWindows = false;
 				form.Text = GetFileName(path, "", form) + " - 大神码字";
+				form.RefreshChapterTree();
 			}
 			catch (Exception ex)
 			{
@@ -354,17 +367,25 @@ namespace Manuscript2
 				form.lastRunTime = DateTime.Now.AddMinutes(minutes);
 				ShowTip(form, "已锁定" + minutes + "分钟，" + form.lastRunTime.ToString("HH:mm") + "解锁", false);
 			}
-			form.lockTimer.Start();
 			return "Y";
 		}
 
-		//锁定计时：字数写满或时间到就解锁
+		//每秒：小目标进度；锁定的字数写满或时间到就解锁
 		internal static void OnLockTimerTick(Manuscript.MainForm form)
 		{
+			if (form.dailyTarget > 0)
+			{
+				form.dailyTargetDone = CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) - form.dailyTargetStart;
+				UpdateTargetView(form, 1);
+				if (form.dailyTargetDone >= form.dailyTarget)
+				{
+					form.razorActionExtend(form.dailyTarget * 10 / 10000.0, DateTime.Now.ToString("HH:mm:ss") + " 完成小目标奖励" + form.dailyTarget * 10 + "金币，");
+					form.dailyTarget = 0;
+				}
+			}
 			if ((form.csj == "1" && CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
 			{
 				form.csj = "";
-				form.lockTimer.Stop();
 				ShowTip(form, "已经解锁", false);
 			}
 		}

@@ -136,12 +136,12 @@ namespace ixnera.Tests
 			Assert.True(form.DialogPanel.Visible);
 			Assert.Equal("add_army_name", form.dialogTitleLabel.Tag);
 
-			form.czm = form.currentFile;
+			form.houseId = form.currentFile;
 			Ui.Click(form, "UnlockHouseRequest");
 			Assert.True(form.loadWorker.IsBusy);
 			Ui.Click(form, "UnlockHouseRequest");
 			Assert.Equal(Color.Black, form.bjn.ForeColor);
-			form.czm = "别人的房间";
+			form.houseId = "别人的房间";
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "DemolishHouseRequest");
 			Assert.Contains("房主", form.bjn.Text);

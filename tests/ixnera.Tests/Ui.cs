@@ -13,6 +13,7 @@ namespace ixnera.Tests
 	{
 		internal static MainForm NewForm()
 		{
+			File.WriteAllText(new App.Confirmation.WorkspaceStorage().ShenIniPath, "");
 			MainForm form = new MainForm();
 			form.Show();
 			return form;
@@ -62,6 +63,26 @@ namespace ixnera.Tests
 				}
 			}
 			return null;
+		}
+
+		// Lets the race worker finish its queued requests, as the running window's message loop does.
+		internal static void Wait(MainForm form)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while ((form.loadWorker.IsBusy || form.pendingList.Count > 0) && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+			Application.DoEvents();
+		}
+
+		// Types into the dialog panel and presses its OK button.
+		internal static void Apply(MainForm form, string input)
+		{
+			form.dialogInput.Text = input;
+			Click(form, "OnActionButtonClick");
+			Wait(form);
 		}
 
 		internal static string TempDir()

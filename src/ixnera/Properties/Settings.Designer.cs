@@ -21,6 +21,16 @@ namespace ixnera.Properties
             }
         }
 
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("http://127.0.0.1:8765/")]
+        public string RaceServerUrl
+        {
+            get
+            {
+                return (string)this["RaceServerUrl"];
+            }
+        }
+
 		static Settings()
         {
 			defaultInstance = (Settings)SettingsBase.Synchronized(new Settings());
