@@ -11,10 +11,10 @@ namespace Manuscript {
 
 		void OnReplaceAllClick(object sender, EventArgs args) {
 			string findText = findBox.Text;
-			if (findText == "") AppHelper.ShowNotice(this, "");
+			if (findText == "") AppHelper.ShowStatus(this, "");
 			else {
 				string replaceText = replaceWithBox.Text;
-				if (replaceText == "" && MessageBox.Show("您确定要删除文中所有的   " + findText + "  ？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No) AppHelper.SetStatus(this, "没有替换" + findText + "", false);
+				if (replaceText == "" && MessageBox.Show("您确定要删除文中所有的   " + findText + "  ？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No) AppHelper.ShowTip(this, "没有替换" + findText + "", false);
 				else if (!AppHelper.IsBusy(this)) {
 					BusyState = 4;
 					try {
@@ -41,7 +41,7 @@ namespace Manuscript {
 					catch {
 					}
 					BusyState = 0;
-					AppHelper.SetStatus(this, "", true);
+					AppHelper.ShowTip(this, "", true);
 					AppHelper.RecordHistory(this, 1);
 				}
 			}
@@ -55,7 +55,7 @@ namespace Manuscript {
 		private void OnInspirationListFocus(object sender, EventArgs args) => InspirationMainPanel.Focus();
 
 		private void OnNewInspirationClick(object sender, EventArgs args) {
-			if (AppHelper.EnsureWorkOpen(this)) {
+			if (AppHelper.CheckLogin(this)) {
 				if (InspirationTitle == "")
 					AppHelper.InitInspirationBook(this);
 				else if (HasUnsavedInspiration) {
@@ -122,7 +122,7 @@ namespace Manuscript {
 		}
 
 		internal void ShowInspirationList(object sender, EventArgs args) {
-			ActivatePanel(InspirationMainPanel);
+			OpenListPanel(InspirationMainPanel);
 			InspirationListPanel.Focus();
 		}
 
@@ -250,8 +250,8 @@ namespace Manuscript {
 		}
 
 		void OnPeopleSearchClick(object sender, EventArgs args) {
-			if (AppHelper.EnsureWorkOpen(this)) {
-				if (!AppHelper.HasEnoughCoins(this, 200000)) AppHelper.ShowNotice(this, "对不起，您的财富不足 " + 200000 + " 金币，不能使用搜索，欲了解您的财产状况，请右键“统计”菜单");
+			if (AppHelper.CheckLogin(this)) {
+				if (!AppHelper.HasEnoughCoins(this, 200000)) AppHelper.ShowStatus(this, "对不起，您的财富不足 " + 200000 + " 金币，不能使用搜索，欲了解您的财产状况，请右键“统计”菜单");
 				else {
 					Point cursor = PointToClient(Control.MousePosition);
 					DialogPanel.Location = new Point(cursor.X + DialogPanel.Width > Size.Width ? Size.Width - DialogPanel.Width : cursor.X, cursor.Y + DialogPanel.Height > Size.Height ? Size.Height - DialogPanel.Height : cursor.Y);
@@ -317,7 +317,7 @@ namespace Manuscript {
 				ShowPeopleList(sender, args);
 			}
 			catch (Exception ex) {
-				AppHelper.ReportError(this, ex.ToString());
+				AppHelper.LogError(this, ex.ToString());
 			}
 		}
 
@@ -492,7 +492,7 @@ namespace Manuscript {
 		}
 
 		void OnNewPeopleNoteClick(object sender, EventArgs args) {
-			if (AppHelper.EnsureWorkOpen(this)) {
+			if (AppHelper.CheckLogin(this)) {
 				if (PeopleTitle == "")
 					AppHelper.InitPeopleBook(this);
 				else if (HasUnsavedPeopleNote) {
@@ -571,7 +571,7 @@ namespace Manuscript {
 				int number = 0;
 				int.TryParse(TimelineNumberBox.Text, out number);
 				if (number <= 0) {
-					AppHelper.ShowNotice(this, "");
+					AppHelper.ShowStatus(this, "");
 					TimelineNumberBox.Text = "";
 					return;
 				}
@@ -735,7 +735,7 @@ namespace Manuscript {
 				ShowTimelineList(sender, args);
 			}
 			catch (Exception ex) {
-				AppHelper.ReportError(this, ex.ToString());
+				AppHelper.LogError(this, ex.ToString());
 			}
 		}
 
@@ -766,6 +766,6 @@ namespace Manuscript {
 
 		void OnDialogInputFocus(object sender, EventArgs args) => dialogInput.Focus();
 
-		void OnDialogInputApply(object sender, EventArgs args) => dialogInput.Text = AppHelper.ProcessText(TextProcessor, dialogInput.Text);
+		void OnDialogInputApply(object sender, EventArgs args) => dialogInput.Text = AppHelper.RemoveInvalidChars(TextProcessor, dialogInput.Text);
 	}
 }

@@ -340,7 +340,7 @@ namespace Manuscript
 		internal Form dde;
 		internal Form ddf;
 		internal Form ddg;
-		internal Form suggestionPopup;
+		internal Views.MainForm suggestionPopup;
 		internal DataTable resultTable;
 		internal DataTable ddj;
 		internal bool isRunning;
@@ -625,6 +625,7 @@ namespace Manuscript
 			Controls.AddRange(sides);
 			Controls.AddRange(new Control[] { rightPanel, tabStrip, cbp, bjn });
 			DialogPanel.BringToFront();
+			CreateNotesControls();
 		}
 	}
 }

@@ -213,6 +213,11 @@ namespace Manuscript2
 		//保存对话框的确定
 		internal static void ExportDocument(MainForm form, string path, string kind)
 		{
+			if (kind.IndexOf("people") == 0 || kind.IndexOf("timeline") == 0)
+			{
+				ExportNotes(form, path, kind);
+				return;
+			}
 			string text = form.__n4bf5122f344554c53bde2ebb("");
 			try
 			{
