@@ -340,7 +340,7 @@ namespace Manuscript
 		internal Form dde;
 		internal Form ddf;
 		internal Form ddg;
-		internal Form suggestionPopup;
+		internal Views.MainForm suggestionPopup;
 		internal DataTable resultTable;
 		internal DataTable ddj;
 		internal bool isRunning;
@@ -412,7 +412,7 @@ namespace Manuscript
 		internal Label bnz;
 		internal Panel bmo, bmi, chi, InspirationListPanel, bzq, brl, cge, TimelineListPanel;
 		internal Panel cbd, bmj, ciu, ckw, byn, bre, clc, cig, bsb, ckh;
-		internal Panel cfd, InspirationMainPanel, cfp, TimelineMainPanel, cgj, cpz, cpy;
+		internal Panel cfd, InspirationMainPanel, peopleListPanel, TimelineMainPanel, cgj, cpz, cpy;
 		internal TextBox cgh;
 		internal Panel findBar;
 		internal TextBox findBox;
@@ -494,7 +494,7 @@ namespace Manuscript
 			}
 			cbd.Controls.Add(cfd = new Panel { Dock = DockStyle.Fill });
 			ckw.Controls.Add(InspirationMainPanel = new Panel { Dock = DockStyle.Fill });
-			byn.Controls.Add(cfp = new Panel { Dock = DockStyle.Fill });
+			byn.Controls.Add(peopleListPanel = new Panel { Dock = DockStyle.Fill });
 			cig.Controls.Add(TimelineMainPanel = new Panel { Dock = DockStyle.Fill });
 			clc.Controls.Add(cgh = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Tag = "0" });
 			cge.Controls.AddRange(new Control[] { cgj = new Panel { Dock = DockStyle.Bottom, Height = 30, Visible = false }, cpz = new Panel { Visible = false }, cpy = new Panel { Visible = false } });
@@ -669,6 +669,7 @@ namespace Manuscript
 			AppHelper.LoadSettings(this);
 			lockTimer.Start();
 			DialogPanel.BringToFront();
+			CreateNotesControls();
 		}
 	}
 }

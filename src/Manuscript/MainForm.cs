@@ -216,9 +216,9 @@ namespace Manuscript
 					{
 						AppHelper.InitPeopleBook(this);
 					}
-					if (cfp.Controls.Count < 1)
+					if (peopleListPanel.Controls.Count < 1)
 					{
-						this.deu(cfp);
+						this.deu(peopleListPanel);
 					}
 					cxc = "7";
 					if (cys.IndexOf("|7|") == -1)

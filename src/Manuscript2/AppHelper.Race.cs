@@ -24,11 +24,6 @@ namespace Manuscript2
 			return storage.InvalidFileNameCharsText;
 		}
 
-		internal static string RemoveInvalidChars(WorkspaceStorage storage, string text)
-		{
-			return new string(text.Where(c => Array.IndexOf(storage.InvalidFileNameChars, c) < 0).ToArray());
-		}
-
 		//对话框
 		internal static void ShowDialogPanel(Manuscript.MainForm form, string tag, string title, string prompt, string hint, object hintTag)
 		{
