@@ -184,7 +184,10 @@ namespace Manuscript2
 			}
 			form.armyLabel.Text = form.armyId == "" ? "战队" : "战队：" + form.armyName;
 			form.houseLabel.Text = form.houseId == "" ? "房间" : "房间：" + form.houseName;
-			ShowTip(form, lines[0], false);
+			if (lines[0] != "")
+			{
+				ShowTip(form, lines[0], false);
+			}
 			if (form.pendingList.Count > 0)
 			{
 				string[] next = (string[])form.pendingList[0];
