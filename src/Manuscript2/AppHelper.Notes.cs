@@ -176,7 +176,7 @@ namespace Manuscript2
 		}
 
 		//导出一本书的人物笔记（kind 为 people + 书籍）或故事时间线（timeline + 书籍）
-		internal static void ExportNotes(Manuscript.MainForm form, string path, string kind)
+		internal static string NotesText(Manuscript.MainForm form, string kind)
 		{
 			bool people = kind.IndexOf("people") == 0;
 			string book = kind.Substring(people ? 6 : 8);
@@ -191,23 +191,7 @@ namespace Manuscript2
 				text.Append(people ? "姓名：" + f[0] + "\r\n绰号：" + f[1] + "\r\n别名：" + f[2] + "\r\n标签：" + f[3] + "\r\n" + f[4] : f[0] + " " + f[1] + "\r\n" + f[2]);
 				text.Append("\r\n\r\n");
 			}
-			try
-			{
-				if (path.ToLower().EndsWith(".doc") || path.ToLower().EndsWith(".docx"))
-				{
-					WriteWordDocument(path, text.ToString());
-				}
-				else
-				{
-					File.WriteAllText(path, text.ToString());
-				}
-				ShowTip(form, "已经保存到" + path, false);
-			}
-			catch (Exception ex)
-			{
-				LogError(form, ex.ToString());
-				ShowStatus(form, "");
-			}
+			return text.ToString();
 		}
 
 		//性格特征：点一个写进人物笔记

@@ -226,15 +226,11 @@ namespace Manuscript2
 		//保存对话框的确定
 		internal static void ExportDocument(Manuscript.MainForm form, string path, string kind)
 		{
-			if (kind.IndexOf("people") == 0 || kind.IndexOf("timeline") == 0)
-			{
-				ExportNotes(form, path, kind);
-				return;
-			}
-			string text = form.__n4bf5122f344554c53bde2ebb("");
+			bool notes = kind.IndexOf("people") == 0 || kind.IndexOf("timeline") == 0;
+			string text = notes ? NotesText(form, kind) : form.__n4bf5122f344554c53bde2ebb("");
 			try
 			{
-				if (kind == "word")
+				if (kind == "word" || (notes && Path.GetExtension(path).ToLower().StartsWith(".doc")))
 				{
 					WriteWordDocument(path, text);
 				}
@@ -242,7 +238,7 @@ namespace Manuscript2
 				{
 					File.WriteAllText(path, text);
 				}
-				if (form.MainDocument.Tag.ToString() == "")
+				if (!notes && form.MainDocument.Tag.ToString() == "")
 				{
 					form.MainDocument.Tag = path;
 					form.SecondaryDocument.Tag = path;
