@@ -974,6 +974,7 @@ namespace Manuscript
                             {
                                 if (_lastNode.Text == "系统只支持“第X章 XXX”形式章节！")
                                 {
+                                    _chapterName = "第1章 ";
                                     if (SecondaryViewLabel.Visible)
                                     {
                                         _docId = "1";
@@ -984,7 +985,6 @@ namespace Manuscript
                                         _docId = "2";
                                         _mainText = _mainText.Insert(0, _chapterName + "\n");
                                     }
-                                    _chapterName = "第1章 ";
                                     _count = _chapterName.Length + 1;
                                 }
                                 else

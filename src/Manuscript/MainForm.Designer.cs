@@ -431,7 +431,7 @@ namespace Manuscript
 		#endregion
 
 		#region "拼字"
-		internal int dailyTarget, dailyTargetDone, dailyTargetStart, listPageIndex, todayPkTotal, todayRewardTotal;
+		internal int dailyTarget, dailyTargetDone, dailyTargetStart, listPageIndex, todayPkTotal, todayRewardTotal, lastWordCount;
 		internal bool inRoom;
 		internal string roomId = "0", roomNumber = "", rememberRoom = "", searchKey = "", secondaryFile = "", nickname = "";
 		internal Dictionary<string, string> friendNicknames = new Dictionary<string, string>();
@@ -518,6 +518,17 @@ namespace Manuscript
 				list.FlowDirection = FlowDirection.TopDown;
 				list.AutoScroll = true;
 				list.Visible = list == userListPanel;
+				//显示出来的名单盖住另外两个
+				list.VisibleChanged += (s, a) =>
+				{
+					foreach (Panel other in lists)
+					{
+						if (list.Visible && other != list)
+						{
+							other.Visible = false;
+						}
+					}
+				};
 			}
 			bmj.Controls.AddRange(lists);
 			bmj.Controls.Add(raceHead);
@@ -660,12 +671,13 @@ namespace Manuscript
 			lockTimer.Tick += (s, a) => AppHelper.OnLockTimerTick(this);
 			openFileDialog.FileOk += (s, a) => AppHelper.OpenDocument(this, openFileDialog.FileName);
 			exportDialog.FileOk += (s, a) => AppHelper.ExportDocument(this, exportDialog.FileName, exportDialog.Tag as string);
+			FormClosing += OnMainFormClosing;
 
 			Text = "大神码字";
 			ClientSize = new Size(ScreenWidth, 700);
-			Controls.AddRange(new Control[] { DialogPanel, bnz, ReplaceHint, bsz, MainDocument, SecondaryDocument, SecondaryViewLabel, bvv, findBar });
+			Controls.AddRange(new Control[] { DialogPanel, bnz, ReplaceHint, bsz, MainDocument, SecondaryDocument, SecondaryViewLabel, bvv });
 			Controls.AddRange(sides);
-			Controls.AddRange(new Control[] { leftTree, rightPanel, tabStrip, cbp, bjn });
+			Controls.AddRange(new Control[] { leftTree, rightPanel, tabStrip, findBar, cbp, bjn });
 			AppHelper.LoadSettings(this);
 			lockTimer.Start();
 			DialogPanel.BringToFront();

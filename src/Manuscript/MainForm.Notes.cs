@@ -50,6 +50,10 @@ namespace Manuscript
 			timelineNameLabelA = books[0];
 			timelineNameLabelB = books[1];
 			timelineNameLabelC = books[2];
+			books = BookLabels("panel_left_xigang_top_label", "kkk", "ap");
+			outlineNameLabelA = books[0];
+			outlineNameLabelB = books[1];
+			outlineNameLabelC = books[2];
 		}
 
 		//书名存在 shen.ini，没改过名为“书籍《1》”等
@@ -175,15 +179,29 @@ namespace Manuscript
 			TimelineContextMenu = new ContextMenuStrip(components);
 			timelineRenameItem = new ToolStripMenuItem("删除", null, OnTimelineDeleteClick);
 			timelineExportItem = new ToolStripMenuItem("导出", null, OnTimelineExportClick);
-			timelineEditItem = new ToolStripMenuItem("编辑");
+			timelineEditItem = new ToolStripMenuItem("编辑", null, OnTimelineContextClick);
 			timelineSearchItem = new ToolStripMenuItem("搜索");
 			TimelineSortItem = new ToolStripMenuItem("排序");
 			timelineSaveItem = new ToolStripMenuItem("保存");
-			TimelineContextMenu.Items.AddRange(new ToolStripItem[] { timelineRenameItem, timelineExportItem, new ToolStripMenuItem("全部删除", null, OnTimelinesDeleteAll) });
+			TimelineContextMenu.Items.AddRange(new ToolStripItem[] { timelineEditItem, timelineRenameItem, timelineExportItem, new ToolStripMenuItem("全部删除", null, OnTimelinesDeleteAll) });
 			TimelineContextMenu.Opened += OnTimelineMenuOpening;
 			timelineTypePanel = new Panel { Name = "panel_left_timeline", ContextMenuStrip = TimelineContextMenu };
 			timelineTypePanel.MouseEnter += OnTimelineMainFocus;
-			BuildNotesPanel(panel, new Label[] { timelineNameLabelA, timelineNameLabelB, timelineNameLabelC }, timelineTypePanel, TimelineNotePanel, null, null, ListTimelines);
+			BuildNotesPanel(panel, new Label[] { timelineNameLabelA, timelineNameLabelB, timelineNameLabelC }, timelineTypePanel, TimelineNotePanel, TimelineContextMenu, null, ListTimelines);
+		}
+
+		//时间线菜单的编辑：打开时间线，或给书籍改名
+		private void OnTimelineContextClick(object sender, EventArgs args)
+		{
+			Control source = TimelineContextMenu.SourceControl;
+			if (source.Name.IndexOf("lab_timeline") == 0)
+			{
+				AppHelper.OpenTimeline((int)source.Tag, this);
+			}
+			else if (source.Name.IndexOf("panel_left_timeline_top_label") == 0)
+			{
+				AppHelper.ShowDialogPanel(this, "set_leftTimeline_bookName", "时间线书籍改名", "名称：", source.Text, source.Name);
+			}
 		}
 
 		//上面一行书名（点击换书）和新建，下面列表，编辑面板盖在列表上
@@ -214,7 +232,8 @@ namespace Manuscript
 			list.AutoScroll = true;
 			editor.Dock = DockStyle.Fill;
 			editor.Visible = false;
-			panel.Controls.AddRange(new Control[] { editor, list, top });
+			panel.Controls.AddRange(new Control[] { editor, list });
+			panel.Parent.Controls.Add(top);
 			refresh();
 		}
 

@@ -636,6 +636,10 @@ namespace Manuscript
 
         private void SaveDocument(object e, EventArgs k)
         {
+            if (startWithWindows && MainDocument.Tag.ToString() == "" && !SaveUntitled())
+            {
+                return;
+            }
             if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
                 if (!AppHelper.IsBusy(this))
@@ -1042,6 +1046,12 @@ namespace Manuscript
             }
             cxa = path;
             AppHelper.WriteSetting(TextProcessor, "fff", "fd", cxa);
+            FillDocumentBox();
+        }
+
+        //文稿箱：把 cxa 文件夹读进右边的树
+        internal void FillDocumentBox()
+        {
             rightTree.Nodes.Clear();
             TreeNode root = new TreeNode("文稿箱");
             root.SelectedImageIndex = 0;

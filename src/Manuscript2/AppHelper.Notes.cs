@@ -214,9 +214,10 @@ namespace Manuscript2
 			popup.Text = message;
 		}
 
-		//全部替换后刷新字数
+		//全部替换后刷新字数，文稿算改过
 		internal static void RefreshCounts(Manuscript.MainForm form)
 		{
+			form.startWithWindows = true;
 			ShowTip(form, "全文" + CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) + "字", false);
 		}
 

@@ -41,8 +41,8 @@ namespace Manuscript2
 		//改名：磁盘上和文稿箱里
 		internal static void RenameOpenFolder(string name, string path, Manuscript.MainForm form)
 		{
-			string target = Path.Combine(Path.GetDirectoryName(path), name + Path.GetExtension(path));
-			if (!File.Exists(path) || File.Exists(target))
+			string target;
+			if (!File.Exists(path) || File.Exists(target = Path.Combine(Path.GetDirectoryName(path), name + Path.GetExtension(path))))
 			{
 				ShowStatus(form, "");
 				return;
@@ -108,6 +108,7 @@ namespace Manuscript2
 		internal static void OnLoadWork(Manuscript.MainForm form, DoWorkEventArgs e)
 		{
 			string[] request = (string[])e.Argument;
+			CheckLogin(form);
 			NameValueCollection values = new NameValueCollection();
 			for (int i = 0; i < request.Length; i++)
 			{

@@ -45,6 +45,8 @@ namespace Manuscript2
 			form.ContextMenu.Items.AddRange(new ToolStripItem[] { form.CopyMenuItem, form.RefreshMenuItem, form.OpenMenuItem, form.SaveMenuItem, form.SaveAsMenuItem, form.MenuSeparator1, form.PrintMenuItem, form.MenuSeparator2, form.ExitMenuItem });
 			form.ContextMenuStrip = form.ContextMenu;
 			form.RefreshTimer = new Timer(form.Components);
+			form.CloseButton.Click += (s, a) => form.Close();
+			form.ExitMenuItem.Click += (s, a) => form.Close();
 
 			form.Text = "帮助";
 			form.ClientSize = new Size(800, 600);

@@ -105,10 +105,16 @@ namespace Manuscript2
 			File.WriteAllLines(storage.ShenIniPath, lines.ToArray());
 		}
 
-		//启动时读回设置：金币、好友昵称、自己的昵称
+		//启动时读回设置：金币、写过的字数、好友昵称、自己的昵称、文稿箱
 		internal static void LoadSettings(Manuscript.MainForm form)
 		{
 			decimal.TryParse(ReadSetting(form.TextProcessor, "jjj", "jb"), out form.cuf);
+			int.TryParse(ReadSetting(form.TextProcessor, "jjj", "zs"), out form.csh);
+			form.cxa = ReadSetting(form.TextProcessor, "fff", "fd");
+			if (Directory.Exists(form.cxa))
+			{
+				form.FillDocumentBox();
+			}
 			foreach (string pair in ReadSetting(form.TextProcessor, "ppp", "qa").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] parts = pair.Split(':');
@@ -335,14 +341,20 @@ namespace Manuscript2
 			return name == "" || found.Length == 0 ? null : found[0];
 		}
 
-		//最近文稿菜单，点击打开
+		//最近文稿菜单，点击先保存再打开
 		internal static void geg(Manuscript.MainForm form, string category)
 		{
 			form.boq.Items.Clear();
 			foreach (string path in category.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string file = path;
-				form.boq.Items.Add(GetFileName(file, "", form), null, (s, a) => OpenDocument(form, file));
+				form.boq.Items.Add(GetFileName(file, "", form), null, (s, a) =>
+				{
+					if (!form.startWithWindows || SaveDocument(form) != "error_save_mzds")
+					{
+						OpenDocument(form, file);
+					}
+				});
 			}
 		}
 
@@ -371,12 +383,19 @@ namespace Manuscript2
 			return "Y";
 		}
 
-		//每秒：小目标进度；锁定的字数写满或时间到就解锁
+		//每秒：写的字数（改动后多出的字）记进等级并存起来；小目标进度；锁定的字数写满或时间到就解锁
 		internal static void OnLockTimerTick(Manuscript.MainForm form)
 		{
+			int words = CountWords(form, form.__n4bf5122f344554c53bde2ebb(""));
+			if (form.startWithWindows && words > form.lastWordCount)
+			{
+				form.csh += words - form.lastWordCount;
+				WriteSetting(form.TextProcessor, "jjj", "zs", form.csh.ToString());
+			}
+			form.lastWordCount = words;
 			if (form.dailyTarget > 0)
 			{
-				form.dailyTargetDone = CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) - form.dailyTargetStart;
+				form.dailyTargetDone = words - form.dailyTargetStart;
 				UpdateTargetView(form, 1);
 				if (form.dailyTargetDone >= form.dailyTarget)
 				{
@@ -384,7 +403,7 @@ namespace Manuscript2
 					form.dailyTarget = 0;
 				}
 			}
-			if ((form.csj == "1" && CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
+			if ((form.csj == "1" && words >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
 			{
 				form.csj = "";
 				ShowTip(form, "已经解锁", false);
