@@ -10,16 +10,6 @@ namespace ixnera.Tests
 	// The dialog's actions of src/Manuscript/MainForm.3.cs, the race with its server stand-in among them.
 	public class RaceJobsTests
 	{
-		// One stand-in server for the run, where the program's setting points (127.0.0.1:8765).
-		private static readonly RaceServer.Server server = Start();
-
-		private static RaceServer.Server Start()
-		{
-			RaceServer.Server started = new RaceServer.Server("http://127.0.0.1:8765/");
-			started.Start();
-			return started;
-		}
-
 		private static MainForm Dialog(string tag, object hintTag = null)
 		{
 			MainForm form = Ui.NewForm();

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using Manuscript;
@@ -11,6 +14,32 @@ namespace ixnera.Tests
 	// Drives the main window the way its menus and buttons do.
 	internal static class Ui
 	{
+		// The folder that holds the folders the tests make; deleted when the run ends.
+		private static readonly string temp = Path.Combine(Path.GetTempPath(), "ixnera-" + Guid.NewGuid().ToString("N"));
+
+		// The race server stand-in, on a free port of this machine, where the program's setting points for the run.
+		private static readonly RaceServer.Server server;
+
+		static Ui()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			server = new RaceServer.Server(url);
+			server.Start();
+			ixnera.Properties.Settings.Default["RaceServerUrl"] = url;
+			EventHandler end = (s, a) =>
+			{
+				if (Directory.Exists(temp))
+				{
+					Directory.Delete(temp, true);
+				}
+			};
+			AppDomain.CurrentDomain.DomainUnload += end;
+			AppDomain.CurrentDomain.ProcessExit += end;
+		}
+
 		internal static MainForm NewForm()
 		{
 			File.WriteAllText(new App.Confirmation.WorkspaceStorage().ShenIniPath, "");
@@ -87,7 +116,7 @@ namespace ixnera.Tests
 
 		internal static string TempDir()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "ixnera-" + Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(temp, Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			return dir;
 		}
