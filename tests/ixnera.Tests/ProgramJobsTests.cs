@@ -24,22 +24,17 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void OpenReadsTextAndWordDocuments()
+		public void OpenReadsTheChosenDocument()
 		{
 			MainForm form = Ui.NewForm();
-			string dir = Ui.TempDir();
-			string txt = Path.Combine(dir, "第一卷.txt");
+			string txt = Path.Combine(Ui.TempDir(), "第一卷.txt");
 			File.WriteAllText(txt, "第1章 开端\n正文");
-			AppHelper.OpenDocument(form, txt);
+			Ui.Choose(txt);
+			Ui.Click(form, "ShowOpenFileDialog");
 			Assert.Equal("第1章 开端\n正文", form.MainDocument.Text);
 			Assert.Equal(txt, form.MainDocument.Tag);
 			Assert.False(form.startWithWindows);
-
-			string docx = Path.Combine(dir, "二.docx");
-			AppHelper.WriteWordDocument(docx, "甲 & 乙\n第二段");
-			AppHelper.OpenDocument(form, docx);
-			Assert.Equal("甲 & 乙\n第二段", form.MainDocument.Text);
-			Assert.Equal(docx + "|" + txt + "|", form.cxi);
+			Assert.Equal(txt + "|", form.cxi);
 		}
 
 		[Fact]
@@ -57,22 +52,30 @@ namespace ixnera.Tests
 			Assert.True(File.Exists(AppHelper.GetBackupDirectory(form.TextProcessor) + "稿_备份.txt"));
 
 			form.MainDocument.Tag = Path.Combine(Ui.TempDir(), "无此目录", "稿.txt");
-			Assert.Equal("error_save_mzds", AppHelper.SaveDocument(form));
+			form.MainDocument.Text = "再改";
+			Ui.Click(form, "SaveDocument");
 			Assert.Contains("保存失败", form.bjn.Text);
+			Assert.True(form.startWithWindows);
 		}
 
 		[Fact]
-		public void SaveAsTextAndWordWritesTheChosenFile()
+		public void SaveAsTextAndWordWritesTheChosenFileThatOpensAgain()
 		{
 			MainForm form = Ui.NewForm();
-			form.MainDocument.Text = "无题的文字";
+			form.MainDocument.Text = "甲 & 乙\n第二段";
 			string dir = Ui.TempDir();
-			AppHelper.ExportDocument(form, Path.Combine(dir, "a.txt"), "txt");
-			Assert.Equal("无题的文字", File.ReadAllText(Path.Combine(dir, "a.txt")));
+			Ui.Choose(Path.Combine(dir, "a.txt"));
+			Ui.Click(form, "SaveAsDocument");
+			Assert.Equal("甲 & 乙\n第二段", File.ReadAllText(Path.Combine(dir, "a.txt")));
 			Assert.Equal(Path.Combine(dir, "a.txt"), form.MainDocument.Tag);
 
-			AppHelper.ExportDocument(form, Path.Combine(dir, "a.doc"), "word");
-			Assert.Equal("无题的文字", AppHelper.ReadDocument(Path.Combine(dir, "a.doc")));
+			Ui.Choose(Path.Combine(dir, "a.doc"));
+			Ui.Click(form, "SaveAsDocument");
+			Assert.StartsWith("PK", File.ReadAllText(Path.Combine(dir, "a.doc")));
+			MainForm again = Ui.NewForm();
+			Ui.Choose(Path.Combine(dir, "a.doc"));
+			Ui.Click(again, "ShowOpenFileDialog");
+			Assert.Equal("甲 & 乙\n第二段", again.MainDocument.Text);
 		}
 
 		[Fact]

@@ -17,17 +17,14 @@ namespace ixnera.Tests
 		// The folder that holds the folders the tests make; deleted when the run ends.
 		private static readonly string temp = Path.Combine(Path.GetTempPath(), "ixnera-" + Guid.NewGuid().ToString("N"));
 
-		// The race server stand-in, on a free port of this machine, where the program's setting points for the run.
-		private static readonly RaceServer.Server server;
-
+		// Starts the race server stand-in on a free port of this machine and points the program's setting there for the run.
 		static Ui()
 		{
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 			free.Stop();
-			server = new RaceServer.Server(url);
-			server.Start();
+			new RaceServer.Server(url).Start();
 			ixnera.Properties.Settings.Default["RaceServerUrl"] = url;
 			EventHandler end = (s, a) =>
 			{
@@ -79,6 +76,62 @@ namespace ixnera.Tests
 				}
 			};
 			timer.Start();
+		}
+
+		// Answers the next file dialog: types the path into its file name box and presses its Open or Save button.
+		// Whatever that leaves open (a refusal, an overwrite question, the dialog) is cancelled, so no test hangs.
+		internal static void Choose(string path)
+		{
+			Timer timer = new Timer { Interval = 200 };
+			bool typed = false;
+			timer.Tick += (s, a) =>
+			{
+				Form open = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+				if (open != null && typed)
+				{
+					open.DialogResult = DialogResult.Cancel;
+				}
+				else if (open != null)
+				{
+					typed = true;
+					open.ActiveControl.Text = path;
+					open.BeginInvoke((Action)(() =>
+					{
+						((Button)open.AcceptButton).PerformClick();
+						timer.Stop();
+						if (open.DialogResult == DialogResult.None)
+						{
+							open.DialogResult = DialogResult.Cancel;
+						}
+					}));
+				}
+			};
+			timer.Start();
+		}
+
+		// Clicks the item of that text in a menu or its submenus.
+		internal static void Menu(ToolStrip menu, string text)
+		{
+			FindItem(menu.Items, text).PerformClick();
+		}
+
+		private static ToolStripItem FindItem(ToolStripItemCollection items, string text)
+		{
+			foreach (ToolStripItem item in items)
+			{
+				ToolStripItem found = item.Text == text ? item : item is ToolStripMenuItem menu ? FindItem(menu.DropDownItems, text) : null;
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		// Clicks a control as a user does, where its handler is not a method of the window (a list row, a book name).
+		internal static void Press(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
 		private static Button FindButton(Control parent, DialogResult result)
