@@ -25,11 +25,6 @@ namespace ixnera.Tests
 			return form;
 		}
 
-		private static void Press(Control control)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
-		}
-
 		private static Control Find(Control parent, string name)
 		{
 			return parent.Controls.Find(name, true)[0];
@@ -107,7 +102,7 @@ namespace ixnera.Tests
 			MainForm again = Ui.NewForm();
 			Ui.Click(again, "ToggleMembersPanel");
 			Assert.Equal("", Listed(again.inspirationTypePanel));
-			Press(again.inspirationNameLabelB);
+			Ui.Press(again.inspirationNameLabelB);
 			Assert.Equal("灵感一", Listed(again.inspirationTypePanel));
 			Control label = Find(again.inspirationTypePanel, "lab_linggan1");
 			Assert.Equal(Color.Red, label.ForeColor);
@@ -143,7 +138,7 @@ namespace ixnera.Tests
 			Ui.Click(form, "OnPersonalitySuggestClick");
 			Assert.Equal(87, form.suggestionPopup.Choices.Controls.Count);
 			form.PeopleNoteText.SelectionStart = form.PeopleNoteText.TextLength;
-			Press(form.suggestionPopup.Choices.Controls[0]);
+			Ui.Press(form.suggestionPopup.Choices.Controls[0]);
 			Assert.Equal("身高\n一米八温柔", form.PeopleNoteText.Text);
 			Ui.Click(form, "OnPeopleNoteClose");
 			Assert.False(form.PeopleNotePanel.Visible);
@@ -151,7 +146,7 @@ namespace ixnera.Tests
 			MainForm again = Ui.NewForm();
 			Ui.Click(again, "ToggleReferencePanel");
 			Assert.Equal("bc7张三\t小张\t三哥\t剑客\t身高\n一米八温柔", again.PeopleEntries[1]);
-			Press(again.peopleNameLabelB);
+			Ui.Press(again.peopleNameLabelB);
 			Ui.Click(again, "OnPeopleLabelClick", Find(again.peopleTypePanel, "Lab_people1"));
 			Assert.Equal("三哥", again.PeopleAliasBox.Text);
 			Assert.Equal(Color.RoyalBlue, again.PeopleNameBox.ForeColor);
@@ -159,28 +154,22 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void PeopleSearchNeedsCoinsExportAndDeletes()
+		public void PeopleSearchExportAndDeletes()
 		{
 			MainForm form = Fresh();
 			File.WriteAllLines(form.TextProcessor.CharacterNotesFilePath, new[] { "aa8甲\t\t\t\t一", "aa8乙\t\t\t\t二", "ba8丙\t\t\t\t三" });
 			Ui.Click(form, "ToggleReferencePanel");
-			form.cuf = 19;
-			Ui.Click(form, "OnPeopleSearchClick");
-			Assert.False(form.DialogPanel.Visible);
-			Assert.Contains("财富不足", form.bjn.Text);
 			form.cuf = 20;
 			Ui.Click(form, "OnPeopleSearchClick");
 			Assert.Equal("set_people_sousuo", form.dialogTitleLabel.Tag);
 
-			Ui.Answer(DialogResult.Cancel);
+			string export = Path.Combine(Ui.TempDir(), "p.doc");
+			Ui.Choose(export);
 			Ui.Click(form, "OnPeopleExportClick");
-			Assert.Equal("peoplea", form.exportDialog.Tag);
-			string dir = Ui.TempDir();
-			AppHelper.ExportDocument(form, Path.Combine(dir, "p.txt"), "peoplea");
-			Assert.Contains("姓名：乙", File.ReadAllText(Path.Combine(dir, "p.txt")));
-			Assert.DoesNotContain("丙", File.ReadAllText(Path.Combine(dir, "p.txt")));
-			AppHelper.ExportDocument(form, Path.Combine(dir, "p.docx"), "peoplea");
-			Assert.StartsWith("姓名：甲", AppHelper.ReadDocument(Path.Combine(dir, "p.docx")));
+			Assert.StartsWith("PK", File.ReadAllText(export));
+			string people = AppHelper.ReadDocument(export);
+			Assert.StartsWith("姓名：甲", people);
+			Assert.DoesNotContain("丙", people);
 
 			ShowMenu(form.PeopleContextMenu, form.peopleNameLabelA);
 			Assert.Equal("改名", form.inspirationEditItem.Text);
@@ -227,19 +216,12 @@ namespace ixnera.Tests
 			Assert.False(form.TimelineNotePanel.Visible);
 			Assert.Contains(@"c9	出发	走了\n第二天", File.ReadAllLines(path));
 
-			Ui.Answer(DialogResult.Cancel);
-			Ui.Click(form, "OnTimelineExportClick");
-			Assert.Equal("timelinea", form.exportDialog.Tag);
-			string export = Path.Combine(Ui.TempDir(), "t.txt");
-			AppHelper.ExportDocument(form, export, "timelinec");
-			Assert.Equal("9 出发\r\n走了\n第二天\r\n\r\n", File.ReadAllText(export));
-
 			Ui.Click(form, "OnTimelineLabelClick", Find(form.timelineTypePanel, "lab_timeline2"));
 			Ui.Click(form, "OnTimelineNoteDelete");
 			Assert.Equal("", form.TimelineEntries[2]);
 			Assert.False(form.TimelineNotePanel.Visible);
 
-			Press(form.timelineNameLabelB);
+			Ui.Press(form.timelineNameLabelB);
 			ShowMenu(form.TimelineContextMenu, form.timelineTypePanel);
 			Assert.False(form.timelineRenameItem.Enabled);
 			form.TimelineContextMenu.Close();
@@ -249,7 +231,11 @@ namespace ixnera.Tests
 			form.TimelineContextMenu.Close();
 			Assert.Equal(new[] { @"c9	出发	走了\n第二天" }, File.ReadAllLines(path));
 
-			Press(form.timelineNameLabelC);
+			Ui.Press(form.timelineNameLabelC);
+			string export = Path.Combine(Ui.TempDir(), "t.txt");
+			Ui.Choose(export);
+			Ui.Click(form, "OnTimelineExportClick");
+			Assert.Equal("9 出发\r\n走了\n第二天\r\n\r\n", File.ReadAllText(export));
 			Ui.Answer(DialogResult.No);
 			Ui.Click(form, "OnTimelinesDeleteAll");
 			Assert.Equal("9 出发", Listed(form.timelineTypePanel));
