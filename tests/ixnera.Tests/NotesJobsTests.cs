@@ -164,7 +164,7 @@ namespace ixnera.Tests
 			Assert.Equal("set_people_sousuo", form.dialogTitleLabel.Tag);
 
 			string export = Path.Combine(Ui.TempDir(), "p.doc");
-			Ui.Choose(export);
+			Ui.Choose(form.exportDialog, export);
 			Ui.Click(form, "OnPeopleExportClick");
 			Assert.StartsWith("PK", File.ReadAllText(export));
 			string people = AppHelper.ReadDocument(export);
@@ -233,7 +233,7 @@ namespace ixnera.Tests
 
 			Ui.Press(form.timelineNameLabelC);
 			string export = Path.Combine(Ui.TempDir(), "t.txt");
-			Ui.Choose(export);
+			Ui.Choose(form.exportDialog, export);
 			Ui.Click(form, "OnTimelineExportClick");
 			Assert.Equal("9 出发\r\n走了\n第二天\r\n\r\n", File.ReadAllText(export));
 			Ui.Answer(DialogResult.No);

@@ -29,8 +29,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			string txt = Path.Combine(Ui.TempDir(), "第一卷.txt");
 			File.WriteAllText(txt, "第1章 开端\n正文");
-			Ui.Choose(txt);
-			Ui.Click(form, "ShowOpenFileDialog");
+			Ui.Open(form, txt);
 			Assert.Equal("第1章 开端\n正文", form.MainDocument.Text);
 			Assert.Equal(txt, form.MainDocument.Tag);
 			Assert.False(form.startWithWindows);
@@ -43,7 +42,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			string txt = Path.Combine(Ui.TempDir(), "稿.txt");
 			File.WriteAllText(txt, "旧");
-			AppHelper.OpenDocument(form, txt);
+			Ui.Open(form, txt);
 			form.MainDocument.Text = "新的正文";
 			Assert.True(form.startWithWindows);
 			Ui.Click(form, "SaveDocument");
@@ -63,18 +62,17 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			form.MainDocument.Text = "甲 & 乙\n第二段";
-			string dir = Ui.TempDir();
-			Ui.Choose(Path.Combine(dir, "a.txt"));
+			string txt = Path.Combine(Ui.TempDir(), "a.txt"), doc = Path.ChangeExtension(txt, "doc");
+			Ui.Choose(form.exportDialog, txt);
 			Ui.Click(form, "SaveAsDocument");
-			Assert.Equal("甲 & 乙\n第二段", File.ReadAllText(Path.Combine(dir, "a.txt")));
-			Assert.Equal(Path.Combine(dir, "a.txt"), form.MainDocument.Tag);
+			Assert.Equal("甲 & 乙\n第二段", File.ReadAllText(txt));
+			Assert.Equal(txt, form.MainDocument.Tag);
 
-			Ui.Choose(Path.Combine(dir, "a.doc"));
+			Ui.Choose(form.exportDialog, doc);
 			Ui.Click(form, "SaveAsDocument");
-			Assert.StartsWith("PK", File.ReadAllText(Path.Combine(dir, "a.doc")));
+			Assert.StartsWith("PK", File.ReadAllText(doc));
 			MainForm again = Ui.NewForm();
-			Ui.Choose(Path.Combine(dir, "a.doc"));
-			Ui.Click(again, "ShowOpenFileDialog");
+			Ui.Open(again, doc);
 			Assert.Equal("甲 & 乙\n第二段", again.MainDocument.Text);
 		}
 
@@ -165,7 +163,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			string txt = Path.Combine(Ui.TempDir(), "稿.txt");
 			File.WriteAllText(txt, "");
-			AppHelper.OpenDocument(form, txt);
+			Ui.Open(form, txt);
 			form.MainDocument.Text = "没保存的字";
 			form.BusyState = 1;
 			Ui.Click(form, "ExitApplication");

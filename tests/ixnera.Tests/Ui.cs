@@ -78,10 +78,12 @@ namespace ixnera.Tests
 			timer.Start();
 		}
 
-		// Answers the next file dialog: types the path into its file name box and presses its Open or Save button.
+		// Answers the dialog's next showing as a user would: starts it in the path's folder (Mono refuses to go on in a
+		// folder that is gone, as the one it remembers may be), types the path into the file name box and presses Open or Save.
 		// Whatever that leaves open (a refusal, an overwrite question, the dialog) is cancelled, so no test hangs.
-		internal static void Choose(string path)
+		internal static void Choose(FileDialog dialog, string path)
 		{
+			dialog.InitialDirectory = Path.GetDirectoryName(path);
 			Timer timer = new Timer { Interval = 200 };
 			bool typed = false;
 			timer.Tick += (s, a) =>
@@ -107,6 +109,13 @@ namespace ixnera.Tests
 				}
 			};
 			timer.Start();
+		}
+
+		// Opens a document through the open dialog, as the menu's 打开文稿 does.
+		internal static void Open(MainForm form, string path)
+		{
+			Choose(form.openFileDialog, path);
+			Click(form, "ShowOpenFileDialog");
 		}
 
 		// Clicks the item of that text in a menu or its submenus.
