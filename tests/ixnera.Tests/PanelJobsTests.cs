@@ -122,19 +122,46 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void ArmyAndHousePopupsCheckThenShowTheDialog()
+		public void ArmyIsCreatedFoundLockedRenamedAndDisbandedThroughItsPopupsAndHouseRequestsCheck()
 		{
 			MainForm form = Ui.NewForm();
+			AppHelper.CheckLogin(form);
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("蓝钻级别以上", form.bjn.Text);
 			form.csh = 350000;
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("财富不足 1000000", form.bjn.Text);
 			Assert.False(form.DialogPanel.Visible);
-			form.cuf = 100;
+			form.cuf = 200;
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.True(form.DialogPanel.Visible);
-			Assert.Equal("add_army_name", form.dialogTitleLabel.Tag);
+			Ui.Apply(form, "雄鹰");
+			Assert.Equal(form.currentFile, form.armyId);
+			Assert.Equal("雄鹰", form.armyName);
+			Assert.Equal(100, form.cuf);
+
+			Ui.Click(form, "ShowSearchArmyPopup");
+			Ui.Apply(form, "雄");
+			Assert.Contains("雄鹰", form.armyListPanel.Controls[0].Text);
+
+			Ui.Click(form, "ShowLockArmyPopup");
+			Ui.Apply(form, "1234567");
+			Assert.Contains("最多6位", form.bjn.Text);
+			Ui.Apply(form, "0");
+			Assert.Contains("不能为0", form.bjn.Text);
+			Ui.Apply(form, "1234");
+			Assert.Equal(90, form.cuf);
+			Ui.Click(form, "UnlockArmyRequest");
+			Ui.Wait(form);
+			Assert.Equal(80, form.cuf);
+
+			Ui.Click(form, "ShowRenameArmyPopup");
+			Ui.Apply(form, "猛虎");
+			Assert.Equal("猛虎", form.armyName);
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "DisbandArmyRequest");
+			Ui.Wait(form);
+			Assert.Equal("", form.armyId);
 
 			form.houseId = form.currentFile;
 			Ui.Click(form, "UnlockHouseRequest");

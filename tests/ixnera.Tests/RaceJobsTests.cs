@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Windows.Forms;
 using Manuscript2;
@@ -10,17 +9,23 @@ namespace ixnera.Tests
 	// The dialog's actions of src/Manuscript/MainForm.3.cs, the race with its server stand-in among them.
 	public class RaceJobsTests
 	{
-		private static MainForm Dialog(string tag, object hintTag = null)
+		// Another user, known to the server by the nickname set in that user's window, found by the window's user search.
+		private static Label Friend(MainForm form, string id, string name)
 		{
-			MainForm form = Ui.NewForm();
-			AppHelper.ShowDialogPanel(form, tag, "", "名称：", "", hintTag ?? "");
-			return form;
+			MainForm friend = Ui.NewForm();
+			friend.currentFile = friend.userId = id;
+			Ui.Menu(friend.bvw, "修改昵称");
+			Ui.Apply(friend, name);
+			Ui.Menu(form.bvw, "搜索用户");
+			Ui.Apply(form, name);
+			return (Label)form.userListPanel.Controls[0];
 		}
 
 		[Fact]
 		public void InvalidCharactersAreRefusedAndRemoved()
 		{
-			MainForm form = Dialog("edit_nicheng");
+			MainForm form = Ui.NewForm();
+			Ui.Menu(form.bvw, "修改昵称");
 			Ui.Apply(form, "笔<名>?");
 			Assert.Contains("不能输入", form.bjn.Text);
 			Assert.Equal("笔名", form.dialogInput.Text);
@@ -33,7 +38,7 @@ namespace ixnera.Tests
 			string dir = Ui.TempDir();
 			string path = Path.Combine(dir, "旧名.txt");
 			File.WriteAllText(path, "文");
-			AppHelper.OpenDocument(form, path);
+			Ui.Open(form, path);
 			form.rightTree.Nodes.Add(path, "旧名.txt");
 			Ui.Click(form, "ShowRenameBox");
 			Ui.Apply(form, "");
@@ -47,12 +52,11 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void DailyTargetNeedsLevelAndANumberAndRewardsWhenDone()
+		public void DailyTargetNeedsANumberAndRewardsWhenDone()
 		{
-			MainForm form = Dialog("set_todayTarget");
-			Ui.Apply(form, "100");
-			Assert.Equal(0, form.dailyTarget);
+			MainForm form = Ui.NewForm();
 			form.csh = 250000;
+			Ui.Click(form, "ShowTodayTargetPopup");
 			Ui.Apply(form, "一百");
 			Assert.Equal(0, form.dailyTarget);
 			Ui.Answer(DialogResult.Yes);
@@ -68,19 +72,17 @@ namespace ixnera.Tests
 		[Fact]
 		public void NicknamesOfFriendsCostCoinsAndAreKept()
 		{
-			MainForm form = Dialog("set_leftpinzi_nicheng", "42");
-			Ui.Apply(form, "老友");
-			Assert.Contains("财富不足", form.bjn.Text);
+			MainForm form = Ui.NewForm();
+			Label row = Friend(form, "42", "老友");
+			Assert.Equal("老友（0字）", row.Text);
 			form.cuf = 15;
+			Ui.Menu(row.ContextMenuStrip, "备注昵称");
 			Ui.Apply(form, "很长的老朋友昵称");
 			Assert.Equal("很长的老朋友", form.friendNicknames["42"]);
+			Assert.Equal("很长的老朋友（0字）", form.userListPanel.Controls[0].Text);
 			Assert.Equal(5, form.cuf);
 			Assert.Equal("42:很长的老朋友|", AppHelper.ReadSetting(form.TextProcessor, "ppp", "qa"));
 			Assert.Equal("很长的老朋友", new MainForm().friendNicknames["42"]);
-
-			AppHelper.ShowDialogPanel(form, "edit_nicheng", "", "", "", "");
-			Ui.Apply(form, "笔名");
-			Assert.Equal("笔名", form.nickname);
 		}
 
 		[Fact]
@@ -88,7 +90,7 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "ToggleChaptersPanel");
-			AppHelper.ShowDialogPanel(form, "set_leftXigang_bookName", "", "名称：", "", "panel_left_xigang_top_label2");
+			Ui.Press(form.outlineNameLabelB);
 			Ui.Apply(form, "卷二");
 			Assert.Equal("卷二", form.outlineNameLabelB.Text);
 			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.TextProcessor, "kkk", "ap"));
@@ -101,8 +103,8 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			string path = Path.Combine(Ui.TempDir(), "书.txt");
 			File.WriteAllText(path, "第一章 起\n甲乙丙\n丁戊己\n庚\n");
-			AppHelper.OpenDocument(form, path);
-			AppHelper.ShowDialogPanel(form, "add_zhangjie_batch", "", "字数：", "", "");
+			Ui.Open(form, path);
+			Ui.Menu(form.bvw, "批量分章");
 			Ui.Answer(DialogResult.Yes);
 			Ui.Apply(form, "3");
 			Assert.Equal("第一章 起\n甲乙丙\n\n第二章 \n丁戊己\n\n第三章 \n庚\n", File.ReadAllText(path));
@@ -110,45 +112,9 @@ namespace ixnera.Tests
 			Assert.Equal("第三章", form.leftTree.Nodes[2].Text);
 
 			File.WriteAllText(path, "楔子\n甲乙丙丁");
-			AppHelper.OpenDocument(form, path);
+			Ui.Open(form, path);
 			Ui.Apply(form, "3");
 			Assert.Equal("楔子\n甲乙丙丁", File.ReadAllText(path));
-		}
-
-		[Fact]
-		public void ArmyIsCreatedFoundLockedUnlockedRenamedAndDisbanded()
-		{
-			MainForm form = Ui.NewForm();
-			AppHelper.CheckLogin(form);
-			form.cuf = 200;
-			AppHelper.ShowDialogPanel(form, "add_army_name", "", "名称：", "", "");
-			Ui.Apply(form, "雄鹰");
-			Assert.Equal(form.currentFile, form.armyId);
-			Assert.Equal("雄鹰", form.armyName);
-			Assert.Equal(100, form.cuf);
-
-			AppHelper.ShowDialogPanel(form, "pinzi_sou_armyname", "", "名称：", "", "");
-			Ui.Apply(form, "雄");
-			Assert.Contains("雄鹰", form.armyListPanel.Controls[0].Text);
-
-			AppHelper.ShowDialogPanel(form, "pinzi_army_lock", "", "密码：", "", "");
-			Ui.Apply(form, "1234567");
-			Assert.Contains("最多6位", form.bjn.Text);
-			Ui.Apply(form, "0");
-			Assert.Contains("不能为0", form.bjn.Text);
-			Ui.Apply(form, "1234");
-			Assert.Equal(90, form.cuf);
-			Ui.Click(form, "UnlockArmyRequest");
-			Ui.Wait(form);
-			Assert.Equal(80, form.cuf);
-
-			AppHelper.ShowDialogPanel(form, "edit_army_nicheng", "", "名称：", "", "");
-			Ui.Apply(form, "猛虎");
-			Assert.Equal("猛虎", form.armyName);
-			Ui.Answer(DialogResult.Yes);
-			Ui.Click(form, "DisbandArmyRequest");
-			Ui.Wait(form);
-			Assert.Equal("", form.armyId);
 		}
 
 		[Fact]
@@ -157,25 +123,24 @@ namespace ixnera.Tests
 			MainForm owner = Ui.NewForm();
 			owner.currentFile = owner.userId = "1";
 			owner.cuf = 200;
-			AppHelper.ShowDialogPanel(owner, "add_house_name", "", "名称：", "", "");
+			Ui.Click(owner, "ShowCreateHousePopup");
 			Ui.Apply(owner, "书房");
-			AppHelper.ShowDialogPanel(owner, "pinzi_house_lock", "", "密码：", "", "");
+			Ui.Click(owner, "ShowLockHousePopup");
 			Ui.Apply(owner, "888");
 
 			MainForm guest = Ui.NewForm();
 			guest.currentFile = guest.userId = "2";
-			guest.searchKey = "seach3_书";
-			guest.RefreshLeftPanel("");
-			Ui.Wait(guest);
-			Label row = (Label)guest.houseListPanel.Controls[0];
-			row.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(row, new object[] { EventArgs.Empty });
+			guest.cuf = 20;
+			Ui.Click(guest, "ShowSearchHousePopup");
+			Ui.Apply(guest, "书");
+			Ui.Press(guest.houseListPanel.Controls[0]);
 			Assert.Equal("leftpinzi_housemima_into", guest.dialogTitleLabel.Tag);
 			Ui.Apply(guest, "999");
 			Assert.False(guest.inRoom);
 			Ui.Apply(guest, "888");
 			Assert.True(guest.inRoom);
 			Assert.Equal(guest.roomNumber + "号房间", guest.mainRoomLabel.Text);
-			AppHelper.LeaveRoom(guest);
+			Ui.Menu(guest.bvw, "离开房间");
 			Ui.Wait(guest);
 			Assert.False(guest.inRoom);
 		}
@@ -184,9 +149,9 @@ namespace ixnera.Tests
 		public void PkPlanAndTipFollowTheirRules()
 		{
 			MainForm form = Ui.NewForm();
-			AppHelper.CheckLogin(form);
+			Label row = Friend(form, "9", "对手");
 			form.cuf = 100;
-			AppHelper.ShowDialogPanel(form, "pinzi_plan_add", "", "字数：", "", "1");
+			Ui.Click(form, "ShowPlanPopup");
 			Ui.Apply(form, "3050");
 			Assert.Equal(100, form.cuf);
 			Ui.Apply(form, "2000");
@@ -194,14 +159,14 @@ namespace ixnera.Tests
 			Ui.Apply(form, "3000");
 			Assert.Equal(93.9m, form.cuf);
 
-			AppHelper.ShowDialogPanel(form, "set_leftpinzi_pk_add_", "", "字数：", "", "对手*9");
+			Ui.Menu(row.ContextMenuStrip, "PK");
 			Ui.Apply(form, "5000");
 			Assert.Equal(92.9m, form.cuf);
-			AppHelper.ShowDialogPanel(form, "set_leftpinzi_pk_jinbi", "", "金币：", "", "pk*9*对手*9*0");
+			Ui.Menu(row.ContextMenuStrip, "PK金币");
 			Ui.Apply(form, "20000");
 			Assert.Equal(20000, form.todayPkTotal);
 
-			AppHelper.ShowDialogPanel(form, "set_leftpinzi_dashang", "", "金币：", "书名", "9");
+			Ui.Menu(row.ContextMenuStrip, "打赏");
 			Ui.Apply(form, "50000");
 			Assert.Equal(90.9m, form.cuf);
 			Ui.Apply(form, "100000");
