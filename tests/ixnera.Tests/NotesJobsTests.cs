@@ -46,9 +46,12 @@ namespace ixnera.Tests
 		public void ReplaceAllReplacesBothDocumentsAndAsksBeforeDeleting()
 		{
 			MainForm form = Ui.NewForm();
-			form.MainDocument.Text = "甲乙甲";
+			string txt = Path.Combine(Ui.TempDir(), "稿.txt");
+			File.WriteAllText(txt, "甲乙甲");
+			Ui.Open(form, txt);
 			form.SecondaryDocument.Text = "甲丙";
 			form.SecondaryViewLabel.Visible = true;
+			Ui.Click(form, "SaveDocument");
 			form.findBox.Text = "";
 			Ui.Click(form, "OnReplaceAllClick");
 			Assert.Equal("甲乙甲", form.MainDocument.Text);
@@ -59,6 +62,8 @@ namespace ixnera.Tests
 			Assert.Equal("丁乙丁", form.MainDocument.Text);
 			Assert.Equal("丁丙", form.SecondaryDocument.Text);
 			Assert.Equal(0, form.BusyState);
+			Ui.Click(form, "SaveDocument");
+			Assert.Equal("丁丙丁乙丁", File.ReadAllText(txt));
 
 			form.findBox.Text = "丁";
 			form.replaceWithBox.Text = "";
@@ -116,6 +121,9 @@ namespace ixnera.Tests
 			Assert.True(again.DialogPanel.Visible);
 			Assert.Equal("set_leftLinggan_bookName", again.dialogTitleLabel.Tag);
 			Assert.Equal("书籍《1》", again.dialogTextBox.Text);
+			Ui.Apply(again, "卷一");
+			Assert.Equal("卷一", again.inspirationNameLabelA.Text);
+			Assert.Equal("卷一|书籍《2》|书籍《3》", AppHelper.ReadSetting(again.TextProcessor, "kkk", "aq"));
 		}
 
 		[Fact]
@@ -162,6 +170,9 @@ namespace ixnera.Tests
 			form.cuf = 20;
 			Ui.Click(form, "OnPeopleSearchClick");
 			Assert.Equal("set_people_sousuo", form.dialogTitleLabel.Tag);
+			Ui.Apply(form, "甲");
+			Assert.Equal(Color.Red, Find(form.peopleTypePanel, "Lab_people1").BackColor);
+			Assert.Equal(Color.LightSkyBlue, form.peopleNameLabelA.BackColor);
 
 			string export = Path.Combine(Ui.TempDir(), "p.doc");
 			Ui.Choose(form.exportDialog, export);
@@ -221,6 +232,14 @@ namespace ixnera.Tests
 			Assert.Equal("", form.TimelineEntries[2]);
 			Assert.False(form.TimelineNotePanel.Visible);
 
+			ShowMenu(form.timelineNameLabelB.ContextMenuStrip, form.timelineNameLabelB);
+			Assert.Equal("改名", form.timelineEditItem.Text);
+			form.timelineEditItem.PerformClick();
+			form.TimelineContextMenu.Close();
+			Ui.Apply(form, "卷二");
+			Assert.Equal("卷二", form.timelineNameLabelB.Text);
+			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.TextProcessor, "mmm", "ah"));
+
 			Ui.Press(form.timelineNameLabelB);
 			ShowMenu(form.TimelineContextMenu, form.timelineTypePanel);
 			Assert.False(form.timelineRenameItem.Enabled);
@@ -246,6 +265,19 @@ namespace ixnera.Tests
 			Ui.Click(form, "ToggleNotesPanel");
 			Ui.Click(form, "OnTimelineToggleClick");
 			Assert.True(form.TimelineListPanel.Visible);
+		}
+
+		[Fact]
+		public void ExitSavesTheOpenNote()
+		{
+			MainForm form = Fresh();
+			Ui.Click(form, "ToggleReferencePanel");
+			Ui.Click(form, "OnNewPeopleNoteClick");
+			form.PeopleNameBox.Text = "王五";
+			Ui.Menu(form.bvw, "退出");
+			Assert.True(form.IsDisposed);
+			Assert.StartsWith("aa8王五", File.ReadAllText(form.TextProcessor.CharacterNotesFilePath));
+			Application.DoEvents();
 		}
 
 		[Fact]

@@ -37,6 +37,7 @@ namespace ixnera.Tests
 			Ui.Click(form, "ToggleChaptersPanel");
 			Assert.True(form.bmo.Visible);
 			Assert.Equal(DockStyle.Left, form.bmo.Dock);
+			Assert.True(form.findBar.ClientRectangle.Contains(form.replaceAllButton.Bounds));
 			Assert.NotEmpty(form.cfd.Controls);
 			form.cys = "|6|";
 			Ui.Click(form, "ToggleStatsPanel");
@@ -125,10 +126,10 @@ namespace ixnera.Tests
 		public void ArmyIsCreatedFoundLockedRenamedAndDisbandedThroughItsPopupsAndHouseRequestsCheck()
 		{
 			MainForm form = Ui.NewForm();
-			AppHelper.CheckLogin(form);
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("蓝钻级别以上", form.bjn.Text);
-			form.csh = 350000;
+			AppHelper.WriteSetting(form.TextProcessor, "jjj", "zs", "350000");
+			form = Ui.Restart();
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("财富不足 1000000", form.bjn.Text);
 			Assert.False(form.DialogPanel.Visible);
@@ -140,9 +141,11 @@ namespace ixnera.Tests
 			Assert.Equal("雄鹰", form.armyName);
 			Assert.Equal(100, form.cuf);
 
+			Ui.Click(form, "ToggleNavigationPanel");
 			Ui.Click(form, "ShowSearchArmyPopup");
 			Ui.Apply(form, "雄");
 			Assert.Contains("雄鹰", form.armyListPanel.Controls[0].Text);
+			Assert.True(form.armyListPanel.Visible && !form.userListPanel.Visible);
 
 			Ui.Click(form, "ShowLockArmyPopup");
 			Ui.Apply(form, "1234567");
@@ -151,6 +154,15 @@ namespace ixnera.Tests
 			Assert.Contains("不能为0", form.bjn.Text);
 			Ui.Apply(form, "1234");
 			Assert.Equal(90, form.cuf);
+			MainForm guest = Ui.NewForm();
+			guest.currentFile = guest.userId = "3";
+			Ui.Click(guest, "ShowSearchArmyPopup");
+			Ui.Apply(guest, "雄");
+			Ui.Press(guest.armyListPanel.Controls[0]);
+			Ui.Apply(guest, "1");
+			Assert.Equal("", guest.armyId);
+			Ui.Apply(guest, "1234");
+			Assert.Equal(form.armyId, guest.armyId);
 			Ui.Click(form, "UnlockArmyRequest");
 			Ui.Wait(form);
 			Assert.Equal(80, form.cuf);
@@ -177,10 +189,13 @@ namespace ixnera.Tests
 		[Fact]
 		public void TodayTargetNeedsLevelAndLightsAndNightSwitch()
 		{
-			MainForm form = Ui.NewForm();
+			AppHelper.WriteSetting(Ui.NewForm().TextProcessor, "jjj", "zs", "249996");
+			MainForm form = Ui.Restart();
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Assert.False(form.DialogPanel.Visible);
-			form.csh = 250000;
+			form.MainDocument.Text = "写了四字";
+			AppHelper.OnLockTimerTick(form);
+			Assert.Equal("250000", AppHelper.ReadSetting(form.TextProcessor, "jjj", "zs"));
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Assert.Equal("set_todayTarget", form.dialogTitleLabel.Tag);
 			Assert.True(form.DialogPanel.Visible);
@@ -189,7 +204,8 @@ namespace ixnera.Tests
 			Assert.Equal("6", form.csj);
 			Assert.Equal("开灯", form.bxz.Text);
 			Assert.False(form.tabStrip.Visible);
-			Ui.Click(form, "ToggleLightsMode");
+			Assert.True(form.bxz.Visible);
+			Ui.Press(form.bxz);
 			Assert.Equal("", form.csj);
 			Assert.True(form.tabStrip.Visible);
 
@@ -212,6 +228,11 @@ namespace ixnera.Tests
 			Assert.IsType<PreviewForm>(form.dcs);
 			Assert.Same(form, form.dcs.Owner);
 			Assert.True(form.dcs.Visible);
+			((PreviewForm)form.dcs).CloseButton.PerformClick();
+			Assert.True(form.dcs.IsDisposed);
+			Ui.Click(form, "OpenUrlWindow");
+			((PreviewForm)form.dcs).ExitMenuItem.PerformClick();
+			Assert.True(form.dcs.IsDisposed);
 		}
 	}
 }

@@ -119,6 +119,7 @@ namespace ixnera.Tests
 			Assert.Equal("文稿箱", form.rightTree.Nodes[0].Text);
 			Assert.Equal("章.txt", form.rightTree.Nodes[0].Nodes[0].Text);
 			Assert.Equal(dir, AppHelper.ReadSetting(form.TextProcessor, "fff", "fd"));
+			Assert.Equal("章.txt", new MainForm().rightTree.Nodes[0].Nodes[0].Text);
 		}
 
 		[Fact]
@@ -141,8 +142,8 @@ namespace ixnera.Tests
 			Assert.Equal("1", form.csj);
 			Assert.NotEqual("Y", AppHelper.fhx(form, 0, 30));
 
-			Ui.Click(form, "ExitApplication");
-			Assert.False(form.IsDisposed);
+			form.Close();
+			Assert.True(form.Visible);
 
 			form.MainDocument.Text = new string('字', 500);
 			AppHelper.OnLockTimerTick(form);
@@ -168,8 +169,31 @@ namespace ixnera.Tests
 			form.BusyState = 1;
 			Ui.Click(form, "ExitApplication");
 			Assert.False(form.IsDisposed);
-			Ui.Click(form, "ExitApplication");
+			form.Close();
 			Assert.Equal("没保存的字", File.ReadAllText(txt));
+			Assert.True(form.IsDisposed);
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void UntitledTextIsSavedAsTextOnSaveAndOnExit()
+		{
+			MainForm form = Ui.NewForm();
+			form.MainDocument.Text = "无题";
+			string txt = Path.Combine(Ui.TempDir(), "无题.txt"), other = Path.ChangeExtension(txt, "二.txt");
+			Ui.Choose(form.exportDialog, txt);
+			Ui.Click(form, "SaveDocument");
+			Assert.Equal("无题", File.ReadAllText(txt));
+			Assert.Equal(txt, form.MainDocument.Tag);
+
+			form = Ui.NewForm();
+			form.MainDocument.Text = "退出前";
+			Ui.Answer(DialogResult.Cancel);
+			Ui.Menu(form.bvw, "退出");
+			Assert.False(form.IsDisposed);
+			Ui.Choose(form.exportDialog, other);
+			Ui.Menu(form.bvw, "退出");
+			Assert.Equal("退出前", File.ReadAllText(other));
 			Assert.True(form.IsDisposed);
 			Application.DoEvents();
 		}
@@ -187,14 +211,21 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void TreeMenuListsRecentDocumentsButTheOpenOne()
+		public void RecentMenuListsTheOtherDocumentsAndSavesBeforeOpening()
 		{
 			MainForm form = Ui.NewForm();
-			form.cxi = "/tmp/甲.txt|/tmp/乙.txt|";
-			form.MainDocument.Tag = "/tmp/甲.txt";
+			string first = Path.Combine(Ui.TempDir(), "甲.txt"), second = Path.ChangeExtension(first, "乙.txt");
+			File.WriteAllText(first, "甲");
+			File.WriteAllText(second, "乙");
+			Ui.Open(form, first);
+			Ui.Open(form, second);
+			form.MainDocument.Text = "乙改";
 			Ui.Click(form, "ShowTreeContextMenu");
 			Assert.Single(form.boq.Items);
-			Assert.Equal("乙.txt", form.boq.Items[0].Text);
+			Assert.Equal("甲.txt", form.boq.Items[0].Text);
+			form.boq.Items[0].PerformClick();
+			Assert.Equal("乙改", File.ReadAllText(second));
+			Assert.Equal("甲", form.MainDocument.Text);
 			Ui.Click(form, "CloseTreeContextMenu");
 			Ui.Click(form, "ShowPopupMenu");
 			Assert.True(form.bvw.Items.Count > 10);

@@ -38,6 +38,9 @@ namespace ixnera.Tests
 			string dir = Ui.TempDir();
 			string path = Path.Combine(dir, "旧名.txt");
 			File.WriteAllText(path, "文");
+			Ui.Click(form, "ShowRenameBox");
+			Ui.Apply(form, "新名");
+			Assert.Equal("", form.MainDocument.Tag);
 			Ui.Open(form, path);
 			form.rightTree.Nodes.Add(path, "旧名.txt");
 			Ui.Click(form, "ShowRenameBox");
@@ -54,8 +57,8 @@ namespace ixnera.Tests
 		[Fact]
 		public void DailyTargetNeedsANumberAndRewardsWhenDone()
 		{
-			MainForm form = Ui.NewForm();
-			form.csh = 250000;
+			AppHelper.WriteSetting(Ui.NewForm().TextProcessor, "jjj", "zs", "250000");
+			MainForm form = Ui.Restart();
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Ui.Apply(form, "一百");
 			Assert.Equal(0, form.dailyTarget);
@@ -115,6 +118,12 @@ namespace ixnera.Tests
 			Ui.Open(form, path);
 			Ui.Apply(form, "3");
 			Assert.Equal("楔子\n甲乙丙丁", File.ReadAllText(path));
+
+			File.WriteAllText(path, "甲乙丙\n丁戊己\n庚");
+			Ui.Open(form, path);
+			Ui.Answer(DialogResult.Yes);
+			Ui.Apply(form, "3");
+			Assert.Equal("第1章 \n甲乙丙\n\n第2章 \n丁戊己\n\n第3章 \n庚", File.ReadAllText(path));
 		}
 
 		[Fact]
@@ -127,6 +136,9 @@ namespace ixnera.Tests
 			Ui.Apply(owner, "书房");
 			Ui.Click(owner, "ShowLockHousePopup");
 			Ui.Apply(owner, "888");
+			Ui.Click(owner, "ShowRenameHousePopup");
+			Ui.Apply(owner, "书斋");
+			Assert.Equal("书斋", owner.houseName);
 
 			MainForm guest = Ui.NewForm();
 			guest.currentFile = guest.userId = "2";

@@ -45,6 +45,14 @@ namespace ixnera.Tests
 			return form;
 		}
 
+		// Starts the program again on the settings as they stand (NewForm starts on blank ones).
+		internal static MainForm Restart()
+		{
+			MainForm form = new MainForm();
+			form.Show();
+			return form;
+		}
+
 		// Calls a handler of the window as its control would.
 		internal static void Click(object form, string handler, object sender = null)
 		{
