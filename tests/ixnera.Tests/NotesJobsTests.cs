@@ -175,8 +175,7 @@ namespace ixnera.Tests
 			Assert.Equal(Color.LightSkyBlue, form.peopleNameLabelA.BackColor);
 
 			string export = Path.Combine(Ui.TempDir(), "p.doc");
-			Ui.Choose(form.exportDialog, export);
-			Ui.Click(form, "OnPeopleExportClick");
+			Ui.Choose(form.exportDialog, export, () => Ui.Click(form, "OnPeopleExportClick"));
 			Assert.StartsWith("PK", File.ReadAllText(export));
 			string people = AppHelper.ReadDocument(export);
 			Assert.StartsWith("姓名：甲", people);
@@ -252,8 +251,7 @@ namespace ixnera.Tests
 
 			Ui.Press(form.timelineNameLabelC);
 			string export = Path.Combine(Ui.TempDir(), "t.txt");
-			Ui.Choose(form.exportDialog, export);
-			Ui.Click(form, "OnTimelineExportClick");
+			Ui.Choose(form.exportDialog, export, () => Ui.Click(form, "OnTimelineExportClick"));
 			Assert.Equal("9 出发\r\n走了\n第二天\r\n\r\n", File.ReadAllText(export));
 			Ui.Answer(DialogResult.No);
 			Ui.Click(form, "OnTimelinesDeleteAll");

@@ -63,13 +63,11 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			form.MainDocument.Text = "甲 & 乙\n第二段";
 			string txt = Path.Combine(Ui.TempDir(), "a.txt"), doc = Path.ChangeExtension(txt, "doc");
-			Ui.Choose(form.exportDialog, txt);
-			Ui.Click(form, "SaveAsDocument");
+			Ui.Choose(form.exportDialog, txt, () => Ui.Click(form, "SaveAsDocument"));
 			Assert.Equal("甲 & 乙\n第二段", File.ReadAllText(txt));
 			Assert.Equal(txt, form.MainDocument.Tag);
 
-			Ui.Choose(form.exportDialog, doc);
-			Ui.Click(form, "SaveAsDocument");
+			Ui.Choose(form.exportDialog, doc, () => Ui.Click(form, "SaveAsDocument"));
 			Assert.StartsWith("PK", File.ReadAllText(doc));
 			MainForm again = Ui.NewForm();
 			Ui.Open(again, doc);
@@ -181,8 +179,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			form.MainDocument.Text = "无题";
 			string txt = Path.Combine(Ui.TempDir(), "无题.txt"), other = Path.ChangeExtension(txt, "二.txt");
-			Ui.Choose(form.exportDialog, txt);
-			Ui.Click(form, "SaveDocument");
+			Ui.Choose(form.exportDialog, txt, () => Ui.Click(form, "SaveDocument"));
 			Assert.Equal("无题", File.ReadAllText(txt));
 			Assert.Equal(txt, form.MainDocument.Tag);
 
@@ -191,8 +188,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.Cancel);
 			Ui.Menu(form.bvw, "退出");
 			Assert.False(form.IsDisposed);
-			Ui.Choose(form.exportDialog, other);
-			Ui.Menu(form.bvw, "退出");
+			Ui.Choose(form.exportDialog, other, () => Ui.Menu(form.bvw, "退出"));
 			Assert.Equal("退出前", File.ReadAllText(other));
 			Assert.True(form.IsDisposed);
 			Application.DoEvents();

@@ -89,7 +89,8 @@ namespace ixnera.Tests
 		// Answers the dialog's next showing as a user would: starts it in the path's folder (Mono refuses to go on in a
 		// folder that is gone, as the one it remembers may be), types the path into the file name box and presses Open or Save.
 		// Whatever that leaves open (a refusal, an overwrite question, the dialog) is cancelled, so no test hangs.
-		internal static void Choose(FileDialog dialog, string path)
+		// The answer is given only while show runs: a dialog that show does not open is not left for a later one.
+		internal static void Choose(FileDialog dialog, string path, Action show)
 		{
 			dialog.InitialDirectory = Path.GetDirectoryName(path);
 			Timer timer = new Timer { Interval = 200 };
@@ -117,13 +118,14 @@ namespace ixnera.Tests
 				}
 			};
 			timer.Start();
+			show();
+			timer.Stop();
 		}
 
 		// Opens a document through the open dialog, as the menu's 打开文稿 does.
 		internal static void Open(MainForm form, string path)
 		{
-			Choose(form.openFileDialog, path);
-			Click(form, "ShowOpenFileDialog");
+			Choose(form.openFileDialog, path, () => Click(form, "ShowOpenFileDialog"));
 		}
 
 		// Clicks the item of that text in a menu or its submenus.
