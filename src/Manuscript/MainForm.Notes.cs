@@ -233,6 +233,8 @@ namespace Manuscript
 			editor.Dock = DockStyle.Fill;
 			editor.Visible = false;
 			panel.Controls.AddRange(new Control[] { editor, list });
+			//编辑区开着没有（Tag）：侧栏藏起时不变
+			editor.VisibleChanged += (s, a) => editor.Tag = panel.Visible ? editor.Visible : editor.Tag;
 			panel.Parent.Controls.Add(top);
 			refresh();
 		}

@@ -662,7 +662,7 @@ namespace Manuscript
 
         private void ShowOpenFileDialog(object e, EventArgs k)
         {
-            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
+            if (SaveChanges())
             {
                 this.openFileDialog.Tag = "file";
                 this.openFileDialog.Filter = "文稿(*.txt,*.doc,*.docx)|*.txt;*.doc;*.docx";

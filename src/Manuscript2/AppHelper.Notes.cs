@@ -70,7 +70,7 @@ namespace Manuscript2
 		//编辑面板的内容记进笔记（面板关着就不记）
 		internal static void StoreInspiration(Manuscript.MainForm form)
 		{
-			if (form.InspirationEditorPanel?.Visible != true)
+			if (!(form.InspirationEditorPanel?.Tag is true))
 			{
 				return;
 			}
@@ -81,7 +81,7 @@ namespace Manuscript2
 
 		internal static void StorePeopleNote(Manuscript.MainForm form)
 		{
-			if (form.PeopleNotePanel?.Visible != true)
+			if (!(form.PeopleNotePanel?.Tag is true))
 			{
 				return;
 			}
@@ -91,7 +91,7 @@ namespace Manuscript2
 
 		internal static void StoreTimeline(Manuscript.MainForm form)
 		{
-			if (form.TimelineNotePanel?.Visible != true)
+			if (!(form.TimelineNotePanel?.Tag is true))
 			{
 				return;
 			}

@@ -65,7 +65,7 @@ namespace Manuscript2
 		internal static void fhx(Manuscript.MainForm form, string tip, Point at)
 		{
 			form.bnz.Text = tip;
-			form.bnz.Location = at;
+			form.bnz.Location = at + (Size)form.tabStrip.Location;
 			form.bnz.Visible = true;
 			form.bnz.BringToFront();
 		}

@@ -350,7 +350,7 @@ namespace Manuscript2
 				string file = path;
 				form.boq.Items.Add(GetFileName(file, "", form), null, (s, a) =>
 				{
-					if (!form.startWithWindows || SaveDocument(form) != "error_save_mzds")
+					if (form.SaveChanges())
 					{
 						OpenDocument(form, file);
 					}
@@ -371,7 +371,7 @@ namespace Manuscript2
 			if (words > 0)
 			{
 				form.csj = "1";
-				form.csk = CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) + words;
+				form.csk = form.csh + words;
 				ShowTip(form, "已锁定" + words + "字，写满才能解锁", false);
 			}
 			else
@@ -395,15 +395,16 @@ namespace Manuscript2
 			form.lastWordCount = words;
 			if (form.dailyTarget > 0)
 			{
-				form.dailyTargetDone = words - form.dailyTargetStart;
+				form.dailyTargetDone = form.csh - form.dailyTargetStart;
 				UpdateTargetView(form, 1);
 				if (form.dailyTargetDone >= form.dailyTarget)
 				{
 					form.razorActionExtend(form.dailyTarget * 10 / 10000.0, DateTime.Now.ToString("HH:mm:ss") + " 完成小目标奖励" + form.dailyTarget * 10 + "金币，");
 					form.dailyTarget = 0;
+					form.ddx++;
 				}
 			}
-			if ((form.csj == "1" && words >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
+			if ((form.csj == "1" && form.csh >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
 			{
 				form.csj = "";
 				ShowTip(form, "已经解锁", false);

@@ -272,6 +272,7 @@ namespace ixnera.Tests
 			Ui.Click(form, "ToggleReferencePanel");
 			Ui.Click(form, "OnNewPeopleNoteClick");
 			form.PeopleNameBox.Text = "王五";
+			Ui.Click(form, "ToggleReferencePanel");
 			Ui.Menu(form.bvw, "退出");
 			Assert.True(form.IsDisposed);
 			Assert.StartsWith("aa8王五", File.ReadAllText(form.TextProcessor.CharacterNotesFilePath));

@@ -60,6 +60,7 @@ namespace ixnera.Tests
 			Assert.True(form.bnz.Visible);
 			Assert.Equal("文稿箱", form.bnz.Text);
 			Assert.True(form.bnz.Left > form.bnx.Right);
+			Assert.InRange(form.bnz.Top, form.tabStrip.Top + form.bnx.Top, form.tabStrip.Top + form.bnx.Bottom);
 			Ui.Click(form, "ClearDraftsHighlight");
 			Assert.Equal(Color.Transparent, form.bnx.BackColor);
 			Assert.False(form.bnz.Visible);
@@ -204,10 +205,12 @@ namespace ixnera.Tests
 			Assert.Equal("6", form.csj);
 			Assert.Equal("开灯", form.bxz.Text);
 			Assert.False(form.tabStrip.Visible);
+			Assert.False(form.leftTree.Visible);
 			Assert.True(form.bxz.Visible);
 			Ui.Press(form.bxz);
 			Assert.Equal("", form.csj);
 			Assert.True(form.tabStrip.Visible);
+			Assert.True(form.leftTree.Visible);
 
 			Ui.Click(form, "ToggleDayNightMode");
 			Assert.Equal("白天", form.cmw.Text);

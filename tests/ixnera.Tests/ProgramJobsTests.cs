@@ -143,7 +143,12 @@ namespace ixnera.Tests
 			form.Close();
 			Assert.True(form.Visible);
 
-			form.MainDocument.Text = new string('字', 500);
+			string txt = Path.Combine(Ui.TempDir(), "长.txt");
+			File.WriteAllText(txt, new string('字', 600));
+			Ui.Open(form, txt);
+			AppHelper.OnLockTimerTick(form);
+			Assert.Equal("1", form.csj);
+			form.MainDocument.Text += new string('字', 500);
 			AppHelper.OnLockTimerTick(form);
 			Assert.Equal("", form.csj);
 
@@ -174,14 +179,21 @@ namespace ixnera.Tests
 		}
 
 		[Fact]
-		public void UntitledTextIsSavedAsTextOnSaveAndOnExit()
+		public void UntitledTextIsSavedAsTextOnSaveOpenAndExit()
 		{
 			MainForm form = Ui.NewForm();
 			form.MainDocument.Text = "无题";
-			string txt = Path.Combine(Ui.TempDir(), "无题.txt"), other = Path.ChangeExtension(txt, "二.txt");
+			string txt = Path.Combine(Ui.TempDir(), "无题.txt"), other = Path.ChangeExtension(txt, "二.txt"), third = Path.ChangeExtension(txt, "三.txt");
 			Ui.Choose(form.exportDialog, txt, () => Ui.Click(form, "SaveDocument"));
 			Assert.Equal("无题", File.ReadAllText(txt));
 			Assert.Equal(txt, form.MainDocument.Tag);
+
+			form = Ui.NewForm();
+			form.MainDocument.Text = "打开前";
+			form.exportDialog.FileOk += (s, a) => Ui.Answer(DialogResult.Cancel);
+			Ui.Choose(form.exportDialog, third, () => Ui.Click(form, "ShowOpenFileDialog"));
+			Assert.Equal("打开前", File.ReadAllText(third));
+			Assert.Equal("file", form.openFileDialog.Tag);
 
 			form = Ui.NewForm();
 			form.MainDocument.Text = "退出前";

@@ -67,9 +67,16 @@ namespace ixnera.Tests
 			Assert.Equal(6000, form.dailyTarget);
 			Assert.Contains("60000金币", form.bjn.Text);
 			form.dailyTarget = 3;
-			form.MainDocument.Text = "三个字";
+			string txt = Path.Combine(Ui.TempDir(), "旧稿.txt");
+			File.WriteAllText(txt, "打开的十个字不算写的");
+			Ui.Open(form, txt);
+			AppHelper.OnLockTimerTick(form);
+			Assert.Equal(0, form.cuf);
+			form.MainDocument.Text += "三个字";
 			AppHelper.OnLockTimerTick(form);
 			Assert.Equal(0.003m, form.cuf);
+			Ui.Click(form, "ShowTodayTargetPopup");
+			Assert.Equal("设置第②个小目标字数", form.dialogTextBox.Text);
 		}
 
 		[Fact]
