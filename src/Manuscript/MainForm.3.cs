@@ -217,10 +217,7 @@ namespace Manuscript
                         _bookName = dialogTextBox.Text;
                         _edit5 = "pinzi_dashang_" + _int4.ToString() + "_" + _bookName;
                         _edit = new string[] { _edit5, currentFile, "dashang_" + _int4.ToString(), _text1, userId, "" };
-                        if (!loadWorker.IsBusy)
-                            loadWorker.RunWorkerAsync(_edit);
-                        else
-                            AppHelper.ShowTip(this, "", false);
+                        AppHelper.Send(this, _edit);
                     }
                     #endregion
                 }
@@ -262,10 +259,7 @@ namespace Manuscript
                     }
                     #region
                     _edit = new string[] { "pinzi_army_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
-                    if (!loadWorker.IsBusy)
-                        loadWorker.RunWorkerAsync(_edit);
-                    else
-                        AppHelper.ShowTip(this, "", false);
+                    AppHelper.Send(this, _edit);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "add_house_name")
@@ -277,10 +271,7 @@ namespace Manuscript
                     }
                     #region
                     _edit = new string[] { "pinzi_house_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
-                    if (!loadWorker.IsBusy)
-                        loadWorker.RunWorkerAsync(_edit);
-                    else
-                        AppHelper.ShowTip(this, "", false);
+                    AppHelper.Send(this, _edit);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftpinzi_pk_add_")
@@ -319,10 +310,7 @@ namespace Manuscript
                     if (_goldTag.Length > 1)
                     {
                         _edit = new string[] { "pinzi_pk_add_" + _goldTag[1] + "_" + _int26, currentFile, userId, _goldTag[0], _goldTag[1], _int26.ToString() };
-                        if (!loadWorker.IsBusy)
-                            loadWorker.RunWorkerAsync(_edit);
-                        else
-                            AppHelper.ShowStatus(this, "");
+                        AppHelper.Send(this, _edit);
                     }
                     #endregion
                 }
@@ -372,10 +360,7 @@ namespace Manuscript
                     if (_goldTag.Length > 4)
                     {
                         _edit = new string[] { "pinzi_pk_jinbi_" + _int31 + "_" + _goldTag[2], currentFile, userId, _goldTag[1], _goldTag[3], _int31.ToString() };
-                        if (!loadWorker.IsBusy)
-                            loadWorker.RunWorkerAsync(_edit);
-                        else
-                            AppHelper.ShowStatus(this, "");
+                        AppHelper.Send(this, _edit);
                     }
                     #endregion
                 }
@@ -420,10 +405,7 @@ namespace Manuscript
                     string _planTag;
                     _planTag = dialogTextBox.Tag as string;
                     _edit = new string[] { "pinzi_plan_add_" + _int39.ToString(), currentFile, userId, _planTag, _int39.ToString(), "" };
-                    if (!loadWorker.IsBusy)
-                        loadWorker.RunWorkerAsync(_edit);
-                    else
-                        AppHelper.ShowStatus(this, "");
+                    AppHelper.Send(this, _edit);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "leftpinzi_armymima_into")
@@ -464,10 +446,7 @@ namespace Manuscript
                         return;
                     }
                     _edit = new string[] { "pinzi_army_lock_" + dialogInput.Text, armyId, armyName, userId, currentFile, dialogInput.Text };
-                    if (!loadWorker.IsBusy)
-                        loadWorker.RunWorkerAsync(_edit);
-                    else
-                        AppHelper.ShowTip(this, "", false);
+                    AppHelper.Send(this, _edit);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "leftpinzi_housemima_into")
@@ -526,10 +505,7 @@ namespace Manuscript
                         return;
                     }
                     _edit = new string[] { "pinzi_house_lock_" + dialogInput.Text, houseId, houseName, userId, currentFile, dialogInput.Text };
-                    if (!loadWorker.IsBusy)
-                        loadWorker.RunWorkerAsync(_edit);
-                    else
-                        AppHelper.ShowTip(this, "", false);
+                    AppHelper.Send(this, _edit);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftXigang_bookName")

@@ -601,14 +601,7 @@ namespace Manuscript
 				{
 					"pinzi_army_Nolock" ,armyId ,armyName ,userId ,currentFile ,"0"
 				};
-				if (!loadWorker.IsBusy)
-				{
-					loadWorker.RunWorkerAsync(argument);
-				}
-				else
-				{
-					AppHelper.ShowTip(this ,"" ,false);
-				}
+				AppHelper.Send(this ,argument);
 			}
 		}
 
@@ -624,14 +617,7 @@ namespace Manuscript
 				{
 					"pinzi_army_del" ,armyId ,armyName ,userId ,currentFile ,"0"
 				};
-				if (!loadWorker.IsBusy)
-				{
-					loadWorker.RunWorkerAsync(argument);
-				}
-				else
-				{
-					AppHelper.ShowTip(this ,"" ,false);
-				}
+				AppHelper.Send(this ,argument);
 			}
 			else
 			{
@@ -706,14 +692,7 @@ namespace Manuscript
 				{
 					"pinzi_house_del" ,houseId ,houseName ,userId ,currentFile ,"0"
 				};
-				if (!loadWorker.IsBusy)
-				{
-					loadWorker.RunWorkerAsync(argument);
-				}
-				else
-				{
-					AppHelper.ShowTip(this ,"" ,false);
-				}
+				AppHelper.Send(this ,argument);
 			}
 			else
 			{
@@ -729,14 +708,7 @@ namespace Manuscript
 				{
 					"pinzi_house_Nolock" ,houseId ,houseName ,userId ,currentFile ,"0"
 				};
-				if (!loadWorker.IsBusy)
-				{
-					loadWorker.RunWorkerAsync(argument);
-				}
-				else
-				{
-					AppHelper.ShowTip(this ,"" ,false);
-				}
+				AppHelper.Send(this ,argument);
 			}
 		}
 
