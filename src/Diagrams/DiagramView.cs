@@ -154,8 +154,9 @@ namespace Diagrams
             // Any manual zoom counts as the normal view, so the next toggle saves this view
             // instead of restoring an older one.
             showingNormalView = true;
-            // Divides by 0.9 and rounds to two decimals, e.g. 1.00 becomes 1.11.
-            DocScale = (float)(Math.Round((double)(DocScale / 0.9f * 100f)) / 100d);
+            // Divides by 0.9 and rounds to two decimals, e.g. 1.00 becomes 1.11, and grows by
+            // at least 0.01, so 0.04 becomes 0.05.
+            DocScale = (float)Math.Max(Math.Round((double)(DocScale / 0.9f * 100f)) / 100d, DocScale + 0.01d);
         }
 
         // 缩小;

@@ -310,8 +310,10 @@ namespace Manuscript {
 				int[] keys = new int[count];
 				PeopleEntries.Keys.CopyTo(keys, 0);
 				foreach (int key in keys) {
-					if (PeopleEntries[key].IndexOf(bookTag) == 0) PeopleEntries[key] = "";
-					if (PeopleNotePanel.Visible && key.ToString() == PeopleNoteText.Tag.ToString()) PeopleNotePanel.Visible = false;
+					if (PeopleEntries[key].IndexOf(bookTag) == 0) {
+						PeopleEntries[key] = "";
+						if (PeopleNotePanel.Visible && key.ToString() == PeopleNoteText.Tag.ToString()) PeopleNotePanel.Visible = false;
+					}
 				}
 				SavePeopleNotes();
 				ShowPeopleList(sender, args);
@@ -723,11 +725,13 @@ namespace Manuscript {
 				int[] keys = new int[count];
 				TimelineEntries.Keys.CopyTo(keys, 0);
 				foreach (int key in keys) {
-					if (TimelineEntries[key].IndexOf(bookTag) == 0) TimelineEntries[key] = "";
-					if (TimelineNotePanel.Visible) {
-						if (key.ToString() == TimelineText.Tag.ToString()) {
-							TimelineNumberBox.Clear();
-							TimelineNotePanel.Visible = false;
+					if (TimelineEntries[key].IndexOf(bookTag) == 0) {
+						TimelineEntries[key] = "";
+						if (TimelineNotePanel.Visible) {
+							if (key.ToString() == TimelineText.Tag.ToString()) {
+								TimelineNumberBox.Clear();
+								TimelineNotePanel.Visible = false;
+							}
 						}
 					}
 				}

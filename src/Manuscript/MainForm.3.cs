@@ -896,7 +896,7 @@ namespace Manuscript
                         _suffix = "";
                         _fileInfo = AppHelper.GetFileName(_diskName, _suffix, this);
                         _saveDir = AppHelper.GetBackupDirectory(TextProcessor);
-                        _oldFile = _saveDir + "noDel_备份_" + "批量分章时备份" + System.DateTime.Now.Millisecond + _fileInfo;
+                        _oldFile = _saveDir + "noDel_备份_" + "批量分章时备份" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + _fileInfo;
                         try
                         {
                             //创建主目录
@@ -1100,6 +1100,12 @@ namespace Manuscript
                     {
                         AppHelper.ShowStatus(this, "");
                         AppHelper.LogError(this, err2.ToString());
+                    }
+                    finally
+                    {
+                        //提前返回时（BusyState 已归零）也恢复右侧面板
+                        if (BusyState == 0 && shengyuanValue && !rightPanel.Visible)
+                            AppHelper.RestoreLayout(this, Size.Width, Size.Height);
                     }
                     SuppressMainTextSync = false;
                     BusyState = 0;

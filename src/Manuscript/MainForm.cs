@@ -643,7 +643,7 @@ namespace Manuscript
 		{
 			if (csh + cse < 350000)
 			{
-				AppHelper.ShowStatus(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - csh) + "字，加油！");
+				AppHelper.ShowStatus(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - csh - cse) + "字，加油！");
 				return;
 			}
 			if (!AppHelper.HasEnoughCoins(this ,1000000))

@@ -93,10 +93,10 @@ namespace drareZo {
                         // depending on whether this object is the primary's SelectionObject. With
                         // no view it stays LightGray.
                         if (view != null) if (Focused) if (Primary != null && (object)Primary.SelectionObject == (object)obj) color = view.PrimarySelectionColor; else color = view.SecondarySelectionColor; else color = view.NoFocusSelectionColor;
-                        float penWidth = view.BoundingHandlePenWidth;
+                        float penWidth = view != null ? view.BoundingHandlePenWidth : 0f;
                         // Pen width is given in view pixels and divided by the world scale, so the
                         // outline stays the same on screen at any zoom. For example, width 2 at
-                        // scale 0.5 gives 4 document units. Zero stays zero.
+                        // scale 0.5 gives 4 document units. Zero, and no view, give zero.
                         float width = penWidth == 0f ? 0f : penWidth / view.WorldScale.Width;
                         // The cached pen is reused while its colour and width still match. A new
                         // pen is made only when either changes.
@@ -140,14 +140,14 @@ namespace drareZo {
                         // myResizeHandlePenColor. Non-resizable handles are hollow, outlined in
                         // the selection colour, with a pen one pixel wider.
                         if (resizable) {
-                            float penWidth = view.ResizeHandlePenWidth;
+                            float penWidth = view != null ? view.ResizeHandlePenWidth : 0f;
                             float width = penWidth == 0f ? 0f : penWidth / view.WorldScale.Width;
                             if (myResizeHandlePen == null || Manuscript2.AppHelper.GetPenColor(myResizeHandlePenColor, myResizeHandlePen) != myResizeHandlePenColor || myResizeHandlePen.Width != width) myResizeHandlePen = new System.Drawing.Pen(myResizeHandlePenColor, width);
                             shape.Pen = myResizeHandlePen;
                             if (myResizeHandleBrush == null || myResizeHandleBrush.Color != color) myResizeHandleBrush = new System.Drawing.SolidBrush(color);
                             shape.Brush = myResizeHandleBrush;
                         } else {
-                            float penWidth = view.ResizeHandlePenWidth;
+                            float penWidth = view != null ? view.ResizeHandlePenWidth : 0f;
                             float width = penWidth == 0f ? 0f : (penWidth + 1f) / view.WorldScale.Width;
                             if (myResizeHandlePen == null || Manuscript2.AppHelper.GetPenColor(color, myResizeHandlePen) != color || myResizeHandlePen.Width != width) myResizeHandlePen = new System.Drawing.Pen(color, width);
                             shape.Pen = myResizeHandlePen;
@@ -259,9 +259,9 @@ namespace drareZo {
                 view.RaiseObjectLostSelection(obj);
                 // When the primary leaves, the next first item becomes primary. That item gets a
                 // lost-then-got selection pair so it and listeners can redraw it in primary style.
-                if ((object)primary == (object)obj && primary.IsInDocument) {
+                if ((object)primary == (object)obj) {
                     primary = Primary;
-                    if (primary != null) {
+                    if (primary != null && primary.IsInDocument) {
                         primary.OnLostSelection(this);
                         view.RaiseObjectLostSelection(primary);
                         primary.OnGotSelection(this);
