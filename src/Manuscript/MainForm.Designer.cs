@@ -438,7 +438,7 @@ namespace Manuscript
 		internal BackgroundWorker loadWorker;
 		#endregion
 
-		private void __n4bf5122f344554c53bde2ebb()
+		private void InitializeComponent()
 		{
 			components = new Container();
 			cbp = new Panel { Dock = DockStyle.Top, Height = 30 };

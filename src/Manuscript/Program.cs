@@ -516,7 +516,7 @@ namespace Manuscript
             maxRetries = 0;
             #endregion
 
-            __n4bf5122f344554c53bde2ebb();
+            InitializeComponent();
 
             try
             {

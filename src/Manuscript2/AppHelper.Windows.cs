@@ -10,7 +10,7 @@ namespace Manuscript2
 	internal static partial class AppHelper
 	{
 		//帮助界面的控件
-		internal static void fhx(PreviewForm form)
+		internal static void InitializeComponent(PreviewForm form)
 		{
 			form.Components = new Container();
 			form.HeaderPanel = new Panel { Dock = DockStyle.Top, Height = 36 };
@@ -54,7 +54,7 @@ namespace Manuscript2
 		}
 
 		//内容编辑界面的控件；标签上的字是占位的（原来的字不详）
-		internal static void gmy(Manuscript2.MainForm form)
+		internal static void InitializeComponent(Manuscript2.MainForm form)
 		{
 			Label L(string text) => new Label { Text = text, AutoSize = true };
 			Panel P(Label caption)
@@ -126,7 +126,7 @@ namespace Manuscript2
 		}
 
 		//帮助预览界面的控件
-		internal static void PutControlText(HelpPreviewForm form)
+		internal static void InitializeComponent(HelpPreviewForm form)
 		{
 			form.ToolbarPanel = new Panel { Dock = DockStyle.Top, Height = 48 };
 			form.TitleLabel = new Label { Text = "帮助", Location = new Point(8, 6), AutoSize = true, Font = new Font(form.Font, FontStyle.Bold) };
@@ -143,7 +143,7 @@ namespace Manuscript2
 		}
 
 		//播放器界面的控件
-		internal static void PutControlText(MediaPlayerForm form)
+		internal static void InitializeComponent(MediaPlayerForm form)
 		{
 			form.Components = new Container();
 			form.MainTabs = new TabControl { Dock = DockStyle.Fill };

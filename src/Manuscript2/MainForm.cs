@@ -11,7 +11,7 @@ namespace Manuscript2
 		/// <summary>
 		/// Builds the tabbed editing window. Callers must pass a list with at least six entries,
 		/// and entry 5 must be a Manuscript.MainForm or null. A null list, a shorter list or
-		/// another type at index 5 throws here, after AppHelper.gmy has already run.
+		/// another type at index 5 throws here, after AppHelper.InitializeComponent has already run.
 		/// </summary>
 		public MainForm(ArrayList args)
 		{
@@ -47,7 +47,7 @@ namespace Manuscript2
 			// This call runs only after every field above holds its start value, so it never sees
 			// a null list or storage object. It still runs before the caller's arguments are
 			// stored.
-			AppHelper.gmy(this);
+			AppHelper.InitializeComponent(this);
 
 			// The caller's list replaces the empty one made above. It is not copied, so later
 			// changes by the caller show up here too.

@@ -43,7 +43,7 @@ namespace Media
         public MediaPlayerForm(Manuscript.MainForm form)
         {
             // Control text is applied first; the owning main form is stored afterwards.
-            AppHelper.PutControlText(this);
+            AppHelper.InitializeComponent(this);
             this.mainForm = form;
         }
     }

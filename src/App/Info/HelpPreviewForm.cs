@@ -21,7 +21,7 @@ namespace App.Info
             this.components = null;
             this.mainForm = null;
             // Control text is applied before the owning main form is stored.
-            AppHelper.PutControlText(this);
+            AppHelper.InitializeComponent(this);
             // The main form this preview belongs to.
             this.mainForm = form;
         }

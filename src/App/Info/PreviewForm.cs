@@ -9,7 +9,7 @@ namespace App.Info
 	{
 		/// <summary>
 		/// Builds the help window. The list must hold a Manuscript.MainForm or null at index 0 and
-		/// a string or null at index 1. Otherwise the casts below throw after AppHelper.fhx has
+		/// a string or null at index 1. Otherwise the casts below throw after AppHelper.InitializeComponent has
 		/// run.
 		/// </summary>
 		public PreviewForm(System.Collections.ArrayList args)
@@ -28,7 +28,7 @@ namespace App.Info
 
 			// Runs after the fields have their start values but before the caller's arguments are
 			// read.
-			Manuscript2.AppHelper.fhx(this);
+			Manuscript2.AppHelper.InitializeComponent(this);
 
 			ownerForm = (Manuscript.MainForm)args[0];
 			version = (string)args[1];
