@@ -57,8 +57,8 @@ namespace Manuscript
                         }
 
                         AppHelper.WriteSetting(TextProcessor, "ppp", "qa", _oldXYName);
-                        razorActionExtend(-10, DateTime.Now.ToString("HH:mm:ss") + " 备注好友昵称消耗100000金币，");
-                        RefreshLeftPanel("");
+                        AddCoins(-10, DateTime.Now.ToString("HH:mm:ss") + " 备注好友昵称消耗100000金币，");
+                        RefreshRaceList("");
                     }
                     #endregion
                 }
@@ -106,7 +106,7 @@ namespace Manuscript
                     }
                     dailyTarget = _int3;
                     dailyTargetDone = 0;
-                    razorActionExtend(5);
+                    StartProgress(5);
                     AppHelper.UpdateTargetView(this, 1);
                     AppHelper.ShowTip(this, "小目标已经设定，完成目标将奖励" + (dailyTarget * 10).ToString() + "金币，加油", false);
                     #endregion
@@ -125,7 +125,7 @@ namespace Manuscript
                         userListPanel.Visible = false;
                         userListPanel.Controls.Clear();
                         userListPanel.Visible = true;
-                        RefreshLeftPanel("");
+                        RefreshRaceList("");
                         #endregion
                     }
                     else
@@ -139,7 +139,7 @@ namespace Manuscript
                     armyListPanel.Visible = false;
                     armyListPanel.Controls.Clear();
                     armyListPanel.Visible = true;
-                    RefreshLeftPanel("");
+                    RefreshRaceList("");
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "pinzi_sou_housename")
@@ -150,7 +150,7 @@ namespace Manuscript
                     houseListPanel.Visible = false;
                     houseListPanel.Controls.Clear();
                     houseListPanel.Visible = true;
-                    RefreshLeftPanel("");
+                    RefreshRaceList("");
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "edit_army_nicheng")
@@ -248,7 +248,7 @@ namespace Manuscript
                         }
                         catch { }
                     }
-                    razorActionExtend(-20, DateTime.Now.ToString("HH:mm:ss") + " 搜索“" + temp + "”人物花费200000金币，");
+                    AddCoins(-20, DateTime.Now.ToString("HH:mm:ss") + " 搜索“" + temp + "”人物花费200000金币，");
                 }
                 else if ((dialogTitleLabel.Tag as string) == "add_army_name")
                 {

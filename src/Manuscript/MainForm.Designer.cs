@@ -628,8 +628,8 @@ namespace Manuscript
 				view.MouseUp += UpdateSelectionTooltip;
 				view.TextChanged += ApplyPendingFont;
 			}
-			SecondaryViewLabel.Click += dpq;
-			bvv.Click += dpq;
+			SecondaryViewLabel.Click += SwitchDocumentPart;
+			bvv.Click += SwitchDocumentPart;
 			findNextButton.Click += FindNextMatch;
 			findPreviousButton.Click += FindPreviousMatch;
 			replaceButton.Click += ReplaceAndFindNext;

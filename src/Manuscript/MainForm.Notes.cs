@@ -69,7 +69,7 @@ namespace Manuscript
 		}
 
 		//灵感面板
-		internal void det(Panel panel)
+		internal void BuildInspirationPanel(Panel panel)
 		{
 			InspirationText = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
 			InspirationIndentCheckBox = new CheckBox();
@@ -94,7 +94,7 @@ namespace Manuscript
 		}
 
 		//人物面板
-		internal void deu(Panel panel)
+		internal void BuildPeoplePanel(Panel panel)
 		{
 			PeopleNameBox = new TextBox { Width = 140 };
 			PeopleNicknameBox = new TextBox { Width = 140 };
@@ -150,7 +150,7 @@ namespace Manuscript
 		}
 
 		//时间轴面板
-		internal void __n4bf5122f344554c53bde2ebb(Panel panel)
+		internal void BuildTimelinePanel(Panel panel)
 		{
 			TimelineNameBox = new TextBox { Width = 140 };
 			TimelineNumberBox = new TextBox { Width = 60 };

@@ -52,7 +52,7 @@ namespace Manuscript
 					}
 					if (cfd.Controls.Count < 1)
 					{
-						des(cfd);
+						BuildOutlinePanel(cfd);
 					}
 					cxc = "3";
 					if (cys.IndexOf("|3|") == -1)
@@ -166,7 +166,7 @@ namespace Manuscript
 				{
 					resultTable.Rows.Clear();
 				}
-				RefreshLeftPanel("");
+				RefreshRaceList("");
 			}
 		}
 
@@ -182,7 +182,7 @@ namespace Manuscript
 					}
 					if (InspirationMainPanel.Controls.Count < 1)
 					{
-						det(InspirationMainPanel);
+						BuildInspirationPanel(InspirationMainPanel);
 					}
 					cxc = "5";
 					if (cys.IndexOf("|5|") == -1)
@@ -218,7 +218,7 @@ namespace Manuscript
 					}
 					if (peopleListPanel.Controls.Count < 1)
 					{
-						this.deu(peopleListPanel);
+						this.BuildPeoplePanel(peopleListPanel);
 					}
 					cxc = "7";
 					if (cys.IndexOf("|7|") == -1)
@@ -316,7 +316,7 @@ namespace Manuscript
 					}
 					if (TimelineMainPanel.Controls.Count < 1)
 					{
-						this.__n4bf5122f344554c53bde2ebb(TimelineMainPanel);
+						this.BuildTimelinePanel(TimelineMainPanel);
 					}
 					cxc = "9";
 					if (cys.IndexOf("|9|") == -1)
@@ -365,7 +365,7 @@ namespace Manuscript
 		void ClearChaptersHighlight(object e, EventArgs k)
 		{
 			bny.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightDraftsTab(object e, EventArgs k)
@@ -393,7 +393,7 @@ namespace Manuscript
 		void ClearDraftsHighlight(object e, EventArgs k)
 		{
 			bnx.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightMaterialsTab(object e, EventArgs k)
@@ -421,7 +421,7 @@ namespace Manuscript
 		void ClearMaterialsHighlight(object e, EventArgs k)
 		{
 			brn.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightOpenNotesTab(object e, EventArgs k)
@@ -449,7 +449,7 @@ namespace Manuscript
 		void ClearOpenNotesHighlight(object e, EventArgs k)
 		{
 			cgk.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightTimelineTab(object e, EventArgs k)
@@ -477,7 +477,7 @@ namespace Manuscript
 		void ClearTimelineHighlight(object e, EventArgs k)
 		{
 			coz.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightOutlineTab(object e, EventArgs k)
@@ -505,7 +505,7 @@ namespace Manuscript
 		void ClearOutlineHighlight(object e, EventArgs k)
 		{
 			bnw.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 		void HighlightPinyinTab(object e, EventArgs k)
@@ -533,7 +533,7 @@ namespace Manuscript
 		void ClearPinyinHighlight(object e, EventArgs k)
 		{
 			bnv.BackColor = Color.Transparent;
-			dpr(e ,k);
+			HideTabTip(e ,k);
 		}
 
 
@@ -845,7 +845,7 @@ namespace Manuscript
 				chh.Text = "关灯";
 				cck.Text = "关灯";
 				Application.DoEvents();
-				dex("");
+				SetLightsMode("");
 				return;
 			}
 			bxz.Text = "开灯";
@@ -857,7 +857,7 @@ namespace Manuscript
 			csn = 0;
 			cso = 0;
 			csp = 0;
-			dex("6");
+			SetLightsMode("6");
 		}
 
 		void ToggleDayNightMode(object e, EventArgs k)
@@ -987,7 +987,7 @@ namespace Manuscript
 				AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				return;
 			}
-			dpq(bvv ,new EventArgs());
+			SwitchDocumentPart(bvv ,new EventArgs());
 			cvk = 0;
 			FindNextMatch(e ,k);
 		}
@@ -1016,7 +1016,7 @@ namespace Manuscript
 			}
 			if (!SecondaryDocument.Visible && SecondaryViewLabel.Visible)
 			{
-				dpq(SecondaryViewLabel ,new EventArgs());
+				SwitchDocumentPart(SecondaryViewLabel ,new EventArgs());
 				cvk = SecondaryDocument.TextLength - 1;
 				FindPreviousMatch(e ,k);
 				return;
@@ -1061,7 +1061,7 @@ namespace Manuscript
 				}
 				else
 				{
-					dpq(bvv ,new EventArgs());
+					SwitchDocumentPart(bvv ,new EventArgs());
 					cvk = 0;
 					FindNextMatch(e ,k);
 				}

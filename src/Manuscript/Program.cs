@@ -647,7 +647,7 @@ namespace Manuscript
                     BusyState = 3;
                     try
                     {
-                        string t = __n4bf5122f344554c53bde2ebb("");
+                        string t = GetFullText("");
                         AppHelper.gdt(this, t);
                     }
                     catch
@@ -767,9 +767,9 @@ namespace Manuscript
             }
             if (this.CheckLevel(""))
             {
-                if (this.fus())
+                if (this.SaveBeforeExit())
                 {
-                    this.RefreshLeftPanel("BB");
+                    this.RefreshRaceList("BB");
                     this.crp = true;
                     base.Close();
                     base.Dispose();
@@ -845,7 +845,7 @@ namespace Manuscript
             }
             else if (num > 2000)
             {
-                razorActionExtend(1d, DateTime.Now.ToString("HH:mm:ss") + " 开始随机锁定，系统奖励10000金币，");
+                AddCoins(1d, DateTime.Now.ToString("HH:mm:ss") + " 开始随机锁定，系统奖励10000金币，");
             }
         }
 

@@ -218,7 +218,7 @@ namespace Manuscript2
 		internal static void RefreshCounts(Manuscript.MainForm form)
 		{
 			form.startWithWindows = true;
-			ShowTip(form, "全文" + CountWords(form, form.__n4bf5122f344554c53bde2ebb("")) + "字", false);
+			ShowTip(form, "全文" + CountWords(form, form.GetFullText("")) + "字", false);
 		}
 
 		//去掉文件名里不能有的字符

@@ -233,7 +233,7 @@ namespace Manuscript2
 		internal static void ExportDocument(Manuscript.MainForm form, string path, string kind)
 		{
 			bool notes = kind.IndexOf("people") == 0 || kind.IndexOf("timeline") == 0;
-			string text = notes ? NotesText(form, kind) : form.__n4bf5122f344554c53bde2ebb("");
+			string text = notes ? NotesText(form, kind) : form.GetFullText("");
 			try
 			{
 				if (kind == "word" || (notes && Path.GetExtension(path).ToLower().StartsWith(".doc")))
@@ -268,7 +268,7 @@ namespace Manuscript2
 			}
 			try
 			{
-				string text = form.__n4bf5122f344554c53bde2ebb("");
+				string text = form.GetFullText("");
 				if (Path.GetExtension(path).ToLower() == ".txt")
 				{
 					File.WriteAllText(path, text);
@@ -307,7 +307,7 @@ namespace Manuscript2
 			string path = form.MainDocument.Tag.ToString();
 			if (path != "")
 			{
-				File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_历史" + kind + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt", form.__n4bf5122f344554c53bde2ebb(""));
+				File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_历史" + kind + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt", form.GetFullText(""));
 			}
 		}
 
@@ -386,7 +386,7 @@ namespace Manuscript2
 		//每秒：写的字数（改动后多出的字）记进等级并存起来；小目标进度；锁定的字数写满或时间到就解锁
 		internal static void OnLockTimerTick(Manuscript.MainForm form)
 		{
-			int words = CountWords(form, form.__n4bf5122f344554c53bde2ebb(""));
+			int words = CountWords(form, form.GetFullText(""));
 			if (form.startWithWindows && words > form.lastWordCount)
 			{
 				form.csh += words - form.lastWordCount;
@@ -399,7 +399,7 @@ namespace Manuscript2
 				UpdateTargetView(form, 1);
 				if (form.dailyTargetDone >= form.dailyTarget)
 				{
-					form.razorActionExtend(form.dailyTarget * 10 / 10000.0, DateTime.Now.ToString("HH:mm:ss") + " 完成小目标奖励" + form.dailyTarget * 10 + "金币，");
+					form.AddCoins(form.dailyTarget * 10 / 10000.0, DateTime.Now.ToString("HH:mm:ss") + " 完成小目标奖励" + form.dailyTarget * 10 + "金币，");
 					form.dailyTarget = 0;
 					form.ddx++;
 				}

@@ -176,23 +176,23 @@ namespace ixnera.Tests
 			Assert.Equal(100, form.cuf);
 			Ui.Apply(form, "2000");
 			Assert.Contains("最少3000", form.bjn.Text);
-			form.RefreshLeftPanel("");
+			form.RefreshRaceList("");
 			Ui.Apply(form, "3000");
 			Assert.Equal(93.9m, form.cuf);
 
 			Ui.Menu(row.ContextMenuStrip, "PK");
-			form.RefreshLeftPanel("");
+			form.RefreshRaceList("");
 			Ui.Apply(form, "5000");
 			Assert.Equal(92.9m, form.cuf);
 			Ui.Menu(row.ContextMenuStrip, "PK金币");
-			form.RefreshLeftPanel("");
+			form.RefreshRaceList("");
 			Ui.Apply(form, "20000");
 			Assert.Equal(20000, form.todayPkTotal);
 
 			Ui.Menu(row.ContextMenuStrip, "打赏");
 			Ui.Apply(form, "50000");
 			Assert.Equal(90.9m, form.cuf);
-			form.RefreshLeftPanel("");
+			form.RefreshRaceList("");
 			Ui.Apply(form, "100000");
 			Assert.Equal(100000, form.todayRewardTotal);
 			Assert.Equal(80.9m, form.cuf);
