@@ -30,8 +30,8 @@ namespace Manuscript
 				if (rightTree.SelectedNode.Tag.ToString().IndexOf("Directory") >= 0)
 				{
 					rightTree.SelectedNode.Nodes.Clear();
-					AppHelper.fhx(rightTree.SelectedNode.Name ,rightTree.SelectedNode ,this ,1);
-					TreeNode treeNode = AppHelper.fhx(this ,rightTree.SelectedNode ,text);
+					AppHelper.FillFolderTree(rightTree.SelectedNode.Name ,rightTree.SelectedNode ,this ,1);
+					TreeNode treeNode = AppHelper.FindNode(this ,rightTree.SelectedNode ,text);
 					if (treeNode != null)
 					{
 						rightTree.SelectedNode = treeNode;
@@ -48,7 +48,7 @@ namespace Manuscript
 				{
 					if (cwx == "")
 					{
-						AppHelper.gbt(this);
+						AppHelper.InitOutlineBook(this);
 					}
 					if (cfd.Controls.Count < 1)
 					{
@@ -57,11 +57,11 @@ namespace Manuscript
 					cxc = "3";
 					if (cys.IndexOf("|3|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					bmo.Tag = "1";
 				}
@@ -125,11 +125,11 @@ namespace Manuscript
 					cxc = "4";
 					if (cys.IndexOf("|4|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					bmi.Tag = "1";
 				}
@@ -145,11 +145,11 @@ namespace Manuscript
 				cxc = "4";
 				if (cys.IndexOf("|4|") == -1)
 				{
-					AppHelper.fwo(this);
+					AppHelper.ShowPanelLeft(this);
 				}
 				else
 				{
-					AppHelper.gaj(this);
+					AppHelper.ShowPanelRight(this);
 				}
 				chi.Tag = "1";
 			}
@@ -187,11 +187,11 @@ namespace Manuscript
 					cxc = "5";
 					if (cys.IndexOf("|5|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					InspirationListPanel.Tag = "1";
 				}
@@ -223,11 +223,11 @@ namespace Manuscript
 					cxc = "7";
 					if (cys.IndexOf("|7|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					bzq.Tag = "1";
 				}
@@ -251,11 +251,11 @@ namespace Manuscript
 					cxc = "6";
 					if (cys.IndexOf("|6|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					brl.Tag = "1";
 				}
@@ -278,16 +278,16 @@ namespace Manuscript
 					if (cgh.Tag as string == "0" && cwu != "")
 					{
 						cgh.Tag = "1";
-						AppHelper.ged(this ,cwu);
+						AppHelper.ShowReadingText(this ,cwu);
 					}
 					cxc = "8";
 					if (cys.IndexOf("|8|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					cge.Tag = "1";
 				}
@@ -312,7 +312,7 @@ namespace Manuscript
 				{
 					if (cwy == "")
 					{
-						AppHelper.gbb(this);
+						AppHelper.InitTimelineBook(this);
 					}
 					if (TimelineMainPanel.Controls.Count < 1)
 					{
@@ -321,11 +321,11 @@ namespace Manuscript
 					cxc = "9";
 					if (cys.IndexOf("|9|") == -1)
 					{
-						AppHelper.fwo(this);
+						AppHelper.ShowPanelLeft(this);
 					}
 					else
 					{
-						AppHelper.gaj(this);
+						AppHelper.ShowPanelRight(this);
 					}
 					TimelineListPanel.Tag = "1";
 				}
@@ -353,12 +353,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|1|") == -1)
 			{
-				AppHelper.fhx(this ,"文稿中的章节" ,new Point(bny.Location.X + bny.Width + 2 ,bny.Location.Y + bny.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(bny.Location.X + bny.Width + 2 ,bny.Location.Y + bny.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "文稿中的章节";
-				AppHelper.fhx(this ,"文稿中的章节" ,new Point(bny.Location.X - bnz.Width - 2 ,bny.Location.Y + bny.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(bny.Location.X - bnz.Width - 2 ,bny.Location.Y + bny.Height / 2));
 			}
 		}
 
@@ -381,12 +381,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|2|") == -1)
 			{
-				AppHelper.fhx(this ,"文稿箱" ,new Point(bnx.Location.X + bnx.Width + 2 ,bnx.Location.Y + bnx.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(bnx.Location.X + bnx.Width + 2 ,bnx.Location.Y + bnx.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "文稿箱";
-				AppHelper.fhx(this ,"文稿箱" ,new Point(bnx.Location.X - bnz.Width - 2 ,bnx.Location.Y + bnx.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(bnx.Location.X - bnz.Width - 2 ,bnx.Location.Y + bnx.Height / 2));
 			}
 		}
 
@@ -409,12 +409,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|6|") == -1)
 			{
-				AppHelper.fhx(this ,"资料箱" ,new Point(brn.Location.X + brn.Width + 2 ,brn.Location.Y + brn.Height / 2));
+				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(brn.Location.X + brn.Width + 2 ,brn.Location.Y + brn.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "资料箱";
-				AppHelper.fhx(this ,"资料箱" ,new Point(brn.Location.X - bnz.Width - 2 ,brn.Location.Y + brn.Height / 2));
+				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(brn.Location.X - bnz.Width - 2 ,brn.Location.Y + brn.Height / 2));
 			}
 		}
 
@@ -437,12 +437,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|8|") == -1)
 			{
-				AppHelper.fhx(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X + cgk.Width + 2 ,cgk.Location.Y + cgk.Height / 2));
+				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X + cgk.Width + 2 ,cgk.Location.Y + cgk.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "打开资料（仅浏览不能编辑）";
-				AppHelper.fhx(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X - bnz.Width - 2 ,cgk.Location.Y + cgk.Height / 2));
+				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X - bnz.Width - 2 ,cgk.Location.Y + cgk.Height / 2));
 			}
 		}
 
@@ -465,12 +465,12 @@ namespace Manuscript
 			brn.BackColor = Color.Transparent;
 			if (cys.IndexOf("|9|") == -1)
 			{
-				AppHelper.fhx(this ,"故事时间线" ,new Point(coz.Location.X + coz.Width + 2 ,coz.Location.Y + coz.Height / 2));
+				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(coz.Location.X + coz.Width + 2 ,coz.Location.Y + coz.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "故事时间线";
-				AppHelper.fhx(this ,"故事时间线" ,new Point(coz.Location.X - bnz.Width - 2 ,coz.Location.Y + coz.Height / 2));
+				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(coz.Location.X - bnz.Width - 2 ,coz.Location.Y + coz.Height / 2));
 			}
 		}
 
@@ -493,12 +493,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|3|") == -1)
 			{
-				AppHelper.fhx(this ,"浏览章节细纲" ,new Point(bnw.Location.X + bnw.Width + 2 ,bnw.Location.Y + bnw.Height / 2));
+				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(bnw.Location.X + bnw.Width + 2 ,bnw.Location.Y + bnw.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "浏览章节细纲";
-				AppHelper.fhx(this ,"浏览章节细纲" ,new Point(bnw.Location.X - bnz.Width - 2 ,bnw.Location.Y + bnw.Height / 2));
+				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(bnw.Location.X - bnz.Width - 2 ,bnw.Location.Y + bnw.Height / 2));
 			}
 		}
 
@@ -521,12 +521,12 @@ namespace Manuscript
 			coz.BackColor = Color.Transparent;
 			if (cys.IndexOf("|4|") == -1)
 			{
-				AppHelper.fhx(this ,"万丈拼字楼" ,new Point(bnv.Location.X + bnv.Width + 2 ,bnv.Location.Y + bnv.Height / 2));
+				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(bnv.Location.X + bnv.Width + 2 ,bnv.Location.Y + bnv.Height / 2));
 			}
 			else
 			{
 				bnz.Text = "万丈拼字楼";
-				AppHelper.fhx(this ,"万丈拼字楼" ,new Point(bnv.Location.X - bnz.Width - 2 ,bnv.Location.Y + bnv.Height / 2));
+				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(bnv.Location.X - bnz.Width - 2 ,bnv.Location.Y + bnv.Height / 2));
 			}
 		}
 
@@ -621,7 +621,7 @@ namespace Manuscript
 			}
 			else
 			{
-				AppHelper.gcf(this);
+				AppHelper.ShowNotCaptain(this);
 			}
 		}
 
@@ -696,7 +696,7 @@ namespace Manuscript
 			}
 			else
 			{
-				AppHelper.gcb(this);
+				AppHelper.ShowNotHouseOwner(this);
 			}
 		}
 
@@ -866,13 +866,13 @@ namespace Manuscript
 			{
 				isPaused = true;
 				cmw.Text = "白天";
-				AppHelper.ggo(this ,100);
+				AppHelper.SetNightLevel(this ,100);
 			}
 			else
 			{
 				isPaused = false;
 				cmw.Text = "夜晚";
-				AppHelper.ggo(this ,0);
+				AppHelper.SetNightLevel(this ,0);
 			}
 		}
 
@@ -961,7 +961,7 @@ namespace Manuscript
 
 		void FindNextMatch(object e, EventArgs k)
 		{
-			DocumentView view = AppHelper.gbu(this);
+			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
 			string text = findBox.Text;
 			if (text == "")
@@ -994,7 +994,7 @@ namespace Manuscript
 
 		void FindPreviousMatch(object e, EventArgs k)
 		{
-			DocumentView view = AppHelper.gbu(this);
+			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
 			string text = findBox.Text;
 			if (text == "")
@@ -1027,7 +1027,7 @@ namespace Manuscript
 
 		void ReplaceAndFindNext(object e, EventArgs k)
 		{
-			DocumentView view = AppHelper.gbu(this);
+			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
 			string text = findBox.Text;
 			if (text == "")

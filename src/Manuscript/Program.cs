@@ -624,8 +624,8 @@ namespace Manuscript
                 detailTree.SelectedNode.Nodes.Clear();
                 TreeNode tn = detailTree.SelectedNode;
                 string path = detailTree.SelectedNode.Name;
-                AppHelper.fhx(path, tn, this, 2);
-                TreeNode tn1 = AppHelper.fhx(this, detailTree.SelectedNode, kk);
+                AppHelper.FillFolderTree(path, tn, this, 2);
+                TreeNode tn1 = AppHelper.FindNode(this, detailTree.SelectedNode, kk);
                 if (tn1 != null)
                 {
                     detailTree.SelectedNode = tn1;
@@ -648,7 +648,7 @@ namespace Manuscript
                     try
                     {
                         string t = GetFullText("");
-                        AppHelper.gdt(this, t);
+                        AppHelper.SaveBackupCopy(this, t);
                     }
                     catch
                     { }
@@ -694,7 +694,7 @@ namespace Manuscript
                 category = category.Replace(this.MainDocument.Tag.ToString() + "|", "");
 
             }
-            AppHelper.geg(this, category);
+            AppHelper.FillRecentMenu(this, category);
             boq.Show(bwj, new Point(0, 0));
         }
 
@@ -838,7 +838,7 @@ namespace Manuscript
             {
                 num = random.Next(1, 6000);
             }
-            string result = AppHelper.fhx(this, num, 0);
+            string result = AppHelper.StartLock(this, num, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -855,7 +855,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 500, 0);
+            string result = AppHelper.StartLock(this, 500, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -868,7 +868,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 1000, 0);
+            string result = AppHelper.StartLock(this, 1000, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -881,7 +881,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 2500, 0);
+            string result = AppHelper.StartLock(this, 2500, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -894,7 +894,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 3000, 0);
+            string result = AppHelper.StartLock(this, 3000, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -907,7 +907,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 2000, 0);
+            string result = AppHelper.StartLock(this, 2000, 0);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -920,7 +920,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 0, 30);
+            string result = AppHelper.StartLock(this, 0, 30);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -933,7 +933,7 @@ namespace Manuscript
             {
                 return;
             }
-            string result = AppHelper.fhx(this, 0, 60);
+            string result = AppHelper.StartLock(this, 0, 60);
             if (result != "Y")
             {
                 AppHelper.ShowStatus(this, result);
@@ -1028,7 +1028,7 @@ namespace Manuscript
 
         private void ChooseDocumentFolder(object e, EventArgs k)
         {
-            if (AppHelper.fzo(this))
+            if (AppHelper.IsLocked(this))
             {
                 AppHelper.ShowStatus(this, "");
                 return;
@@ -1039,7 +1039,7 @@ namespace Manuscript
                 return;
             }
             string path = folderBrowser.SelectedPath;
-            if (!Directory.Exists(path) || path.Length < 4 || (path + "\\").IndexOf(AppHelper.ggg(TextProcessor)) == 0)
+            if (!Directory.Exists(path) || path.Length < 4 || (path + "\\").IndexOf(AppHelper.GetProgramDirectory(TextProcessor)) == 0)
             {
                 AppHelper.ShowStatus(this, "");
                 return;
@@ -1059,7 +1059,7 @@ namespace Manuscript
             root.Name = cxa;
             root.Tag = "top_Directory";
             rightTree.Nodes.Add(root);
-            AppHelper.fhx(cxa, root, this, 1);
+            AppHelper.FillFolderTree(cxa, root, this, 1);
             root.Expand();
             TreeNode spacer = new TreeNode("");
             spacer.SelectedImageIndex = 2;

@@ -29,7 +29,7 @@ namespace Manuscript2
 		}
 
 		//故事时间线
-		internal static void gbb(Manuscript.MainForm form)
+		internal static void InitTimelineBook(Manuscript.MainForm form)
 		{
 			form.cwy = form.TextProcessor.StoryTimelineFilePath;
 			ReadNotes(form.cwy, form.TimelineEntries);

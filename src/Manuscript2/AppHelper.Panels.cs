@@ -38,13 +38,13 @@ namespace Manuscript2
 		}
 
 		//在左侧显示
-		internal static void fwo(Manuscript.MainForm form)
+		internal static void ShowPanelLeft(Manuscript.MainForm form)
 		{
 			ShowSidePanel(form, DockStyle.Left);
 		}
 
 		//在右侧显示
-		internal static void gaj(Manuscript.MainForm form)
+		internal static void ShowPanelRight(Manuscript.MainForm form)
 		{
 			ShowSidePanel(form, DockStyle.Right);
 		}
@@ -62,7 +62,7 @@ namespace Manuscript2
 		}
 
 		//侧边标签的提示
-		internal static void fhx(Manuscript.MainForm form, string tip, Point at)
+		internal static void ShowTabTip(Manuscript.MainForm form, string tip, Point at)
 		{
 			form.bnz.Text = tip;
 			form.bnz.Location = at + (Size)form.tabStrip.Location;
@@ -71,13 +71,13 @@ namespace Manuscript2
 		}
 
 		//章节细纲
-		internal static void gbt(Manuscript.MainForm form)
+		internal static void InitOutlineBook(Manuscript.MainForm form)
 		{
 			form.cwx = form.TextProcessor.ChapterOutlineFilePath;
 		}
 
 		//打开资料（仅浏览）
-		internal static void ged(Manuscript.MainForm form, string path)
+		internal static void ShowReadingText(Manuscript.MainForm form, string path)
 		{
 			try
 			{
@@ -91,13 +91,13 @@ namespace Manuscript2
 		}
 
 		//正在查找的文稿
-		internal static DocumentView gbu(Manuscript.MainForm form)
+		internal static DocumentView GetSearchDocument(Manuscript.MainForm form)
 		{
 			return form.MainDocument.Visible ? form.MainDocument : form.SecondaryDocument;
 		}
 
 		//夜晚为 100，白天为 0
-		internal static void ggo(Manuscript.MainForm form, int night)
+		internal static void SetNightLevel(Manuscript.MainForm form, int night)
 		{
 			int level = 255 - night * 215 / 100;
 			foreach (DocumentView view in new DocumentView[] { form.MainDocument, form.SecondaryDocument })
@@ -113,13 +113,13 @@ namespace Manuscript2
 		}
 
 		//不是队长
-		internal static void gcf(Manuscript.MainForm form)
+		internal static void ShowNotCaptain(Manuscript.MainForm form)
 		{
 			ShowStatus(form, "只有队长才能解散战队");
 		}
 
 		//不是房主
-		internal static void gcb(Manuscript.MainForm form)
+		internal static void ShowNotHouseOwner(Manuscript.MainForm form)
 		{
 			ShowStatus(form, "只有房主才能拆除房间");
 		}

@@ -58,7 +58,7 @@ namespace Manuscript2
 		}
 
 		//锁定时不能换文稿箱
-		internal static bool fzo(Manuscript.MainForm form)
+		internal static bool IsLocked(Manuscript.MainForm form)
 		{
 			return form.csj != "" && form.csj != "6";
 		}
@@ -150,7 +150,7 @@ namespace Manuscript2
 		}
 
 		//程序目录：文稿箱不能选在这里
-		internal static string ggg(WorkspaceStorage storage)
+		internal static string GetProgramDirectory(WorkspaceStorage storage)
 		{
 			return storage.BaseDirectory;
 		}
@@ -290,7 +290,7 @@ namespace Manuscript2
 		}
 
 		//保存后在备份文件夹留一份
-		internal static void gdt(Manuscript.MainForm form, string text)
+		internal static void SaveBackupCopy(Manuscript.MainForm form, string text)
 		{
 			string path = form.MainDocument.Tag.ToString();
 			if (path == "")
@@ -316,7 +316,7 @@ namespace Manuscript2
 		#region "文稿箱"
 
 		//把文件夹读进树：子文件夹在前，文件在后
-		internal static void fhx(string path, TreeNode parent, Manuscript.MainForm form, int fileImage)
+		internal static void FillFolderTree(string path, TreeNode parent, Manuscript.MainForm form, int fileImage)
 		{
 			foreach (string dir in Directory.GetDirectories(path))
 			{
@@ -324,7 +324,7 @@ namespace Manuscript2
 				node.Name = dir;
 				node.Tag = "Directory";
 				parent.Nodes.Add(node);
-				fhx(dir, node, form, fileImage);
+				FillFolderTree(dir, node, form, fileImage);
 			}
 			foreach (string file in Directory.GetFiles(path))
 			{
@@ -335,14 +335,14 @@ namespace Manuscript2
 			}
 		}
 
-		internal static TreeNode fhx(Manuscript.MainForm form, TreeNode parent, string name)
+		internal static TreeNode FindNode(Manuscript.MainForm form, TreeNode parent, string name)
 		{
 			TreeNode[] found = parent.Nodes.Find(name, true);
 			return name == "" || found.Length == 0 ? null : found[0];
 		}
 
 		//最近文稿菜单，点击先保存再打开
-		internal static void geg(Manuscript.MainForm form, string category)
+		internal static void FillRecentMenu(Manuscript.MainForm form, string category)
 		{
 			form.boq.Items.Clear();
 			foreach (string path in category.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
@@ -362,7 +362,7 @@ namespace Manuscript2
 
 		#region "锁定"
 
-		internal static string fhx(Manuscript.MainForm form, int words, int minutes)
+		internal static string StartLock(Manuscript.MainForm form, int words, int minutes)
 		{
 			if (form.csj != "")
 			{

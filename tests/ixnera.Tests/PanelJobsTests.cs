@@ -22,7 +22,7 @@ namespace ixnera.Tests
 			form.cxa = dir;
 			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
 			form.rightTree.Nodes.Add(root);
-			AppHelper.fhx(dir, root, form, 1);
+			AppHelper.FillFolderTree(dir, root, form, 1);
 			form.rightTree.SelectedNode = root.Nodes[0];
 			File.WriteAllText(Path.Combine(dir, "二.txt"), "");
 			Ui.Click(form, "LoadSelectedFolder");

@@ -138,7 +138,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "Lock500Words");
 			Assert.Equal("1", form.csj);
-			Assert.NotEqual("Y", AppHelper.fhx(form, 0, 30));
+			Assert.NotEqual("Y", AppHelper.StartLock(form, 0, 30));
 
 			form.Close();
 			Assert.True(form.Visible);
@@ -152,7 +152,7 @@ namespace ixnera.Tests
 			AppHelper.OnLockTimerTick(form);
 			Assert.Equal("", form.csj);
 
-			Assert.Equal("Y", AppHelper.fhx(form, 0, 30));
+			Assert.Equal("Y", AppHelper.StartLock(form, 0, 30));
 			Assert.Equal("2", form.csj);
 
 			form.blg.Text = "五百";
