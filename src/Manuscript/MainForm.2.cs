@@ -109,8 +109,8 @@ namespace Manuscript {
 				dialogTitleLabel.Tag = "set_leftLinggan_bookName";
 				dialogTitleLabel.Text = "灵感书籍改名";
 				dialogPromptLabel.Text = "名称：";
-				dialogTextBox.Text = InspirationContextMenu.SourceControl.Text;
-				dialogTextBox.Tag = InspirationContextMenu.SourceControl.Name;
+				dialogHintLabel.Text = InspirationContextMenu.SourceControl.Text;
+				dialogHintLabel.Tag = InspirationContextMenu.SourceControl.Name;
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
 			}
@@ -237,8 +237,8 @@ namespace Manuscript {
 				dialogTitleLabel.Tag = "set_leftPeople_bookName";
 				dialogTitleLabel.Text = "人物书籍改名";
 				dialogPromptLabel.Text = "名称：";
-				dialogTextBox.Text = PeopleContextMenu.SourceControl.Text;
-				dialogTextBox.Tag = PeopleContextMenu.SourceControl.Name;
+				dialogHintLabel.Text = PeopleContextMenu.SourceControl.Text;
+				dialogHintLabel.Tag = PeopleContextMenu.SourceControl.Name;
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
 			}
@@ -258,8 +258,8 @@ namespace Manuscript {
 					dialogTitleLabel.Tag = "set_people_sousuo";
 					dialogTitleLabel.Text = "人物搜索";
 					dialogPromptLabel.Text = "姓名：";
-					dialogTextBox.Tag = "";
-					dialogTextBox.Text = "输入搜索关键词";
+					dialogHintLabel.Tag = "";
+					dialogHintLabel.Text = "输入搜索关键词";
 					dialogInput.Text = "";
 					DialogPanel.Visible = true;
 					DialogPanel.BringToFront();
@@ -753,7 +753,7 @@ namespace Manuscript {
 		void OnTimelineToggleClick(object sender, EventArgs args) {
 			AppHelper.StoreTimeline(this);
 			if (SaveTimelines() == "error_save_mzds") return;
-			if (!TimelineListPanel.Visible) ToggleNotesPanel(sender, args);
+			if (!TimelineListPanel.Visible) ToggleTimelinePanel(sender, args);
 			else ShowTimelineList(sender, args);
 		}
 

@@ -29,7 +29,7 @@ namespace Manuscript
                         return;
                     }
                     #region 
-                    _text1 = dialogTextBox.Tag.ToString();
+                    _text1 = dialogHintLabel.Tag.ToString();
                     if (!(_text1 == ""))
                     {
                         try
@@ -72,7 +72,7 @@ namespace Manuscript
                     #region
                     string _ath;
                     string _edit1;
-                    _ath = dialogTextBox.Tag.ToString();
+                    _ath = dialogHintLabel.Tag.ToString();
                     _edit1 = dialogInput.Text;
                     AppHelper.RenameOpenFolder(_edit1, _ath, this);
                     #endregion
@@ -209,12 +209,12 @@ namespace Manuscript
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    _text1 = dialogTextBox.Tag.ToString();
+                    _text1 = dialogHintLabel.Tag.ToString();
                     if (!(_text1 == "") && _int4 > 0)
                     {
                         string _bookName;
                         string _edit5;
-                        _bookName = dialogTextBox.Text;
+                        _bookName = dialogHintLabel.Text;
                         _edit5 = "pinzi_dashang_" + _int4.ToString() + "_" + _bookName;
                         _edit = new string[] { _edit5, currentFile, "dashang_" + _int4.ToString(), _text1, userId, "" };
                         AppHelper.Send(this, _edit);
@@ -304,7 +304,7 @@ namespace Manuscript
                         return;
                     }
                     string _ath;
-                    _ath = dialogTextBox.Tag as string;
+                    _ath = dialogHintLabel.Tag as string;
                     string[] _goldTag;
                     _goldTag = _ath.Split(new char[] { '*' });
                     if (_goldTag.Length > 1)
@@ -354,7 +354,7 @@ namespace Manuscript
                         return;
                     }
                     string _ath;
-                    _ath = dialogTextBox.Tag as string;
+                    _ath = dialogHintLabel.Tag as string;
                     string[] _goldTag;
                     _goldTag = _ath.Split(new char[] { '*' });
                     if (_goldTag.Length > 4)
@@ -403,7 +403,7 @@ namespace Manuscript
                         return;
                     }
                     string _planTag;
-                    _planTag = dialogTextBox.Tag as string;
+                    _planTag = dialogHintLabel.Tag as string;
                     _edit = new string[] { "pinzi_plan_add_" + _int39.ToString(), currentFile, userId, _planTag, _int39.ToString(), "" };
                     AppHelper.Send(this, _edit);
                     #endregion
@@ -412,7 +412,7 @@ namespace Manuscript
                 {
                     #region
                     string _planTag1;
-                    _planTag1 = dialogTextBox.Tag as string;
+                    _planTag1 = dialogHintLabel.Tag as string;
                     string[] _armyParts;
                     _armyParts = _planTag1.Split(new char[] { '*' });
                     if (_armyParts.Length == 2)
@@ -453,7 +453,7 @@ namespace Manuscript
                 {
                     #region
                     string[] _houseParts;
-                    _houseParts = dialogTextBox.Tag as string[];
+                    _houseParts = dialogHintLabel.Tag as string[];
                     if (_houseParts.Length == 4)
                     {
                         if (dialogInput.Text != _houseParts[2])
@@ -521,7 +521,7 @@ namespace Manuscript
                     string n2;
                     string n3;
                     string n4;
-                    gString = dialogTextBox.Tag as string;
+                    gString = dialogHintLabel.Tag as string;
                     n1 = "";
                     n2 = "";
                     n3 = "";
@@ -610,7 +610,7 @@ namespace Manuscript
                     string n2;
                     string n3;
                     string n4;
-                    _infoEquip = dialogTextBox.Tag as string;
+                    _infoEquip = dialogHintLabel.Tag as string;
                     n2 = "";
                     n1 = "";
                     n3 = "";
@@ -697,7 +697,7 @@ namespace Manuscript
                     string n2;
                     string n3;
                     string n4;
-                    _goodsType = dialogTextBox.Tag as string;
+                    _goodsType = dialogHintLabel.Tag as string;
                     n3 = "";
                     n2 = "";
                     n4 = "";
@@ -781,7 +781,7 @@ namespace Manuscript
                     }
                     #region
                     string _manuscriptInfo, n1, n2, n3, n4;
-                    _manuscriptInfo = dialogTextBox.Tag as string;
+                    _manuscriptInfo = dialogHintLabel.Tag as string;
                     n4 = "";
                     n2 = "";
                     n3 = "";

@@ -337,7 +337,7 @@ namespace Manuscript
 		internal void ShowPeopleList(object sender, EventArgs args)
 		{
 			OpenListPanel(peopleListPanel);
-			bzq.Focus();
+			peoplePanel.Focus();
 		}
 
 		private static FlowLayoutPanel Flow()

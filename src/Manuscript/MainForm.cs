@@ -40,19 +40,19 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleChaptersPanel(object e, EventArgs k)
+		void ToggleOutlinePanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				if (!bmo.Visible)
+				if (!outlinePanel.Visible)
 				{
 					if (cwx == "")
 					{
 						AppHelper.InitOutlineBook(this);
 					}
-					if (cfd.Controls.Count < 1)
+					if (outlineContent.Controls.Count < 1)
 					{
-						BuildOutlinePanel(cfd);
+						BuildOutlinePanel(outlineContent);
 					}
 					cxc = "3";
 					if (cys.IndexOf("|3|") == -1)
@@ -63,64 +63,64 @@ namespace Manuscript
 					{
 						AppHelper.ShowPanelRight(this);
 					}
-					bmo.Tag = "1";
+					outlinePanel.Tag = "1";
 				}
 				else
 				{
 					cxc = "";
-					bmo.Visible = false;
-					bmo.Tag = "0";
+					outlinePanel.Visible = false;
+					outlinePanel.Tag = "0";
 				}
 				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
-				bmo.Focus();
+				outlinePanel.Focus();
 			}
 		}
 
-		void FocusNotesBox(object e, EventArgs k)
+		void FocusMaterialsScroll(object e, EventArgs k)
 		{
-			bre.Focus();
+			materialsScroll.Focus();
 		}
 
-		void FocusClipBox(object e, EventArgs k)
+		void FocusReadingScroll(object e, EventArgs k)
 		{
-			clc.Focus();
+			readingScroll.Focus();
 		}
 
-		void FocusSideBox(object e, EventArgs k)
+		void FocusRaceScroll(object e, EventArgs k)
 		{
-			bmj.Focus();
+			raceScroll.Focus();
 		}
 
-		void FocusCiuBox(object e, EventArgs k)
+		void FocusRaceAltScroll(object e, EventArgs k)
 		{
-			ciu.Focus();
+			raceAltScroll.Focus();
 		}
 
-		void FocusCbdBox(object e, EventArgs k)
+		void FocusOutlineScroll(object e, EventArgs k)
 		{
-			cbd.Focus();
+			outlineScroll.Focus();
 		}
 
-		void FocusCkwBox(object e, EventArgs k)
+		void FocusInspirationScroll(object e, EventArgs k)
 		{
-			ckw.Focus();
+			inspirationScroll.Focus();
 		}
 
-		void FocusBynBox(object e, EventArgs k)
+		void FocusPeopleScroll(object e, EventArgs k)
 		{
-			byn.Focus();
+			peopleScroll.Focus();
 		}
 
-		void FocusCigBox(object e, EventArgs k)
+		void FocusTimelineScroll(object e, EventArgs k)
 		{
-			cig.Focus();
+			timelineScroll.Focus();
 		}
 
-		void ToggleNavigationPanel(object e, EventArgs k)
+		void ToggleRacePanel(object e, EventArgs k)
 		{
 			if (cyr == "")
 			{
-				if (!bmi.Visible)
+				if (!racePanel.Visible)
 				{
 					cxc = "4";
 					if (cys.IndexOf("|4|") == -1)
@@ -131,16 +131,16 @@ namespace Manuscript
 					{
 						AppHelper.ShowPanelRight(this);
 					}
-					bmi.Tag = "1";
+					racePanel.Tag = "1";
 				}
 				else
 				{
 					cxc = "";
-					bmi.Visible = false;
-					bmi.Tag = "0";
+					racePanel.Visible = false;
+					racePanel.Tag = "0";
 				}
 			}
-			else if (!chi.Visible)
+			else if (!raceAltPanel.Visible)
 			{
 				cxc = "4";
 				if (cys.IndexOf("|4|") == -1)
@@ -151,13 +151,13 @@ namespace Manuscript
 				{
 					AppHelper.ShowPanelRight(this);
 				}
-				chi.Tag = "1";
+				raceAltPanel.Tag = "1";
 			}
 			else
 			{
 				cxc = "";
-				chi.Visible = false;
-				chi.Tag = "0";
+				raceAltPanel.Visible = false;
+				raceAltPanel.Tag = "0";
 			}
 			AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			if (cxc == "4")
@@ -170,7 +170,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleMembersPanel(object e, EventArgs k)
+		void ToggleInspirationPanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -206,11 +206,11 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleReferencePanel(object e, EventArgs k)
+		void TogglePeoplePanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				if (!bzq.Visible)
+				if (!peoplePanel.Visible)
 				{
 					if (PeopleTitle == "")
 					{
@@ -229,24 +229,24 @@ namespace Manuscript
 					{
 						AppHelper.ShowPanelRight(this);
 					}
-					bzq.Tag = "1";
+					peoplePanel.Tag = "1";
 				}
 				else
 				{
 					cxc = "";
-					bzq.Visible = false;
-					bzq.Tag = "0";
+					peoplePanel.Visible = false;
+					peoplePanel.Tag = "0";
 				}
 				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
-				bzq.Focus();
+				peoplePanel.Focus();
 			}
 		}
 
-		void ToggleStatsPanel(object e, EventArgs k)
+		void ToggleMaterialsPanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				if (!brl.Visible)
+				if (!materialsPanel.Visible)
 				{
 					cxc = "6";
 					if (cys.IndexOf("|6|") == -1)
@@ -257,27 +257,27 @@ namespace Manuscript
 					{
 						AppHelper.ShowPanelRight(this);
 					}
-					brl.Tag = "1";
+					materialsPanel.Tag = "1";
 				}
 				else
 				{
 					cxc = "";
-					brl.Visible = false;
-					brl.Tag = "0";
+					materialsPanel.Visible = false;
+					materialsPanel.Tag = "0";
 				}
 				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			}
 		}
 
-		void ToggleCharacterPanel(object e, EventArgs k)
+		void ToggleReadingPanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				if (!cge.Visible)
+				if (!readingPanel.Visible)
 				{
-					if (cgh.Tag as string == "0" && cwu != "")
+					if (readingText.Tag as string == "0" && cwu != "")
 					{
-						cgh.Tag = "1";
+						readingText.Tag = "1";
 						AppHelper.ShowReadingText(this ,cwu);
 					}
 					cxc = "8";
@@ -289,22 +289,22 @@ namespace Manuscript
 					{
 						AppHelper.ShowPanelRight(this);
 					}
-					cge.Tag = "1";
+					readingPanel.Tag = "1";
 				}
 				else
 				{
 					cxc = "";
-					cge.Visible = false;
+					readingPanel.Visible = false;
 					cgj.Visible = false;
 					cpz.Visible = false;
 					cpy.Visible = false;
-					cge.Tag = "0";
+					readingPanel.Tag = "0";
 				}
 				AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
 			}
 		}
 
-		void ToggleNotesPanel(object e, EventArgs k)
+		void ToggleTimelinePanel(object e, EventArgs k)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -342,197 +342,197 @@ namespace Manuscript
 
 		void HighlightChaptersTab(object e, EventArgs k)
 		{
-			bny.BackColor = Color.Red;
-			bnx.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			cgk.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			chaptersTab.BackColor = Color.Red;
+			draftsTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|1|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(bny.Location.X + bny.Width + 2 ,bny.Location.Y + bny.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(chaptersTab.Location.X + chaptersTab.Width + 2 ,chaptersTab.Location.Y + chaptersTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "文稿中的章节";
-				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(bny.Location.X - bnz.Width - 2 ,bny.Location.Y + bny.Height / 2));
+				tabTipLabel.Text = "文稿中的章节";
+				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(chaptersTab.Location.X - tabTipLabel.Width - 2 ,chaptersTab.Location.Y + chaptersTab.Height / 2));
 			}
 		}
 
 		void ClearChaptersHighlight(object e, EventArgs k)
 		{
-			bny.BackColor = Color.Transparent;
+			chaptersTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
 		void HighlightDraftsTab(object e, EventArgs k)
 		{
-			bnx.BackColor = Color.Red;
-			bny.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			cgk.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Red;
+			chaptersTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|2|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(bnx.Location.X + bnx.Width + 2 ,bnx.Location.Y + bnx.Height / 2));
+				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(draftsTab.Location.X + draftsTab.Width + 2 ,draftsTab.Location.Y + draftsTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "文稿箱";
-				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(bnx.Location.X - bnz.Width - 2 ,bnx.Location.Y + bnx.Height / 2));
+				tabTipLabel.Text = "文稿箱";
+				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(draftsTab.Location.X - tabTipLabel.Width - 2 ,draftsTab.Location.Y + draftsTab.Height / 2));
 			}
 		}
 
 		void ClearDraftsHighlight(object e, EventArgs k)
 		{
-			bnx.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
 		void HighlightMaterialsTab(object e, EventArgs k)
 		{
-			brn.BackColor = Color.Red;
-			bny.BackColor = Color.Transparent;
-			bnx.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			cgk.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Red;
+			chaptersTab.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|6|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(brn.Location.X + brn.Width + 2 ,brn.Location.Y + brn.Height / 2));
+				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(materialsTab.Location.X + materialsTab.Width + 2 ,materialsTab.Location.Y + materialsTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "资料箱";
-				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(brn.Location.X - bnz.Width - 2 ,brn.Location.Y + brn.Height / 2));
+				tabTipLabel.Text = "资料箱";
+				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(materialsTab.Location.X - tabTipLabel.Width - 2 ,materialsTab.Location.Y + materialsTab.Height / 2));
 			}
 		}
 
 		void ClearMaterialsHighlight(object e, EventArgs k)
 		{
-			brn.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
-		void HighlightOpenNotesTab(object e, EventArgs k)
+		void HighlightReadingTab(object e, EventArgs k)
 		{
-			cgk.BackColor = Color.Red;
-			bny.BackColor = Color.Transparent;
-			bnx.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Red;
+			chaptersTab.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|8|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X + cgk.Width + 2 ,cgk.Location.Y + cgk.Height / 2));
+				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(readingTab.Location.X + readingTab.Width + 2 ,readingTab.Location.Y + readingTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "打开资料（仅浏览不能编辑）";
-				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(cgk.Location.X - bnz.Width - 2 ,cgk.Location.Y + cgk.Height / 2));
+				tabTipLabel.Text = "打开资料（仅浏览不能编辑）";
+				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(readingTab.Location.X - tabTipLabel.Width - 2 ,readingTab.Location.Y + readingTab.Height / 2));
 			}
 		}
 
-		void ClearOpenNotesHighlight(object e, EventArgs k)
+		void ClearReadingHighlight(object e, EventArgs k)
 		{
-			cgk.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
 		void HighlightTimelineTab(object e, EventArgs k)
 		{
-			coz.BackColor = Color.Red;
-			cgk.BackColor = Color.Transparent;
-			bny.BackColor = Color.Transparent;
-			bnx.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Red;
+			readingTab.BackColor = Color.Transparent;
+			chaptersTab.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|9|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(coz.Location.X + coz.Width + 2 ,coz.Location.Y + coz.Height / 2));
+				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(timelineTab.Location.X + timelineTab.Width + 2 ,timelineTab.Location.Y + timelineTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "故事时间线";
-				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(coz.Location.X - bnz.Width - 2 ,coz.Location.Y + coz.Height / 2));
+				tabTipLabel.Text = "故事时间线";
+				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(timelineTab.Location.X - tabTipLabel.Width - 2 ,timelineTab.Location.Y + timelineTab.Height / 2));
 			}
 		}
 
 		void ClearTimelineHighlight(object e, EventArgs k)
 		{
-			coz.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
 		void HighlightOutlineTab(object e, EventArgs k)
 		{
-			bnw.BackColor = Color.Red;
-			bny.BackColor = Color.Transparent;
-			bnx.BackColor = Color.Transparent;
-			bnv.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			cgk.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Red;
+			chaptersTab.BackColor = Color.Transparent;
+			draftsTab.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|3|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(bnw.Location.X + bnw.Width + 2 ,bnw.Location.Y + bnw.Height / 2));
+				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(outlineTab.Location.X + outlineTab.Width + 2 ,outlineTab.Location.Y + outlineTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "浏览章节细纲";
-				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(bnw.Location.X - bnz.Width - 2 ,bnw.Location.Y + bnw.Height / 2));
+				tabTipLabel.Text = "浏览章节细纲";
+				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(outlineTab.Location.X - tabTipLabel.Width - 2 ,outlineTab.Location.Y + outlineTab.Height / 2));
 			}
 		}
 
 		void ClearOutlineHighlight(object e, EventArgs k)
 		{
-			bnw.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
-		void HighlightPinyinTab(object e, EventArgs k)
+		void HighlightRaceTab(object e, EventArgs k)
 		{
-			bnv.BackColor = Color.Red;
-			bnx.BackColor = Color.Transparent;
-			bnw.BackColor = Color.Transparent;
-			bny.BackColor = Color.Transparent;
-			bpj.BackColor = Color.Transparent;
-			brn.BackColor = Color.Transparent;
-			buc.BackColor = Color.Transparent;
-			cgk.BackColor = Color.Transparent;
-			coz.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Red;
+			draftsTab.BackColor = Color.Transparent;
+			outlineTab.BackColor = Color.Transparent;
+			chaptersTab.BackColor = Color.Transparent;
+			inspirationTab.BackColor = Color.Transparent;
+			materialsTab.BackColor = Color.Transparent;
+			peopleTab.BackColor = Color.Transparent;
+			readingTab.BackColor = Color.Transparent;
+			timelineTab.BackColor = Color.Transparent;
 			if (cys.IndexOf("|4|") == -1)
 			{
-				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(bnv.Location.X + bnv.Width + 2 ,bnv.Location.Y + bnv.Height / 2));
+				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(raceTab.Location.X + raceTab.Width + 2 ,raceTab.Location.Y + raceTab.Height / 2));
 			}
 			else
 			{
-				bnz.Text = "万丈拼字楼";
-				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(bnv.Location.X - bnz.Width - 2 ,bnv.Location.Y + bnv.Height / 2));
+				tabTipLabel.Text = "万丈拼字楼";
+				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(raceTab.Location.X - tabTipLabel.Width - 2 ,raceTab.Location.Y + raceTab.Height / 2));
 			}
 		}
 
-		void ClearPinyinHighlight(object e, EventArgs k)
+		void ClearRaceHighlight(object e, EventArgs k)
 		{
-			bnv.BackColor = Color.Transparent;
+			raceTab.BackColor = Color.Transparent;
 			HideTabTip(e ,k);
 		}
 
@@ -544,8 +544,8 @@ namespace Manuscript
 			dialogTitleLabel.Tag = "pinzi_plan_add";
 			dialogTitleLabel.Text = "挖坑";
 			dialogPromptLabel.Text = "字数：";
-			dialogTextBox.Tag = ((czj == "0") ? "1" : czj);
-			dialogTextBox.Text = "输入明天进坑字数";
+			dialogHintLabel.Tag = ((czj == "0") ? "1" : czj);
+			dialogHintLabel.Text = "输入明天进坑字数";
 			dialogInput.Text = "";
 			DialogPanel.Visible = true;
 			DialogPanel.BringToFront();
@@ -560,8 +560,8 @@ namespace Manuscript
 				dialogTitleLabel.Tag = "edit_army_nicheng";
 				dialogTitleLabel.Text = "修改战队名称";
 				dialogPromptLabel.Text = "名称：";
-				dialogTextBox.Tag = "";
-				dialogTextBox.Text = armyName;
+				dialogHintLabel.Tag = "";
+				dialogHintLabel.Text = armyName;
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -581,8 +581,8 @@ namespace Manuscript
 				dialogTitleLabel.Tag = "pinzi_army_lock";
 				dialogTitleLabel.Text = "锁定战队";
 				dialogPromptLabel.Text = "密码：";
-				dialogTextBox.Tag = "";
-				dialogTextBox.Text = "设置战队锁定密码";
+				dialogHintLabel.Tag = "";
+				dialogHintLabel.Text = "设置战队锁定密码";
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -632,8 +632,8 @@ namespace Manuscript
 			dialogTitleLabel.Tag = "pinzi_sou_armyname";
 			dialogTitleLabel.Text = "搜索战队";
 			dialogPromptLabel.Text = "名称：";
-			dialogTextBox.Tag = "";
-			dialogTextBox.Text = "输入想要搜索的战队";
+			dialogHintLabel.Tag = "";
+			dialogHintLabel.Text = "输入想要搜索的战队";
 			dialogInput.Text = "";
 			DialogPanel.Visible = true;
 			DialogPanel.BringToFront();
@@ -656,8 +656,8 @@ namespace Manuscript
 			dialogTitleLabel.Tag = "add_army_name";
 			dialogTitleLabel.Text = "新建拼字战队";
 			dialogPromptLabel.Text = "名称：";
-			dialogTextBox.Tag = "";
-			dialogTextBox.Text = "输入战队名称";
+			dialogHintLabel.Tag = "";
+			dialogHintLabel.Text = "输入战队名称";
 			dialogInput.Text = "";
 			DialogPanel.Visible = true;
 			DialogPanel.BringToFront();
@@ -672,8 +672,8 @@ namespace Manuscript
 				dialogTitleLabel.Tag = "edit_house_nicheng";
 				dialogTitleLabel.Text = "修改房间名称";
 				dialogPromptLabel.Text = "名称：";
-				dialogTextBox.Tag = "";
-				dialogTextBox.Text = houseName;
+				dialogHintLabel.Tag = "";
+				dialogHintLabel.Text = houseName;
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -725,8 +725,8 @@ namespace Manuscript
 				dialogTitleLabel.Tag = "pinzi_house_lock";
 				dialogTitleLabel.Text = "锁定房间";
 				dialogPromptLabel.Text = "密码：";
-				dialogTextBox.Tag = "";
-				dialogTextBox.Text = "设置房间锁定密码";
+				dialogHintLabel.Tag = "";
+				dialogHintLabel.Text = "设置房间锁定密码";
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -745,8 +745,8 @@ namespace Manuscript
 			dialogTitleLabel.Tag = "pinzi_sou_housename";
 			dialogTitleLabel.Text = "搜索房间";
 			dialogPromptLabel.Text = "名称：";
-			dialogTextBox.Tag = "";
-			dialogTextBox.Text = "输入想要搜索的房间";
+			dialogHintLabel.Tag = "";
+			dialogHintLabel.Text = "输入想要搜索的房间";
 			dialogInput.Text = "";
 			DialogPanel.Visible = true;
 			DialogPanel.BringToFront();
@@ -764,21 +764,21 @@ namespace Manuscript
 			dialogTitleLabel.Tag = "add_house_name";
 			dialogTitleLabel.Text = "新建拼字房间";
 			dialogPromptLabel.Text = "名称：";
-			dialogTextBox.Tag = "";
-			dialogTextBox.Text = "输入房间名称";
+			dialogHintLabel.Tag = "";
+			dialogHintLabel.Text = "输入房间名称";
 			dialogInput.Text = "";
 			DialogPanel.Visible = true;
 			DialogPanel.BringToFront();
 		}
 
-		void FocusSearchInputBox(object e, EventArgs k)
+		void FocusRaceTopBar(object e, EventArgs k)
 		{
-			bsb.Focus();
+			raceTopBar.Focus();
 		}
 
-		void FocusCommandBox(object e, EventArgs k)
+		void FocusRaceAltTopBar(object e, EventArgs k)
 		{
-			ckh.Focus();
+			raceAltTopBar.Focus();
 		}
 
 		void OpenToolWindow(object e, EventArgs k)
@@ -823,8 +823,8 @@ namespace Manuscript
 				dialogTitleLabel.Tag = "set_todayTarget";
 				dialogTitleLabel.Text = "小目标";
 				dialogPromptLabel.Text = "字数：";
-				dialogTextBox.Tag = "";
-				dialogTextBox.Text = "设置第" + lastArguments[ddx] + "个小目标字数";
+				dialogHintLabel.Tag = "";
+				dialogHintLabel.Text = "设置第" + lastArguments[ddx] + "个小目标字数";
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -840,18 +840,18 @@ namespace Manuscript
 			}
 			if (csj == "6")
 			{
-				bxz.Text = "关灯";
-				bmp.Text = "关灯";
-				chh.Text = "关灯";
-				cck.Text = "关灯";
+				lightsLabel.Text = "关灯";
+				lightsMenuItem.Text = "关灯";
+				raceLightsLabel.Text = "关灯";
+				materialsLightsLabel.Text = "关灯";
 				Application.DoEvents();
 				SetLightsMode("");
 				return;
 			}
-			bxz.Text = "开灯";
-			bmp.Text = "开灯";
-			chh.Text = "开灯";
-			cck.Text = "开灯";
+			lightsLabel.Text = "开灯";
+			lightsMenuItem.Text = "开灯";
+			raceLightsLabel.Text = "开灯";
+			materialsLightsLabel.Text = "开灯";
 			Application.DoEvents();
 			csm = 0;
 			csn = 0;
@@ -865,13 +865,13 @@ namespace Manuscript
 			if (!isPaused)
 			{
 				isPaused = true;
-				cmw.Text = "白天";
+				dayNightLabel.Text = "白天";
 				AppHelper.SetNightLevel(this ,100);
 			}
 			else
 			{
 				isPaused = false;
-				cmw.Text = "夜晚";
+				dayNightLabel.Text = "夜晚";
 				AppHelper.SetNightLevel(this ,0);
 			}
 		}
@@ -904,7 +904,7 @@ namespace Manuscript
 		void FocusEditorAndHideSuggest(object e, EventArgs k)
 		{
 			((DocumentView)e).Focus();
-			bsz.Visible = false;
+			suggestList.Visible = false;
 		}
 
 		void RememberCaretPosition(object e, EventArgs k)
@@ -987,7 +987,7 @@ namespace Manuscript
 				AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				return;
 			}
-			SwitchDocumentPart(bvv ,new EventArgs());
+			SwitchDocumentPart(nextPartLabel ,new EventArgs());
 			cvk = 0;
 			FindNextMatch(e ,k);
 		}
@@ -1061,7 +1061,7 @@ namespace Manuscript
 				}
 				else
 				{
-					SwitchDocumentPart(bvv ,new EventArgs());
+					SwitchDocumentPart(nextPartLabel ,new EventArgs());
 					cvk = 0;
 					FindNextMatch(e ,k);
 				}

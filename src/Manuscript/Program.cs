@@ -543,14 +543,14 @@ namespace Manuscript
 
         private void DeleteSelectedNode(object e, EventArgs k)
         {
-            if (detailTree.SelectedNode == null)
+            if (rightTree.SelectedNode == null)
             {
                 AppHelper.ShowStatus(this, "");
                 return;
             }
-            if (detailTree.SelectedNode.Tag.ToString() == "Directory")
+            if (rightTree.SelectedNode.Tag.ToString() == "Directory")
             {
-                string dir1 = detailTree.SelectedNode.Name;
+                string dir1 = rightTree.SelectedNode.Name;
                 if (Directory.Exists(dir1))
                 {
                     DirectoryInfo del1 = new DirectoryInfo(dir1);
@@ -562,7 +562,7 @@ namespace Manuscript
                     try
                     {
                         del1.Delete();
-                        detailTree.SelectedNode.Remove();
+                        rightTree.SelectedNode.Remove();
                         AppHelper.ShowTip(this, "已经删除" + dir1, false);
                     }
                     catch (Exception ex)
@@ -572,19 +572,19 @@ namespace Manuscript
                     }
                 }
             }
-            else if (detailTree.SelectedNode.Tag.ToString() == "File")
+            else if (rightTree.SelectedNode.Tag.ToString() == "File")
             {
-                string file1 = detailTree.SelectedNode.Name;
+                string file1 = rightTree.SelectedNode.Name;
                 if (File.Exists(file1))
                 {
                     FileInfo del1 = new FileInfo(file1);
-                    if (MessageBox.Show("确定要永久删除" + detailTree.SelectedNode.Text + "吗？删除后不可恢复！", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                    if (MessageBox.Show("确定要永久删除" + rightTree.SelectedNode.Text + "吗？删除后不可恢复！", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
                         try
                         {
                             File.Copy(file1, AppHelper.GetBackupDirectory(TextProcessor) + DateTime.Now.ToString("yyyy／MM／dd HH：mm：ss") + "删除时备份" + del1.Name, true);
                             del1.Delete();
-                            detailTree.SelectedNode.Remove();
+                            rightTree.SelectedNode.Remove();
                             AppHelper.ShowTip(this, "已经删除" + file1, false);
                         }
                         catch (Exception ex)
@@ -608,27 +608,27 @@ namespace Manuscript
                 AppHelper.ShowStatus(this, "");
                 return;
             }
-            if (detailTree.SelectedNode == null)
+            if (rightTree.SelectedNode == null)
             {
                 AppHelper.ShowStatus(this, "");
                 return;
             }
             string kk = "";
-            if (detailTree.SelectedNode.Tag.ToString() == "File")
+            if (rightTree.SelectedNode.Tag.ToString() == "File")
             {
-                kk = detailTree.SelectedNode.Name;
-                detailTree.SelectedNode = detailTree.SelectedNode.Parent;
+                kk = rightTree.SelectedNode.Name;
+                rightTree.SelectedNode = rightTree.SelectedNode.Parent;
             }
-            if (detailTree.SelectedNode.Tag.ToString().IndexOf("Directory") >= 0)
+            if (rightTree.SelectedNode.Tag.ToString().IndexOf("Directory") >= 0)
             {
-                detailTree.SelectedNode.Nodes.Clear();
-                TreeNode tn = detailTree.SelectedNode;
-                string path = detailTree.SelectedNode.Name;
+                rightTree.SelectedNode.Nodes.Clear();
+                TreeNode tn = rightTree.SelectedNode;
+                string path = rightTree.SelectedNode.Name;
                 AppHelper.FillFolderTree(path, tn, this, 2);
-                TreeNode tn1 = AppHelper.FindNode(this, detailTree.SelectedNode, kk);
+                TreeNode tn1 = AppHelper.FindNode(this, rightTree.SelectedNode, kk);
                 if (tn1 != null)
                 {
-                    detailTree.SelectedNode = tn1;
+                    rightTree.SelectedNode = tn1;
                 }
             }
 
@@ -679,8 +679,8 @@ namespace Manuscript
             this.dialogTitleLabel.Tag = "set_leftopenfolder_name";
             this.dialogTitleLabel.Text = "改名";
             this.dialogPromptLabel.Text = "新名：";
-            this.dialogTextBox.Tag = md;
-            this.dialogTextBox.Text = AppHelper.GetFileName(md, "1", this);
+            this.dialogHintLabel.Tag = md;
+            this.dialogHintLabel.Text = AppHelper.GetFileName(md, "1", this);
             this.dialogInput.Text = AppHelper.GetFileName(md, "1", this);
             this.DialogPanel.Visible = true;
             this.DialogPanel.BringToFront();
@@ -695,17 +695,17 @@ namespace Manuscript
 
             }
             AppHelper.FillRecentMenu(this, category);
-            boq.Show(bwj, new Point(0, 0));
+            recentMenu.Show(recentButton, new Point(0, 0));
         }
 
         private void CloseTreeContextMenu(object e, EventArgs k)
         {
-            this.boq.Close();
+            this.recentMenu.Close();
         }
 
         private void ShowPopupMenu(object e, EventArgs k)
         {
-            bvw.Show(this, new Point(0, cbp.Height));
+            mainMenu.Show(this, new Point(0, toolbar.Height));
         }
 
         private void SaveTextFile(object e, EventArgs k)
@@ -719,7 +719,7 @@ namespace Manuscript
             }
             if (AppHelper.SaveDocument(this) != "error_save_mzds")
             {
-                this.bjn.Text = "上次保存于" + DateTime.Now.ToString("HH:mm:ss");
+                this.statusLabel.Text = "上次保存于" + DateTime.Now.ToString("HH:mm:ss");
             }
         }
 
@@ -942,86 +942,86 @@ namespace Manuscript
 
         private void OnLockWordsEnter(object e, EventArgs k)
         {
-            if (blg.Text == "输入锁定字数")
+            if (lockWordsBox.Text == "输入锁定字数")
             {
-                blg.Text = "";
+                lockWordsBox.Text = "";
             }
         }
 
         private void OnLockWordsLeave(object e, EventArgs k)
         {
-            if (blg.Text == "")
+            if (lockWordsBox.Text == "")
             {
-                blg.Text = "输入锁定字数";
+                lockWordsBox.Text = "输入锁定字数";
             }
         }
 
         private void FocusLockWords(object e, EventArgs k)
         {
-            blg.Focus();
+            lockWordsBox.Focus();
         }
 
         private void OnLockWordsGotFocus(object e, EventArgs k)
         {
-            if (blg.Text == "输入锁定字数")
+            if (lockWordsBox.Text == "输入锁定字数")
             {
-                blg.Text = "";
+                lockWordsBox.Text = "";
             }
         }
 
         private void OnLockWordsChanged(object e, EventArgs k)
         {
-            if (blg.Text == "" || blg.Text == "输入锁定字数")
+            if (lockWordsBox.Text == "" || lockWordsBox.Text == "输入锁定字数")
             {
-                blg.ForeColor = Color.DarkGray;
+                lockWordsBox.ForeColor = Color.DarkGray;
                 return;
             }
             int num = 0;
-            if (!int.TryParse(AppHelper.NormalizeNumber(this, blg.Text), out num))
+            if (!int.TryParse(AppHelper.NormalizeNumber(this, lockWordsBox.Text), out num))
             {
-                blg.Text = "";
-                bom.Text = "";
+                lockWordsBox.Text = "";
+                lockWordsHint.Text = "";
                 AppHelper.ShowStatus(this, "");
                 return;
             }
-            blg.ForeColor = Color.Red;
+            lockWordsBox.ForeColor = Color.Red;
             if (num > 10000)
             {
-                bom.Text = (num / 10000).ToString() + "万多";
+                lockWordsHint.Text = (num / 10000).ToString() + "万多";
             }
             else
             {
-                bom.Text = "";
+                lockWordsHint.Text = "";
             }
         }
 
         private void OnLockTimeLeave(object e, EventArgs k)
         {
-            if (bkp.Text == "")
+            if (lockTimeBox.Text == "")
             {
-                bkp.Text = "输入锁定时间";
+                lockTimeBox.Text = "输入锁定时间";
             }
         }
 
         private void OnLockTimeEnter(object e, EventArgs k)
         {
-            if (bkp.Text == "输入锁定时间")
+            if (lockTimeBox.Text == "输入锁定时间")
             {
-                bkp.Text = "";
+                lockTimeBox.Text = "";
             }
         }
 
         private void OnLockTimeGotFocus(object e, EventArgs k)
         {
-            if (bkp.Text == "输入锁定时间")
+            if (lockTimeBox.Text == "输入锁定时间")
             {
-                bkp.Text = "";
+                lockTimeBox.Text = "";
             }
         }
 
         private void FocusLockTime(object e, EventArgs k)
         {
-            bkp.Focus();
+            lockTimeBox.Focus();
         }
 
         #endregion

@@ -12,12 +12,12 @@ namespace Manuscript2
 		{
 			switch (form.cxc)
 			{
-				case "3": return form.bmo;
-				case "4": return form.cyr == "" ? form.bmi : form.chi;
+				case "3": return form.outlinePanel;
+				case "4": return form.cyr == "" ? form.racePanel : form.raceAltPanel;
 				case "5": return form.InspirationListPanel;
-				case "6": return form.brl;
-				case "7": return form.bzq;
-				case "8": return form.cge;
+				case "6": return form.materialsPanel;
+				case "7": return form.peoplePanel;
+				case "8": return form.readingPanel;
 				default: return form.TimelineListPanel;
 			}
 		}
@@ -54,7 +54,7 @@ namespace Manuscript2
 		{
 			form.rightPanel.Visible = form.csj != "6";
 			form.rightPanel.Width = Math.Max(200, width / 5);
-			foreach (Panel panel in new Panel[] { form.bmo, form.bmi, form.chi, form.InspirationListPanel, form.bzq, form.brl, form.cge, form.TimelineListPanel })
+			foreach (Panel panel in new Panel[] { form.outlinePanel, form.racePanel, form.raceAltPanel, form.InspirationListPanel, form.peoplePanel, form.materialsPanel, form.readingPanel, form.TimelineListPanel })
 			{
 				panel.Width = Math.Max(200, width / 5);
 			}
@@ -64,10 +64,10 @@ namespace Manuscript2
 		//侧边标签的提示
 		internal static void ShowTabTip(Manuscript.MainForm form, string tip, Point at)
 		{
-			form.bnz.Text = tip;
-			form.bnz.Location = at + (Size)form.tabStrip.Location;
-			form.bnz.Visible = true;
-			form.bnz.BringToFront();
+			form.tabTipLabel.Text = tip;
+			form.tabTipLabel.Location = at + (Size)form.tabStrip.Location;
+			form.tabTipLabel.Visible = true;
+			form.tabTipLabel.BringToFront();
 		}
 
 		//章节细纲
@@ -81,7 +81,7 @@ namespace Manuscript2
 		{
 			try
 			{
-				form.cgh.Text = ReadDocument(path);
+				form.readingText.Text = ReadDocument(path);
 			}
 			catch (Exception ex)
 			{

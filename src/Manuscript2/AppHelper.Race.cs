@@ -30,8 +30,8 @@ namespace Manuscript2
 			form.dialogTitleLabel.Tag = tag;
 			form.dialogTitleLabel.Text = title;
 			form.dialogPromptLabel.Text = prompt;
-			form.dialogTextBox.Text = hint;
-			form.dialogTextBox.Tag = hintTag;
+			form.dialogHintLabel.Text = hint;
+			form.dialogHintLabel.Tag = hintTag;
 			form.dialogInput.Text = "";
 			form.DialogPanel.Location = new Point((form.ClientSize.Width - form.DialogPanel.Width) / 2, (form.ClientSize.Height - form.DialogPanel.Height) / 3);
 			form.DialogPanel.Visible = true;

@@ -22,8 +22,8 @@ namespace Manuscript2
 
 		internal static void ShowTip(Manuscript.MainForm form, string message, bool warning)
 		{
-			form.bjn.ForeColor = warning ? Color.Red : Color.Black;
-			form.bjn.Text = message;
+			form.statusLabel.ForeColor = warning ? Color.Red : Color.Black;
+			form.statusLabel.Text = message;
 			form.statusText = message;
 		}
 
@@ -344,11 +344,11 @@ namespace Manuscript2
 		//最近文稿菜单，点击先保存再打开
 		internal static void FillRecentMenu(Manuscript.MainForm form, string category)
 		{
-			form.boq.Items.Clear();
+			form.recentMenu.Items.Clear();
 			foreach (string path in category.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string file = path;
-				form.boq.Items.Add(GetFileName(file, "", form), null, (s, a) =>
+				form.recentMenu.Items.Add(GetFileName(file, "", form), null, (s, a) =>
 				{
 					if (form.SaveChanges())
 					{

@@ -70,7 +70,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.No);
 			Ui.Click(form, "OnReplaceAllClick");
 			Assert.Equal("丁乙丁", form.MainDocument.Text);
-			Assert.Equal("没有替换丁", form.bjn.Text);
+			Assert.Equal("没有替换丁", form.statusLabel.Text);
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "OnReplaceAllClick");
 			Assert.Equal("乙", form.MainDocument.Text);
@@ -81,11 +81,11 @@ namespace ixnera.Tests
 		public void SideTabsBuildAndShowTheNotesPanels()
 		{
 			MainForm form = Fresh();
-			Ui.Click(form, "ToggleMembersPanel");
+			Ui.Click(form, "ToggleInspirationPanel");
 			Assert.True(form.InspirationListPanel.Visible && form.inspirationTypePanel.Visible);
-			Ui.Click(form, "ToggleReferencePanel");
-			Assert.True(form.bzq.Visible && form.peopleTypePanel.Visible);
-			Ui.Click(form, "ToggleNotesPanel");
+			Ui.Click(form, "TogglePeoplePanel");
+			Assert.True(form.peoplePanel.Visible && form.peopleTypePanel.Visible);
+			Ui.Click(form, "ToggleTimelinePanel");
 			Assert.True(form.TimelineListPanel.Visible && form.timelineTypePanel.Visible);
 			Assert.Equal("书籍《1》", form.timelineNameLabelA.Text);
 		}
@@ -94,7 +94,7 @@ namespace ixnera.Tests
 		public void InspirationNoteKeepsColourAndBookAndIsReadBack()
 		{
 			MainForm form = Fresh();
-			Ui.Click(form, "ToggleMembersPanel");
+			Ui.Click(form, "ToggleInspirationPanel");
 			Ui.Click(form, "OnNewInspirationClick");
 			form.InspirationText.Text = "灵感一\n第二行";
 			Ui.Click(form, "OnInspirationColorPick", Find(form, "pictureBox_red5"));
@@ -105,7 +105,7 @@ namespace ixnera.Tests
 			Assert.False(form.InspirationEditorPanel.Visible);
 
 			MainForm again = Ui.NewForm();
-			Ui.Click(again, "ToggleMembersPanel");
+			Ui.Click(again, "ToggleInspirationPanel");
 			Assert.Equal("", Listed(again.inspirationTypePanel));
 			Ui.Press(again.inspirationNameLabelB);
 			Assert.Equal("灵感一", Listed(again.inspirationTypePanel));
@@ -120,7 +120,7 @@ namespace ixnera.Tests
 			again.InspirationContextMenu.Close();
 			Assert.True(again.DialogPanel.Visible);
 			Assert.Equal("set_leftLinggan_bookName", again.dialogTitleLabel.Tag);
-			Assert.Equal("书籍《1》", again.dialogTextBox.Text);
+			Assert.Equal("书籍《1》", again.dialogHintLabel.Text);
 			Ui.Apply(again, "卷一");
 			Assert.Equal("卷一", again.inspirationNameLabelA.Text);
 			Assert.Equal("卷一|书籍《2》|书籍《3》", AppHelper.ReadSetting(again.TextProcessor, "kkk", "aq"));
@@ -130,7 +130,7 @@ namespace ixnera.Tests
 		public void PeopleNoteFieldsPicksAndTraitAreSavedOnClose()
 		{
 			MainForm form = Fresh();
-			Ui.Click(form, "ToggleReferencePanel");
+			Ui.Click(form, "TogglePeoplePanel");
 			Ui.Click(form, "OnNewPeopleNoteClick");
 			Ui.Click(form, "OnPersonalitySuggestClick");
 			Assert.Null(form.suggestionPopup);
@@ -152,7 +152,7 @@ namespace ixnera.Tests
 			Assert.False(form.PeopleNotePanel.Visible);
 
 			MainForm again = Ui.NewForm();
-			Ui.Click(again, "ToggleReferencePanel");
+			Ui.Click(again, "TogglePeoplePanel");
 			Assert.Equal("bc7张三\t小张\t三哥\t剑客\t身高\n一米八温柔", again.PeopleEntries[1]);
 			Ui.Press(again.peopleNameLabelB);
 			Ui.Click(again, "OnPeopleLabelClick", Find(again.peopleTypePanel, "Lab_people1"));
@@ -166,7 +166,7 @@ namespace ixnera.Tests
 		{
 			MainForm form = Fresh();
 			File.WriteAllLines(form.TextProcessor.CharacterNotesFilePath, new[] { "aa8甲\t\t\t\t一", "aa8乙\t\t\t\t二", "ba8丙\t\t\t\t三" });
-			Ui.Click(form, "ToggleReferencePanel");
+			Ui.Click(form, "TogglePeoplePanel");
 			form.cuf = 20;
 			Ui.Click(form, "OnPeopleSearchClick");
 			Assert.Equal("set_people_sousuo", form.dialogTitleLabel.Tag);
@@ -205,7 +205,7 @@ namespace ixnera.Tests
 		{
 			MainForm form = Fresh();
 			File.WriteAllLines(form.TextProcessor.StoryTimelineFilePath, new[] { @"a5	出发	走了\n第二天", "a2	出生	生了", "b1	别书	x" });
-			Ui.Click(form, "ToggleNotesPanel");
+			Ui.Click(form, "ToggleTimelinePanel");
 			Assert.Equal("2 出生,5 出发", Listed(form.timelineTypePanel));
 			Ui.Click(form, "OnTimelineLabelClick", Find(form.timelineTypePanel, "lab_timeline1"));
 			Assert.Equal("走了\n第二天", form.TimelineText.Text);
@@ -220,7 +220,7 @@ namespace ixnera.Tests
 			form.cwy = Path.Combine(Ui.TempDir(), "无此目录", "t.txt");
 			Ui.Click(form, "OnTimelineNoteClose");
 			Assert.True(form.TimelineNotePanel.Visible);
-			Assert.Contains("保存失败", form.bjn.Text);
+			Assert.Contains("保存失败", form.statusLabel.Text);
 			form.cwy = path;
 			Ui.Click(form, "OnTimelineNoteSaved");
 			Assert.False(form.TimelineNotePanel.Visible);
@@ -260,7 +260,7 @@ namespace ixnera.Tests
 			Ui.Click(form, "OnTimelinesDeleteAll");
 			Assert.Equal("", File.ReadAllText(path));
 
-			Ui.Click(form, "ToggleNotesPanel");
+			Ui.Click(form, "ToggleTimelinePanel");
 			Ui.Click(form, "OnTimelineToggleClick");
 			Assert.True(form.TimelineListPanel.Visible);
 		}
@@ -269,11 +269,11 @@ namespace ixnera.Tests
 		public void ExitSavesTheOpenNote()
 		{
 			MainForm form = Fresh();
-			Ui.Click(form, "ToggleReferencePanel");
+			Ui.Click(form, "TogglePeoplePanel");
 			Ui.Click(form, "OnNewPeopleNoteClick");
 			form.PeopleNameBox.Text = "王五";
-			Ui.Click(form, "ToggleReferencePanel");
-			Ui.Menu(form.bvw, "退出");
+			Ui.Click(form, "TogglePeoplePanel");
+			Ui.Menu(form.mainMenu, "退出");
 			Assert.True(form.IsDisposed);
 			Assert.StartsWith("aa8王五", File.ReadAllText(form.TextProcessor.CharacterNotesFilePath));
 			Application.DoEvents();

@@ -34,21 +34,21 @@ namespace ixnera.Tests
 		public void SidePanelsBuildShowOnTheirSideAndHide()
 		{
 			MainForm form = Ui.NewForm();
-			Ui.Click(form, "ToggleChaptersPanel");
-			Assert.True(form.bmo.Visible);
-			Assert.Equal(DockStyle.Left, form.bmo.Dock);
+			Ui.Click(form, "ToggleOutlinePanel");
+			Assert.True(form.outlinePanel.Visible);
+			Assert.Equal(DockStyle.Left, form.outlinePanel.Dock);
 			Assert.True(form.findBar.ClientRectangle.Contains(form.replaceAllButton.Bounds));
-			Assert.NotEmpty(form.cfd.Controls);
+			Assert.NotEmpty(form.outlineContent.Controls);
 			form.cys = "|6|";
-			Ui.Click(form, "ToggleStatsPanel");
-			Assert.Equal(DockStyle.Right, form.brl.Dock);
-			Assert.True(form.bmo.Visible && form.brl.Visible);
-			Ui.Click(form, "ToggleNavigationPanel");
-			Assert.False(form.bmo.Visible);
-			Assert.True(form.bmi.Visible);
-			Ui.Click(form, "ToggleStatsPanel");
-			Assert.False(form.brl.Visible);
-			Assert.Equal("0", form.brl.Tag);
+			Ui.Click(form, "ToggleMaterialsPanel");
+			Assert.Equal(DockStyle.Right, form.materialsPanel.Dock);
+			Assert.True(form.outlinePanel.Visible && form.materialsPanel.Visible);
+			Ui.Click(form, "ToggleRacePanel");
+			Assert.False(form.outlinePanel.Visible);
+			Assert.True(form.racePanel.Visible);
+			Ui.Click(form, "ToggleMaterialsPanel");
+			Assert.False(form.materialsPanel.Visible);
+			Assert.Equal("0", form.materialsPanel.Tag);
 		}
 
 		[Fact]
@@ -56,34 +56,34 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "HighlightDraftsTab");
-			Assert.Equal(Color.Red, form.bnx.BackColor);
-			Assert.True(form.bnz.Visible);
-			Assert.Equal("文稿箱", form.bnz.Text);
-			Assert.True(form.bnz.Left > form.bnx.Right);
-			Assert.InRange(form.bnz.Top, form.tabStrip.Top + form.bnx.Top, form.tabStrip.Top + form.bnx.Bottom);
+			Assert.Equal(Color.Red, form.draftsTab.BackColor);
+			Assert.True(form.tabTipLabel.Visible);
+			Assert.Equal("文稿箱", form.tabTipLabel.Text);
+			Assert.True(form.tabTipLabel.Left > form.draftsTab.Right);
+			Assert.InRange(form.tabTipLabel.Top, form.tabStrip.Top + form.draftsTab.Top, form.tabStrip.Top + form.draftsTab.Bottom);
 			Ui.Click(form, "ClearDraftsHighlight");
-			Assert.Equal(Color.Transparent, form.bnx.BackColor);
-			Assert.False(form.bnz.Visible);
+			Assert.Equal(Color.Transparent, form.draftsTab.BackColor);
+			Assert.False(form.tabTipLabel.Visible);
 		}
 
 		[Fact]
 		public void FocusHandlersFocusTheirBox()
 		{
 			MainForm form = Ui.NewForm();
-			Ui.Click(form, "ToggleNavigationPanel");
-			Ui.Click(form, "FocusSideBox");
-			Assert.True(form.bmj.ContainsFocus);
+			Ui.Click(form, "ToggleRacePanel");
+			Ui.Click(form, "FocusRaceScroll");
+			Assert.True(form.raceScroll.ContainsFocus);
 			Ui.Click(form, "FocusLockTime");
-			Assert.True(form.bkp.Focused);
+			Assert.True(form.lockTimeBox.Focused);
 		}
 
 		[Fact]
 		public void EditorViewsTrackCaretDirtTextAndSelectionCount()
 		{
 			MainForm form = Ui.NewForm();
-			form.bsz.Visible = true;
+			form.suggestList.Visible = true;
 			Ui.Click(form, "FocusEditorAndHideSuggest", form.MainDocument);
-			Assert.False(form.bsz.Visible);
+			Assert.False(form.suggestList.Visible);
 			form.MainDocument.Text = "春眠不觉晓 hello";
 			Assert.True(form.startWithWindows);
 			form.MainDocument.Select(2, 3);
@@ -103,13 +103,13 @@ namespace ixnera.Tests
 			form.MainDocument.Text = "乙甲乙";
 			form.SecondaryViewLabel.Visible = true;
 			Ui.Click(form, "FindNextMatch");
-			Assert.Equal(Color.Red, form.bjn.ForeColor);
+			Assert.Equal(Color.Red, form.statusLabel.ForeColor);
 
 			form.findBox.Text = "甲";
 			Ui.Click(form, "FindNextMatch");
 			Assert.Equal(1, form.MainDocument.SelectionStart);
 			Ui.Click(form, "FindNextMatch");
-			Assert.Contains("已经到文末", form.bjn.Text);
+			Assert.Contains("已经到文末", form.statusLabel.Text);
 			form.cvk = 0;
 			Ui.Click(form, "FindPreviousMatch");
 			Assert.True(form.SecondaryDocument.Visible);
@@ -128,11 +128,11 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "ShowCreateArmyPopup");
-			Assert.Contains("蓝钻级别以上", form.bjn.Text);
+			Assert.Contains("蓝钻级别以上", form.statusLabel.Text);
 			AppHelper.WriteSetting(form.TextProcessor, "jjj", "zs", "350000");
 			form = Ui.Restart();
 			Ui.Click(form, "ShowCreateArmyPopup");
-			Assert.Contains("财富不足 1000000", form.bjn.Text);
+			Assert.Contains("财富不足 1000000", form.statusLabel.Text);
 			Assert.False(form.DialogPanel.Visible);
 			form.cuf = 200;
 			Ui.Click(form, "ShowCreateArmyPopup");
@@ -142,7 +142,7 @@ namespace ixnera.Tests
 			Assert.Equal("雄鹰", form.armyName);
 			Assert.Equal(100, form.cuf);
 
-			Ui.Click(form, "ToggleNavigationPanel");
+			Ui.Click(form, "ToggleRacePanel");
 			Ui.Click(form, "ShowSearchArmyPopup");
 			Ui.Apply(form, "雄");
 			Assert.Contains("雄鹰", form.armyListPanel.Controls[0].Text);
@@ -150,9 +150,9 @@ namespace ixnera.Tests
 
 			Ui.Click(form, "ShowLockArmyPopup");
 			Ui.Apply(form, "1234567");
-			Assert.Contains("最多6位", form.bjn.Text);
+			Assert.Contains("最多6位", form.statusLabel.Text);
 			Ui.Apply(form, "0");
-			Assert.Contains("不能为0", form.bjn.Text);
+			Assert.Contains("不能为0", form.statusLabel.Text);
 			Ui.Apply(form, "1234");
 			Assert.Equal(90, form.cuf);
 			MainForm guest = Ui.NewForm();
@@ -180,11 +180,11 @@ namespace ixnera.Tests
 			Ui.Click(form, "UnlockHouseRequest");
 			Assert.True(form.loadWorker.IsBusy);
 			Ui.Click(form, "UnlockHouseRequest");
-			Assert.Equal(Color.Black, form.bjn.ForeColor);
+			Assert.Equal(Color.Black, form.statusLabel.ForeColor);
 			form.houseId = "别人的房间";
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "DemolishHouseRequest");
-			Assert.Contains("房主", form.bjn.Text);
+			Assert.Contains("房主", form.statusLabel.Text);
 		}
 
 		[Fact]
@@ -203,17 +203,17 @@ namespace ixnera.Tests
 
 			Ui.Click(form, "ToggleLightsMode");
 			Assert.Equal("6", form.csj);
-			Assert.Equal("开灯", form.bxz.Text);
+			Assert.Equal("开灯", form.lightsLabel.Text);
 			Assert.False(form.tabStrip.Visible);
 			Assert.False(form.leftTree.Visible);
-			Assert.True(form.bxz.Visible);
-			Ui.Press(form.bxz);
+			Assert.True(form.lightsLabel.Visible);
+			Ui.Press(form.lightsLabel);
 			Assert.Equal("", form.csj);
 			Assert.True(form.tabStrip.Visible);
 			Assert.True(form.leftTree.Visible);
 
 			Ui.Click(form, "ToggleDayNightMode");
-			Assert.Equal("白天", form.cmw.Text);
+			Assert.Equal("白天", form.dayNightLabel.Text);
 			Assert.Equal(Color.FromArgb(40, 40, 40), form.MainDocument.BackColor);
 			Ui.Click(form, "ToggleDayNightMode");
 			Assert.Equal(Color.FromArgb(255, 255, 255), form.MainDocument.BackColor);

@@ -53,7 +53,7 @@ namespace ixnera.Tests
 			form.MainDocument.Tag = Path.Combine(Ui.TempDir(), "无此目录", "稿.txt");
 			form.MainDocument.Text = "再改";
 			Ui.Click(form, "SaveDocument");
-			Assert.Contains("保存失败", form.bjn.Text);
+			Assert.Contains("保存失败", form.statusLabel.Text);
 			Assert.True(form.startWithWindows);
 		}
 
@@ -85,19 +85,19 @@ namespace ixnera.Tests
 			form.cxa = dir;
 			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
 			form.rightTree.Nodes.Add(root);
-			form.detailTree.SelectedNode = root;
+			form.rightTree.SelectedNode = root;
 			Ui.Click(form, "RefreshSelectedFolder");
 			Assert.Equal(2, root.Nodes.Count);
 
-			form.detailTree.SelectedNode = root.Nodes[Path.Combine(dir, "卷一")];
+			form.rightTree.SelectedNode = root.Nodes[Path.Combine(dir, "卷一")];
 			Ui.Click(form, "DeleteSelectedNode");
 			Assert.True(Directory.Exists(Path.Combine(dir, "卷一")));
 
-			form.detailTree.SelectedNode = root.Nodes[Path.Combine(dir, "空")];
+			form.rightTree.SelectedNode = root.Nodes[Path.Combine(dir, "空")];
 			Ui.Click(form, "DeleteSelectedNode");
 			Assert.False(Directory.Exists(Path.Combine(dir, "空")));
 
-			form.detailTree.SelectedNode = root.Nodes.Find(Path.Combine(dir, "卷一", "章.txt"), true)[0];
+			form.rightTree.SelectedNode = root.Nodes.Find(Path.Combine(dir, "卷一", "章.txt"), true)[0];
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "DeleteSelectedNode");
 			Assert.False(File.Exists(Path.Combine(dir, "卷一", "章.txt")));
@@ -155,10 +155,10 @@ namespace ixnera.Tests
 			Assert.Equal("Y", AppHelper.StartLock(form, 0, 30));
 			Assert.Equal("2", form.csj);
 
-			form.blg.Text = "五百";
-			Assert.Equal("", form.blg.Text);
-			form.blg.Text = "２５０００";
-			Assert.Equal("2万多", form.bom.Text);
+			form.lockWordsBox.Text = "五百";
+			Assert.Equal("", form.lockWordsBox.Text);
+			form.lockWordsBox.Text = "２５０００";
+			Assert.Equal("2万多", form.lockWordsHint.Text);
 		}
 
 		[Fact]
@@ -198,9 +198,9 @@ namespace ixnera.Tests
 			form = Ui.NewForm();
 			form.MainDocument.Text = "退出前";
 			Ui.Answer(DialogResult.Cancel);
-			Ui.Menu(form.bvw, "退出");
+			Ui.Menu(form.mainMenu, "退出");
 			Assert.False(form.IsDisposed);
-			Ui.Choose(form.exportDialog, other, () => Ui.Menu(form.bvw, "退出"));
+			Ui.Choose(form.exportDialog, other, () => Ui.Menu(form.mainMenu, "退出"));
 			Assert.Equal("退出前", File.ReadAllText(other));
 			Assert.True(form.IsDisposed);
 			Application.DoEvents();
@@ -229,14 +229,14 @@ namespace ixnera.Tests
 			Ui.Open(form, second);
 			form.MainDocument.Text = "乙改";
 			Ui.Click(form, "ShowTreeContextMenu");
-			Assert.Single(form.boq.Items);
-			Assert.Equal("甲.txt", form.boq.Items[0].Text);
-			form.boq.Items[0].PerformClick();
+			Assert.Single(form.recentMenu.Items);
+			Assert.Equal("甲.txt", form.recentMenu.Items[0].Text);
+			form.recentMenu.Items[0].PerformClick();
 			Assert.Equal("乙改", File.ReadAllText(second));
 			Assert.Equal("甲", form.MainDocument.Text);
 			Ui.Click(form, "CloseTreeContextMenu");
 			Ui.Click(form, "ShowPopupMenu");
-			Assert.True(form.bvw.Items.Count > 10);
+			Assert.True(form.mainMenu.Items.Count > 10);
 		}
 	}
 }

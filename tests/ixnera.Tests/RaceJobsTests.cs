@@ -14,9 +14,9 @@ namespace ixnera.Tests
 		{
 			MainForm friend = Ui.NewForm();
 			friend.currentFile = friend.userId = id;
-			Ui.Menu(friend.bvw, "修改昵称");
+			Ui.Menu(friend.mainMenu, "修改昵称");
 			Ui.Apply(friend, name);
-			Ui.Menu(form.bvw, "搜索用户");
+			Ui.Menu(form.mainMenu, "搜索用户");
 			Ui.Apply(form, name);
 			return (Label)form.userListPanel.Controls[0];
 		}
@@ -25,9 +25,9 @@ namespace ixnera.Tests
 		public void InvalidCharactersAreRefusedAndRemoved()
 		{
 			MainForm form = Ui.NewForm();
-			Ui.Menu(form.bvw, "修改昵称");
+			Ui.Menu(form.mainMenu, "修改昵称");
 			Ui.Apply(form, "笔<名>?");
-			Assert.Contains("不能输入", form.bjn.Text);
+			Assert.Contains("不能输入", form.statusLabel.Text);
 			Assert.Equal("笔名", form.dialogInput.Text);
 		}
 
@@ -45,7 +45,7 @@ namespace ixnera.Tests
 			form.rightTree.Nodes.Add(path, "旧名.txt");
 			Ui.Click(form, "ShowRenameBox");
 			Ui.Apply(form, "");
-			Assert.Contains("不能为空", form.bjn.Text);
+			Assert.Contains("不能为空", form.statusLabel.Text);
 			Ui.Click(form, "ShowRenameBox");
 			Ui.Apply(form, "新名");
 			Assert.True(File.Exists(Path.Combine(dir, "新名.txt")));
@@ -65,7 +65,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.Yes);
 			Ui.Apply(form, "6000");
 			Assert.Equal(6000, form.dailyTarget);
-			Assert.Contains("60000金币", form.bjn.Text);
+			Assert.Contains("60000金币", form.statusLabel.Text);
 			form.dailyTarget = 3;
 			string txt = Path.Combine(Ui.TempDir(), "旧稿.txt");
 			File.WriteAllText(txt, "打开的十个字不算写的");
@@ -76,7 +76,7 @@ namespace ixnera.Tests
 			AppHelper.OnLockTimerTick(form);
 			Assert.Equal(0.003m, form.cuf);
 			Ui.Click(form, "ShowTodayTargetPopup");
-			Assert.Equal("设置第②个小目标字数", form.dialogTextBox.Text);
+			Assert.Equal("设置第②个小目标字数", form.dialogHintLabel.Text);
 		}
 
 		[Fact]
@@ -99,7 +99,7 @@ namespace ixnera.Tests
 		public void OutlineBookNamesChangeAndAreKept()
 		{
 			MainForm form = Ui.NewForm();
-			Ui.Click(form, "ToggleChaptersPanel");
+			Ui.Click(form, "ToggleOutlinePanel");
 			Ui.Press(form.outlineNameLabelB);
 			Ui.Apply(form, "卷二");
 			Assert.Equal("卷二", form.outlineNameLabelB.Text);
@@ -114,7 +114,7 @@ namespace ixnera.Tests
 			string path = Path.Combine(Ui.TempDir(), "书.txt");
 			File.WriteAllText(path, "第一章 起\n甲乙丙\n丁戊己\n庚\n");
 			Ui.Open(form, path);
-			Ui.Menu(form.bvw, "批量分章");
+			Ui.Menu(form.mainMenu, "批量分章");
 			Ui.Answer(DialogResult.Yes);
 			Ui.Apply(form, "3");
 			Assert.Equal("第一章 起\n甲乙丙\n\n第二章 \n丁戊己\n\n第三章 \n庚\n", File.ReadAllText(path));
@@ -159,7 +159,7 @@ namespace ixnera.Tests
 			Ui.Apply(guest, "888");
 			Assert.True(guest.inRoom);
 			Assert.Equal(guest.roomNumber + "号房间", guest.mainRoomLabel.Text);
-			Ui.Menu(guest.bvw, "离开房间");
+			Ui.Menu(guest.mainMenu, "离开房间");
 			Ui.Wait(guest);
 			Assert.False(guest.inRoom);
 		}
@@ -175,7 +175,7 @@ namespace ixnera.Tests
 			Ui.Apply(form, "3050");
 			Assert.Equal(100, form.cuf);
 			Ui.Apply(form, "2000");
-			Assert.Contains("最少3000", form.bjn.Text);
+			Assert.Contains("最少3000", form.statusLabel.Text);
 			form.RefreshRaceList("");
 			Ui.Apply(form, "3000");
 			Assert.Equal(93.9m, form.cuf);
