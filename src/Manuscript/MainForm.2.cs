@@ -770,6 +770,6 @@ namespace Manuscript {
 
 		void OnDialogInputFocus(object sender, EventArgs args) => dialogInput.Focus();
 
-		void OnDialogInputApply(object sender, EventArgs args) => dialogInput.Text = AppHelper.RemoveInvalidChars(TextProcessor, dialogInput.Text);
+		void OnDialogInputApply(object sender, EventArgs args) => dialogInput.Text = AppHelper.RemoveInvalidChars(Storage, dialogInput.Text);
 	}
 }

@@ -12,10 +12,10 @@ namespace Manuscript
         private void OnActionButtonClick(object e, EventArgs k)
         {
             DialogPanel.Visible = false;
-            if (dialogInput.Text.IndexOfAny(AppHelper.GetInvalidChars(TextProcessor)) >= 0)
+            if (dialogInput.Text.IndexOfAny(AppHelper.GetInvalidChars(Storage)) >= 0)
             {
-                AppHelper.ShowStatus(this, "不能输入" + AppHelper.GetInvalidCharsText(TextProcessor) + "等特殊字符");
-                dialogInput.Text = AppHelper.RemoveInvalidChars(TextProcessor, dialogInput.Text);
+                AppHelper.ShowStatus(this, "不能输入" + AppHelper.GetInvalidCharsText(Storage) + "等特殊字符");
+                dialogInput.Text = AppHelper.RemoveInvalidChars(Storage, dialogInput.Text);
             }
             else
             {
@@ -56,7 +56,7 @@ namespace Manuscript
                         {
                         }
 
-                        AppHelper.WriteSetting(TextProcessor, "ppp", "qa", _oldXYName);
+                        AppHelper.WriteSetting(Storage, "ppp", "qa", _oldXYName);
                         AddCoins(-10, DateTime.Now.ToString("HH:mm:ss") + " 备注好友昵称消耗100000金币，");
                         RefreshRaceList("");
                     }
@@ -468,8 +468,8 @@ namespace Manuscript
                         JoinRoom(roomId);
                         if (rememberRoom == "1" && roomId != "0")
                         {
-                            AppHelper.WriteSetting(TextProcessor, "ppp", "pr", roomId);
-                            AppHelper.WriteSetting(TextProcessor, "ppp", "ps", roomNumber);
+                            AppHelper.WriteSetting(Storage, "ppp", "pr", roomId);
+                            AppHelper.WriteSetting(Storage, "ppp", "ps", roomNumber);
                         }
                         AppHelper.ShowTip(this, "已经进入" + roomNumber + "号房间开始拼字", false);
                         if (secondaryFile == "")
@@ -587,13 +587,13 @@ namespace Manuscript
                             n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(TextProcessor, "kkk", "ap", n1);
+                    AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
                     if (n3 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "aq", n3);
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
                     if (n4 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ar", n4);
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
                     if (n2 != "")
-                        AppHelper.WriteSetting(TextProcessor, "mmm", "ah", n2);
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
 
                     #endregion
                 }
@@ -675,13 +675,13 @@ namespace Manuscript
                             n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(TextProcessor, "mmm", "ah", n2);
+                    AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
                     if (n3 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "aq", n3);
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
                     if (n4 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ar", n4);
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
                     if (n1 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ap", n1);
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftLinggan_bookName")
@@ -763,13 +763,13 @@ namespace Manuscript
                             n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(TextProcessor, "kkk", "aq", n3);
+                    AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
                     if (n1 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ap", n1);
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
                     if (n4 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ar", n4);
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
                     if (n2 != "")
-                        AppHelper.WriteSetting(TextProcessor, "mmm", "ah", n2);
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftPeople_bookName")
@@ -849,13 +849,13 @@ namespace Manuscript
                             n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(TextProcessor, "kkk", "ar", n4);
+                    AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
                     if (n1 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "ap", n1);
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
                     if (n3 != "")
-                        AppHelper.WriteSetting(TextProcessor, "kkk", "aq", n3);
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
                     if (n2 != "")
-                        AppHelper.WriteSetting(TextProcessor, "mmm", "ah", n2);
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "add_zhangjie_batch")
@@ -883,7 +883,7 @@ namespace Manuscript
                     }
                     try
                     {
-                        if (startWithWindows && AppHelper.SaveDocument(this) == "error_save_mzds")
+                        if (documentChanged && AppHelper.SaveDocument(this) == "error_save_mzds")
                         {
                             AppHelper.ShowStatus(this, "");
                             BusyState = 0;
@@ -895,7 +895,7 @@ namespace Manuscript
                         _diskName = MainDocument.Tag.ToString();
                         _suffix = "";
                         _fileInfo = AppHelper.GetFileName(_diskName, _suffix, this);
-                        _saveDir = AppHelper.GetBackupDirectory(TextProcessor);
+                        _saveDir = AppHelper.GetBackupDirectory(Storage);
                         _oldFile = _saveDir + "noDel_备份_" + "批量分章时备份" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + _fileInfo;
                         try
                         {

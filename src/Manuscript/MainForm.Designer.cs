@@ -15,7 +15,7 @@ namespace Manuscript
 	{
 		#region "字段"
 		internal System.ComponentModel.IContainer components;
-		internal string sourcePath;
+		internal string sensitiveWords;
 		internal string targetPath;
 		internal string backupPath;
 		internal bool SuppressMainTextSync;
@@ -23,7 +23,7 @@ namespace Manuscript
 		internal bool SuppressPeopleSync;
 		internal bool confirmDelete;
 		internal bool SuppressTimelineSync;
-		internal bool startWithWindows;
+		internal bool documentChanged;
 		internal bool cqt;
 		internal bool cqu;
 		internal bool HasUnsavedInspiration;
@@ -46,7 +46,7 @@ namespace Manuscript
 		internal int crm;
 		internal bool crn;
 		internal string cro;
-		internal bool crp;
+		internal bool isExiting;
 		internal string crq;
 		internal string crr;
 		internal bool crs;
@@ -64,10 +64,10 @@ namespace Manuscript
 		internal int cse;
 		internal int csf;
 		internal int csg;
-		internal int csh;
+		internal int writtenWords;
 		internal int csi;
-		internal string csj;
-		internal int csk;
+		internal string lockMode;
+		internal int lockWordsTarget;
 		internal int csl;
 		internal int csm;
 		internal int csn;
@@ -110,11 +110,11 @@ namespace Manuscript
 		internal int cty;
 		internal int ctz;
 		internal int cua;
-		internal DateTime lastRunTime;
+		internal DateTime unlockTime;
 		internal int cuc;
 		internal string cud;
 		internal int cue;
-		internal decimal cuf;
+		internal decimal wealth;
 		internal int cug;
 		internal int cuh;
 		internal int cui;
@@ -138,14 +138,14 @@ namespace Manuscript
 		internal int cva;
 		internal int cvb;
 		internal int cvc;
-		internal int cvd;
+		internal int caretPosition;
 		internal int cve;
 		internal int cvf;
 		internal int cvg;
 		internal int cvh;
 		internal int cvi;
 		internal string currentFile;
-		internal int cvk;
+		internal int searchPosition;
 		internal int cvl;
 		internal int cvm;
 		internal int cvn;
@@ -174,25 +174,25 @@ namespace Manuscript
 		internal int cwk;
 		internal int cwl;
 		internal int cwm;
-		internal string cwq;
+		internal string rankNames;
 		internal bool cwr;
 		internal object cws;
 		internal string cwt;
-		internal string cwu;
+		internal string readingFile;
 		internal string InspirationTitle;
 		internal string PeopleTitle;
-		internal string cwx;
-		internal string cwy;
+		internal string outlineFile;
+		internal string timelineFile;
 		internal string cwz;
-		internal string cxa;
+		internal string documentFolder;
 		internal string cxb;
-		internal string cxc;
+		internal string activePanel;
 		internal string PopupHandles;
 		internal string userId;
 		internal string cxf;
 		internal string cxg;
 		internal string cxh;
-		internal string cxi;
+		internal string recentFiles;
 		internal string cxj;
 		internal string cxk;
 		internal string cxl;
@@ -228,7 +228,7 @@ namespace Manuscript
 		internal string cyp;
 		internal string cyq;
 		internal string cyr;
-		internal string cys;
+		internal string rightSidePanels;
 		internal string cyt;
 		internal string cyu;
 		internal string cyv;
@@ -322,23 +322,23 @@ namespace Manuscript
 		internal Dictionary<int, string> dcm;
 		internal Dictionary<int, string> TimelineEntries;
 		internal FormState pageState;
-		internal WorkspaceStorage TextProcessor;
+		internal WorkspaceStorage Storage;
 		internal AppConfig exportWriter;
-		internal Form dcr;
-		internal Form dcs;
+		internal Form settingsWindow;
+		internal Form helpWindow;
 		internal Form profileStore;
 		internal Form dcu;
 		internal Form dcv;
 		internal Form dcw;
-		internal Form settingsStore;
+		internal Form secondaryWindow;
 		internal Form dcy;
 		internal Form dcz;
 		internal Form dda;
-		internal Form ddb;
+		internal Form toolWindow;
 		internal Form ddc;
 		internal Form ddd;
 		internal Form dde;
-		internal Form ddf;
+		internal Form secondaryWindow2;
 		internal Form ddg;
 		internal Views.MainForm suggestionPopup;
 		internal DataTable resultTable;
@@ -355,11 +355,11 @@ namespace Manuscript
 		internal int ddu;
 		internal int ddv;
 		internal int ddw;
-		internal int ddx;
-		internal bool isPaused;
+		internal int targetNumber;
+		internal bool nightMode;
 		internal int dea;
 		internal int deb;
-		internal int dec;
+		internal int lastTextLength;
 		internal int selectedIndex;
 		internal bool isLoaded;
 		internal int def;
@@ -372,13 +372,13 @@ namespace Manuscript
 		internal int scrollOffset;
 		internal bool isDirty;
 		internal Color highlightColor;
-		internal System.Text.RegularExpressions.Regex searchRegex;
+		internal System.Text.RegularExpressions.Regex wordRegex;
 		internal ArrayList pendingList;
 		internal int maxRetries;
 		internal int[] columnWidths;
-		internal string[] recentNames;
-		internal string[] recentPaths;
-		internal string[] lastArguments;
+		internal string[] levelSlogans;
+		internal string[] pomodoroTasks;
+		internal string[] circledNumbers;
 		#endregion
 
 		#region "控件"
@@ -468,7 +468,7 @@ namespace Manuscript
 			suggestList = new ListBox { Size = new Size(120, 100), Visible = false };
 			tabTipLabel = new Label { AutoSize = true, BackColor = Color.LightYellow, Visible = false };
 
-			//侧边标签和面板：面板放在 cys 指定的一侧
+			//侧边标签和面板：面板放在 rightSidePanels 指定的一侧
 			tabStrip = new Panel { Dock = DockStyle.Left, Width = 26 };
 			Label[] tabs = { chaptersTab = new Label(), draftsTab = new Label(), outlineTab = new Label(), raceTab = new Label(), inspirationTab = new Label(), materialsTab = new Label(), peopleTab = new Label(), readingTab = new Label(), timelineTab = new Label() };
 			string[] tabTexts = { "章\n节", "文\n稿", "细\n纲", "拼\n字", "灵\n感", "资\n料", "人\n物", "阅\n读", "时\n间" };

@@ -59,7 +59,7 @@ namespace Manuscript
 		//书名存在 shen.ini，没改过名为“书籍《1》”等
 		private Label[] BookLabels(string name, string section, string key)
 		{
-			string[] names = (AppHelper.ReadSetting(TextProcessor, section, key) + "||").Split('|');
+			string[] names = (AppHelper.ReadSetting(Storage, section, key) + "||").Split('|');
 			Label[] labels = new Label[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -296,7 +296,7 @@ namespace Manuscript
 
 		internal string SaveTimelines()
 		{
-			string result = AppHelper.WriteNotes(this, cwy, TimelineEntries);
+			string result = AppHelper.WriteNotes(this, timelineFile, TimelineEntries);
 			if (result == "")
 			{
 				HasUnsavedTimeline = false;

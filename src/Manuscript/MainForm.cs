@@ -12,7 +12,7 @@ namespace Manuscript
 	{
 		void LoadSelectedFolder(object e, EventArgs k)
 		{
-			if (!System.IO.Directory.Exists(cxa))
+			if (!System.IO.Directory.Exists(documentFolder))
 			{
 				AppHelper.ShowStatus(this ,"");
 			}
@@ -46,7 +46,7 @@ namespace Manuscript
 			{
 				if (!outlinePanel.Visible)
 				{
-					if (cwx == "")
+					if (outlineFile == "")
 					{
 						AppHelper.InitOutlineBook(this);
 					}
@@ -54,8 +54,8 @@ namespace Manuscript
 					{
 						BuildOutlinePanel(outlineContent);
 					}
-					cxc = "3";
-					if (cys.IndexOf("|3|") == -1)
+					activePanel = "3";
+					if (rightSidePanels.IndexOf("|3|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -67,7 +67,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					outlinePanel.Visible = false;
 					outlinePanel.Tag = "0";
 				}
@@ -122,8 +122,8 @@ namespace Manuscript
 			{
 				if (!racePanel.Visible)
 				{
-					cxc = "4";
-					if (cys.IndexOf("|4|") == -1)
+					activePanel = "4";
+					if (rightSidePanels.IndexOf("|4|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -135,15 +135,15 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					racePanel.Visible = false;
 					racePanel.Tag = "0";
 				}
 			}
 			else if (!raceAltPanel.Visible)
 			{
-				cxc = "4";
-				if (cys.IndexOf("|4|") == -1)
+				activePanel = "4";
+				if (rightSidePanels.IndexOf("|4|") == -1)
 				{
 					AppHelper.ShowPanelLeft(this);
 				}
@@ -155,12 +155,12 @@ namespace Manuscript
 			}
 			else
 			{
-				cxc = "";
+				activePanel = "";
 				raceAltPanel.Visible = false;
 				raceAltPanel.Tag = "0";
 			}
 			AppHelper.RestoreLayout(this ,Size.Width ,Size.Height);
-			if (cxc == "4")
+			if (activePanel == "4")
 			{
 				if (!czt)
 				{
@@ -184,8 +184,8 @@ namespace Manuscript
 					{
 						BuildInspirationPanel(InspirationMainPanel);
 					}
-					cxc = "5";
-					if (cys.IndexOf("|5|") == -1)
+					activePanel = "5";
+					if (rightSidePanels.IndexOf("|5|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -197,7 +197,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					InspirationListPanel.Visible = false;
 					InspirationListPanel.Tag = "0";
 				}
@@ -220,8 +220,8 @@ namespace Manuscript
 					{
 						this.BuildPeoplePanel(peopleListPanel);
 					}
-					cxc = "7";
-					if (cys.IndexOf("|7|") == -1)
+					activePanel = "7";
+					if (rightSidePanels.IndexOf("|7|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -233,7 +233,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					peoplePanel.Visible = false;
 					peoplePanel.Tag = "0";
 				}
@@ -248,8 +248,8 @@ namespace Manuscript
 			{
 				if (!materialsPanel.Visible)
 				{
-					cxc = "6";
-					if (cys.IndexOf("|6|") == -1)
+					activePanel = "6";
+					if (rightSidePanels.IndexOf("|6|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -261,7 +261,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					materialsPanel.Visible = false;
 					materialsPanel.Tag = "0";
 				}
@@ -275,13 +275,13 @@ namespace Manuscript
 			{
 				if (!readingPanel.Visible)
 				{
-					if (readingText.Tag as string == "0" && cwu != "")
+					if (readingText.Tag as string == "0" && readingFile != "")
 					{
 						readingText.Tag = "1";
-						AppHelper.ShowReadingText(this ,cwu);
+						AppHelper.ShowReadingText(this ,readingFile);
 					}
-					cxc = "8";
-					if (cys.IndexOf("|8|") == -1)
+					activePanel = "8";
+					if (rightSidePanels.IndexOf("|8|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -293,7 +293,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					readingPanel.Visible = false;
 					cgj.Visible = false;
 					cpz.Visible = false;
@@ -310,7 +310,7 @@ namespace Manuscript
 			{
 				if (!TimelineListPanel.Visible)
 				{
-					if (cwy == "")
+					if (timelineFile == "")
 					{
 						AppHelper.InitTimelineBook(this);
 					}
@@ -318,8 +318,8 @@ namespace Manuscript
 					{
 						this.BuildTimelinePanel(TimelineMainPanel);
 					}
-					cxc = "9";
-					if (cys.IndexOf("|9|") == -1)
+					activePanel = "9";
+					if (rightSidePanels.IndexOf("|9|") == -1)
 					{
 						AppHelper.ShowPanelLeft(this);
 					}
@@ -331,7 +331,7 @@ namespace Manuscript
 				}
 				else
 				{
-					cxc = "";
+					activePanel = "";
 					TimelineListPanel.Visible = false;
 					TimelineListPanel.Tag = "0";
 				}
@@ -351,7 +351,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			readingTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|1|") == -1)
+			if (rightSidePanels.IndexOf("|1|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"文稿中的章节" ,new Point(chaptersTab.Location.X + chaptersTab.Width + 2 ,chaptersTab.Location.Y + chaptersTab.Height / 2));
 			}
@@ -379,7 +379,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			readingTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|2|") == -1)
+			if (rightSidePanels.IndexOf("|2|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"文稿箱" ,new Point(draftsTab.Location.X + draftsTab.Width + 2 ,draftsTab.Location.Y + draftsTab.Height / 2));
 			}
@@ -407,7 +407,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			readingTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|6|") == -1)
+			if (rightSidePanels.IndexOf("|6|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"资料箱" ,new Point(materialsTab.Location.X + materialsTab.Width + 2 ,materialsTab.Location.Y + materialsTab.Height / 2));
 			}
@@ -435,7 +435,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			materialsTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|8|") == -1)
+			if (rightSidePanels.IndexOf("|8|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"打开资料（仅浏览不能编辑）" ,new Point(readingTab.Location.X + readingTab.Width + 2 ,readingTab.Location.Y + readingTab.Height / 2));
 			}
@@ -463,7 +463,7 @@ namespace Manuscript
 			outlineTab.BackColor = Color.Transparent;
 			peopleTab.BackColor = Color.Transparent;
 			materialsTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|9|") == -1)
+			if (rightSidePanels.IndexOf("|9|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"故事时间线" ,new Point(timelineTab.Location.X + timelineTab.Width + 2 ,timelineTab.Location.Y + timelineTab.Height / 2));
 			}
@@ -491,7 +491,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			readingTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|3|") == -1)
+			if (rightSidePanels.IndexOf("|3|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"浏览章节细纲" ,new Point(outlineTab.Location.X + outlineTab.Width + 2 ,outlineTab.Location.Y + outlineTab.Height / 2));
 			}
@@ -519,7 +519,7 @@ namespace Manuscript
 			peopleTab.BackColor = Color.Transparent;
 			readingTab.BackColor = Color.Transparent;
 			timelineTab.BackColor = Color.Transparent;
-			if (cys.IndexOf("|4|") == -1)
+			if (rightSidePanels.IndexOf("|4|") == -1)
 			{
 				AppHelper.ShowTabTip(this ,"万丈拼字楼" ,new Point(raceTab.Location.X + raceTab.Width + 2 ,raceTab.Location.Y + raceTab.Height / 2));
 			}
@@ -641,9 +641,9 @@ namespace Manuscript
 
 		void ShowCreateArmyPopup(object e, EventArgs k)
 		{
-			if (csh + cse < 350000)
+			if (writtenWords + cse < 350000)
 			{
-				AppHelper.ShowStatus(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - csh - cse) + "字，加油！");
+				AppHelper.ShowStatus(this ,"蓝钻级别以上才可建立战队，还需" + (350000 - writtenWords - cse) + "字，加油！");
 				return;
 			}
 			if (!AppHelper.HasEnoughCoins(this ,1000000))
@@ -785,13 +785,13 @@ namespace Manuscript
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				ddb = new ToolWindow(this);
-				ddb.Owner = (Form)this;
-				ddb.TopMost = KeepOnTop;
-				ddb.Show();
-				if (ddb.IsHandleCreated)
+				toolWindow = new ToolWindow(this);
+				toolWindow.Owner = (Form)this;
+				toolWindow.TopMost = KeepOnTop;
+				toolWindow.Show();
+				if (toolWindow.IsHandleCreated)
 				{
-					PopupHandles = PopupHandles + ddb.Handle.ToString() + ",";
+					PopupHandles = PopupHandles + toolWindow.Handle.ToString() + ",";
 				}
 			}
 		}
@@ -800,13 +800,13 @@ namespace Manuscript
 		{
 			if (AppHelper.CheckLogin(this))
 			{
-				ddf = new SecondaryWindow(this);
-				ddf.Owner = (Form)this;
-				ddf.TopMost = KeepOnTop;
-				ddf.Show();
-				if (ddf.IsHandleCreated)
+				secondaryWindow2 = new SecondaryWindow(this);
+				secondaryWindow2.Owner = (Form)this;
+				secondaryWindow2.TopMost = KeepOnTop;
+				secondaryWindow2.Show();
+				if (secondaryWindow2.IsHandleCreated)
 				{
-					PopupHandles = PopupHandles + ddf.Handle.ToString() + ",";
+					PopupHandles = PopupHandles + secondaryWindow2.Handle.ToString() + ",";
 				}
 			}
 		}
@@ -815,16 +815,16 @@ namespace Manuscript
 		{
 			if (AppHelper.CheckLogin(this) && CheckLevel("5"))
 			{
-				if (ddx > 9)
+				if (targetNumber > 9)
 				{
-					ddx = 9;
+					targetNumber = 9;
 				}
 				DialogPanel.Location = new Point((ScreenWidth - DialogPanel.Width) / 2 ,(ScreenHeight - DialogPanel.Height) / 4);
 				dialogTitleLabel.Tag = "set_todayTarget";
 				dialogTitleLabel.Text = "小目标";
 				dialogPromptLabel.Text = "字数：";
 				dialogHintLabel.Tag = "";
-				dialogHintLabel.Text = "设置第" + lastArguments[ddx] + "个小目标字数";
+				dialogHintLabel.Text = "设置第" + circledNumbers[targetNumber] + "个小目标字数";
 				dialogInput.Text = "";
 				DialogPanel.Visible = true;
 				DialogPanel.BringToFront();
@@ -833,12 +833,12 @@ namespace Manuscript
 
 		void ToggleLightsMode(object e, EventArgs k)
 		{
-			if (!(csj == "") && !(csj == "6"))
+			if (!(lockMode == "") && !(lockMode == "6"))
 			{
 				AppHelper.ShowStatus(this ,"");
 				return;
 			}
-			if (csj == "6")
+			if (lockMode == "6")
 			{
 				lightsLabel.Text = "关灯";
 				lightsMenuItem.Text = "关灯";
@@ -862,15 +862,15 @@ namespace Manuscript
 
 		void ToggleDayNightMode(object e, EventArgs k)
 		{
-			if (!isPaused)
+			if (!nightMode)
 			{
-				isPaused = true;
+				nightMode = true;
 				dayNightLabel.Text = "白天";
 				AppHelper.SetNightLevel(this ,100);
 			}
 			else
 			{
-				isPaused = false;
+				nightMode = false;
 				dayNightLabel.Text = "夜晚";
 				AppHelper.SetNightLevel(this ,0);
 			}
@@ -885,13 +885,13 @@ namespace Manuscript
 					System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
 					arrayList.Add(this);
 					arrayList.Add("" + dan + "&time=" + currentFile);
-					dcs = new PreviewForm(arrayList);
-					dcs.Owner = (Form)this;
-					dcs.TopMost = KeepOnTop;
-					dcs.Show();
-					if (dcs.IsHandleCreated)
+					helpWindow = new PreviewForm(arrayList);
+					helpWindow.Owner = (Form)this;
+					helpWindow.TopMost = KeepOnTop;
+					helpWindow.Show();
+					if (helpWindow.IsHandleCreated)
 					{
-						PopupHandles = PopupHandles + dcs.Handle.ToString() + ",";
+						PopupHandles = PopupHandles + helpWindow.Handle.ToString() + ",";
 					}
 				}
 			}
@@ -909,7 +909,7 @@ namespace Manuscript
 
 		void RememberCaretPosition(object e, EventArgs k)
 		{
-			cvd = ((DocumentView)e).SelectionStart;
+			caretPosition = ((DocumentView)e).SelectionStart;
 		}
 
 		void ApplyPendingFont(object e, EventArgs k)
@@ -927,13 +927,13 @@ namespace Manuscript
 					{
 					}
 				}
-				cqu = (cqt = (startWithWindows = true));
+				cqu = (cqt = (documentChanged = true));
 			}
 		}
 
 		void UpdateSelectionTooltip(object e, EventArgs k)
 		{
-			if (dec == ((DocumentView)e).TextLength)
+			if (lastTextLength == ((DocumentView)e).TextLength)
 			{
 				if (czc == "")
 				{
@@ -950,13 +950,13 @@ namespace Manuscript
 			}
 			else
 			{
-				dec = ((DocumentView)e).TextLength;
+				lastTextLength = ((DocumentView)e).TextLength;
 			}
 		}
 
 		void RememberSearchStart(object e, EventArgs k)
 		{
-			cvk = ((DocumentView)e).SelectionStart;
+			searchPosition = ((DocumentView)e).SelectionStart;
 		}
 
 		void FindNextMatch(object e, EventArgs k)
@@ -969,26 +969,26 @@ namespace Manuscript
 				AppHelper.ShowStatus(this ,"");
 				return;
 			}
-			if (cvk < 0 || cvk >= view.Text.Length)
+			if (searchPosition < 0 || searchPosition >= view.Text.Length)
 			{
-				cvk = 0;
+				searchPosition = 0;
 			}
-			cvk = view.Text.IndexOf(text ,cvk);
-			if (cvk >= 0)
+			searchPosition = view.Text.IndexOf(text ,searchPosition);
+			if (searchPosition >= 0)
 			{
-				view.Select(cvk ,text.Length);
+				view.Select(searchPosition ,text.Length);
 				ReplaceHint.Visible = false;
-				cvk = cvk + text.Length;
+				searchPosition = searchPosition + text.Length;
 				return;
 			}
 			if (MainDocument.Visible)
 			{
-				cvk = view.TextLength - 1;
+				searchPosition = view.TextLength - 1;
 				AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				return;
 			}
 			SwitchDocumentPart(nextPartLabel ,new EventArgs());
-			cvk = 0;
+			searchPosition = 0;
 			FindNextMatch(e ,k);
 		}
 
@@ -1002,26 +1002,26 @@ namespace Manuscript
 				AppHelper.ShowStatus(this ,"");
 				return;
 			}
-			if (cvk < 0 || cvk >= view.Text.Length)
+			if (searchPosition < 0 || searchPosition >= view.Text.Length)
 			{
-				cvk = view.TextLength - 1;
+				searchPosition = view.TextLength - 1;
 			}
-			cvk = view.Text.LastIndexOf(text ,cvk);
-			if (cvk >= 0)
+			searchPosition = view.Text.LastIndexOf(text ,searchPosition);
+			if (searchPosition >= 0)
 			{
-				view.Select(cvk ,text.Length);
+				view.Select(searchPosition ,text.Length);
 				ReplaceHint.Visible = false;
-				cvk = cvk - 1;
+				searchPosition = searchPosition - 1;
 				return;
 			}
 			if (!SecondaryDocument.Visible && SecondaryViewLabel.Visible)
 			{
 				SwitchDocumentPart(SecondaryViewLabel ,new EventArgs());
-				cvk = SecondaryDocument.TextLength - 1;
+				searchPosition = SecondaryDocument.TextLength - 1;
 				FindPreviousMatch(e ,k);
 				return;
 			}
-			cvk = 0;
+			searchPosition = 0;
 			AppHelper.ShowStatus(this ,"已经到开头，找不到" + text);
 		}
 
@@ -1041,28 +1041,28 @@ namespace Manuscript
 				{
 					ActionLog += "|zhantie_sousuo_replace";
 					view.SelectedText = text2;
-					cvk += text2.Length - text.Length;
+					searchPosition += text2.Length - text.Length;
 				}
-				if (cvk < 0 || cvk >= view.TextLength)
+				if (searchPosition < 0 || searchPosition >= view.TextLength)
 				{
-					cvk = 0;
+					searchPosition = 0;
 				}
-				cvk = view.Text.IndexOf(text ,cvk);
-				if (cvk >= 0)
+				searchPosition = view.Text.IndexOf(text ,searchPosition);
+				if (searchPosition >= 0)
 				{
-					view.Select(cvk ,text.Length);
+					view.Select(searchPosition ,text.Length);
 					ReplaceHint.Visible = false;
-					cvk = cvk + text.Length;
+					searchPosition = searchPosition + text.Length;
 				}
 				else if (MainDocument.Visible)
 				{
-					cvk = view.TextLength - 1;
+					searchPosition = view.TextLength - 1;
 					AppHelper.ShowStatus(this ,"已经到文末，找不到" + text);
 				}
 				else
 				{
 					SwitchDocumentPart(nextPartLabel ,new EventArgs());
-					cvk = 0;
+					searchPosition = 0;
 					FindNextMatch(e ,k);
 				}
 				AppHelper.RecordHistory(this ,1);

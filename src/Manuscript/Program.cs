@@ -19,7 +19,7 @@ namespace Manuscript
         public MainForm()
         {
             components = null;
-            sourcePath = "|k粉|白粉|冰毒|情色|龟头|fuck|sex|乱交|色色|婊子|凌辱|胯下|阴唇|小穴|强暴|精液|兽交|群交|叫床|援交|欲望|情欲|色欲|激情|调教|乱伦|私处|作爱|做爱|阴茎|阳具|阴道|阴蒂|肉棍|肉棒|肉洞|荡妇|阴囊|睾丸|射精|口交|屁眼|阴户|阴门|下体|阴毛|鸡巴|性欲|迷药|窃听|迷奸|春药|妓女|妓院|情妇|一夜情|二奶|罩杯|色狼|处女|床伴|青楼|内裤|底裤|内衣|亵衣|色魔|熟女|避孕套|波霸|初夜|蕾丝包养|上床|蹂躏|采花|偷欢|赤裸|猎艳|勾引|强奸|好色|淫荡|自慰|偷精|卖淫|性爱|性骚扰|意淫|抽插|破处|吹萧|打炮|失身|失禁|一夜|情人|玩偶|娇妻|流氓|情夫|小寡妇|老公们|禽兽|春色|春光|春梦|猛男|艳星|艳行|艳遇|艳记|艳事|艳史|金瓶|禁果|诱惑|缠绵|暧昧|纵情|饥渴|出轨|呻吟|闷骚|风骚|堕落|坠落|沉沦|御用|调情|调戏|风流|不良|寻欢|合欢|偷情|偷腥|挑情|同眠|八九|绝经|视聊|操他|操她|玉图|艳影|艳图|艳漫|寻情|香纱|涩文|涩书|情涩|女涩|嫩嫩|辣图|劲片|激爽|激辣|猛片|媚妙|妹力|骚妖|凸点|双峰|酥胸|臀沟|双沟|巨波|女优|娇点|裸戏|消魂|命根|嘿咻|黄片|云雨|禁区|咪咪|爱液|禁片|色图|AV|SM|胴体|裸体|三级|A级|A片|淫欲|绳虐|手淫|交媾|淫图|舔奶|肛门|贱货|失密|花逼|奸淫|日你|B样|我日|他妈|干你|你妈|贱比|贱逼|龟公|肛交|精子|性交|逼样|妈批|操你|大逼|操比|淫水|操逼|狂操|操蛋|傻逼|阴水|我操|傻B|鸡八|招妓|奶子|狗屎|烂比|包皮|烂逼|狗娘|骚货|发骚|猪操|狗操|狗B|群奸|卖比|二B|卖逼|二逼|反共|学运|台盟|台独|学潮|六四|法论|天葬|天怒|蒙独|封杀|北韩|自焚|毛片|淫秽|淫乱|裸照|欲火|褪去|妖媚|娇躯|挑逗|粉嫩|娇小|坚挺|爱抚|唇瓣|含住|屁股|湿吻|敏感|双腿|美艳|香艳|臀部|肉体|娇吟|红唇|啪啪啪|美少女|大腿|火辣|风尘|性感|白花花|玉体|高耸|水嫩|禁忌|小嘴|胸前|禄山之爪|肉球|胸脯";
+            sensitiveWords = "|k粉|白粉|冰毒|情色|龟头|fuck|sex|乱交|色色|婊子|凌辱|胯下|阴唇|小穴|强暴|精液|兽交|群交|叫床|援交|欲望|情欲|色欲|激情|调教|乱伦|私处|作爱|做爱|阴茎|阳具|阴道|阴蒂|肉棍|肉棒|肉洞|荡妇|阴囊|睾丸|射精|口交|屁眼|阴户|阴门|下体|阴毛|鸡巴|性欲|迷药|窃听|迷奸|春药|妓女|妓院|情妇|一夜情|二奶|罩杯|色狼|处女|床伴|青楼|内裤|底裤|内衣|亵衣|色魔|熟女|避孕套|波霸|初夜|蕾丝包养|上床|蹂躏|采花|偷欢|赤裸|猎艳|勾引|强奸|好色|淫荡|自慰|偷精|卖淫|性爱|性骚扰|意淫|抽插|破处|吹萧|打炮|失身|失禁|一夜|情人|玩偶|娇妻|流氓|情夫|小寡妇|老公们|禽兽|春色|春光|春梦|猛男|艳星|艳行|艳遇|艳记|艳事|艳史|金瓶|禁果|诱惑|缠绵|暧昧|纵情|饥渴|出轨|呻吟|闷骚|风骚|堕落|坠落|沉沦|御用|调情|调戏|风流|不良|寻欢|合欢|偷情|偷腥|挑情|同眠|八九|绝经|视聊|操他|操她|玉图|艳影|艳图|艳漫|寻情|香纱|涩文|涩书|情涩|女涩|嫩嫩|辣图|劲片|激爽|激辣|猛片|媚妙|妹力|骚妖|凸点|双峰|酥胸|臀沟|双沟|巨波|女优|娇点|裸戏|消魂|命根|嘿咻|黄片|云雨|禁区|咪咪|爱液|禁片|色图|AV|SM|胴体|裸体|三级|A级|A片|淫欲|绳虐|手淫|交媾|淫图|舔奶|肛门|贱货|失密|花逼|奸淫|日你|B样|我日|他妈|干你|你妈|贱比|贱逼|龟公|肛交|精子|性交|逼样|妈批|操你|大逼|操比|淫水|操逼|狂操|操蛋|傻逼|阴水|我操|傻B|鸡八|招妓|奶子|狗屎|烂比|包皮|烂逼|狗娘|骚货|发骚|猪操|狗操|狗B|群奸|卖比|二B|卖逼|二逼|反共|学运|台盟|台独|学潮|六四|法论|天葬|天怒|蒙独|封杀|北韩|自焚|毛片|淫秽|淫乱|裸照|欲火|褪去|妖媚|娇躯|挑逗|粉嫩|娇小|坚挺|爱抚|唇瓣|含住|屁股|湿吻|敏感|双腿|美艳|香艳|臀部|肉体|娇吟|红唇|啪啪啪|美少女|大腿|火辣|风尘|性感|白花花|玉体|高耸|水嫩|禁忌|小嘴|胸前|禄山之爪|肉球|胸脯";
 
             #region "很多、不便的声明"
             targetPath = "";
@@ -31,7 +31,7 @@ namespace Manuscript
             confirmDelete = false;
 
             SuppressTimelineSync = false;
-            startWithWindows = false;
+            documentChanged = false;
             cqt = false;
             cqu = false;
             HasUnsavedInspiration = false;
@@ -59,7 +59,7 @@ namespace Manuscript
             crn = false;
 
             cro = "";
-            crp = false;
+            isExiting = false;
             crq = "";
 
             crr = "";
@@ -79,10 +79,10 @@ namespace Manuscript
             cse = 0;
             csf = 1;
             csg = 1;
-            csh = 0;
+            writtenWords = 0;
             csi = 0;
-            csj = "";
-            csk = 0;
+            lockMode = "";
+            lockWordsTarget = 0;
             csl = 0;
             csm = 0;
             csn = 0;
@@ -125,11 +125,11 @@ namespace Manuscript
             cty = 0;
             ctz = 0;
             cua = 0;
-            lastRunTime = System.DateTime.Now;
+            unlockTime = System.DateTime.Now;
             cuc = 0;
             cud = "";
             cue = 2400;
-            cuf = 0.0M;
+            wealth = 0.0M;
             cug = 1;
             cuh = 0;
             cui = 0;
@@ -157,14 +157,14 @@ namespace Manuscript
             cva = 0;
             cvb = 0;
             cvc = 0;
-            cvd = -1;
+            caretPosition = -1;
             cve = 0;
             cvf = 1;
             cvg = 0;
             cvh = 0;
             cvi = 0;
             currentFile = "0";
-            cvk = 0;
+            searchPosition = 0;
             cvl = -1;
             cvm = -1;
             cvn = -1;
@@ -217,7 +217,7 @@ namespace Manuscript
                 800,
                 900
             };
-            recentNames = new string[]
+            levelSlogans = new string[]
             {
 "第一关","大漠孤烟直，将军夜引弓！\r第一关：诸神诞生，第１回合",
 "黄河远上白云间，衡阳雁去无留意！\r第一关：诸神诞生，第２回合",
@@ -240,7 +240,7 @@ namespace Manuscript
 "抱剑入帝都，紫禁之巅剑意横！\r第五关：封神之战，第３回合",
 "宏图霸业谈笑中，不胜人生一场醉！\r第五关：封神之战，第４回合"
             };
-            recentPaths = new string[]
+            pomodoroTasks = new string[]
             {
 "现在开始第①个番茄任务",
 "现在开始第②个番茄任务",
@@ -254,25 +254,25 @@ namespace Manuscript
 "现在开始第⑩个番茄任务"
             };
 
-            cwq = "小兵|班长|排长|连长|营长|团长|旅长|师长|军长|司令|元帅|大元帅";
+            rankNames = "小兵|班长|排长|连长|营长|团长|旅长|师长|军长|司令|元帅|大元帅";
                 cwr = false;
             cws = null;
             cwt = "";
-            cwu = "";
+            readingFile = "";
             InspirationTitle = "";
             PeopleTitle = "";
-            cwx = "";
-            cwy = "";
+            outlineFile = "";
+            timelineFile = "";
             cwz = ".";
-            cxa = "";
+            documentFolder = "";
             cxb = "";
-            cxc = "";
+            activePanel = "";
             PopupHandles = ",";
             userId = "";
             cxf = "";
             cxg = "";
             cxh = "";
-            cxi = "";
+            recentFiles = "";
 
             cxj = "";
 
@@ -316,7 +316,7 @@ namespace Manuscript
             cyp = "";
             cyq = "";
             cyr = "";
-            cys = "";
+            rightSidePanels = "";
             cyt = "";
             cyu = "";
 
@@ -435,24 +435,24 @@ namespace Manuscript
             TimelineEntries = new Dictionary<int, string>();
             pageState = default(FormState);
 
-            TextProcessor = new WorkspaceStorage();
+            Storage = new WorkspaceStorage();
             exportWriter = new AppConfig();
 
-            dcr = null;
-            dcs = null;
+            settingsWindow = null;
+            helpWindow = null;
             profileStore = null;
             dcu = null;
             dcv = null;
             dcw = null;
-            settingsStore = null;
+            secondaryWindow = null;
             dcy = null;
             dcz = null;
             dda = null;
-            ddb = null;
+            toolWindow = null;
             ddc = null;
             ddd = null;
             dde = null;
-            ddf = null;
+            secondaryWindow2 = null;
             ddg = null;
             suggestionPopup = null;
 
@@ -472,9 +472,9 @@ namespace Manuscript
             ddu = 30;
             ddv = 40;
             ddw = 50;
-            ddx = 0;
+            targetNumber = 0;
 
-            lastArguments = new string[]
+            circledNumbers = new string[]
             {
                 "①",
                 "②",
@@ -489,10 +489,10 @@ namespace Manuscript
                 "⑾"
             };
 
-            isPaused = false;
+            nightMode = false;
             dea = 1;
             deb = 0;
-            dec = 0;
+            lastTextLength = 0;
             selectedIndex = 0;
 
             isLoaded = false;
@@ -510,7 +510,7 @@ namespace Manuscript
             isDirty = true;
             highlightColor = Color.DimGray;
 
-            searchRegex = new System.Text.RegularExpressions.Regex("[^\\x00-\\xff\\s]|[a-z_0-9]+|-");
+            wordRegex = new System.Text.RegularExpressions.Regex("[^\\x00-\\xff\\s]|[a-z_0-9]+|-");
 
             pendingList = new ArrayList();
             maxRetries = 0;
@@ -582,7 +582,7 @@ namespace Manuscript
                     {
                         try
                         {
-                            File.Copy(file1, AppHelper.GetBackupDirectory(TextProcessor) + DateTime.Now.ToString("yyyy／MM／dd HH：mm：ss") + "删除时备份" + del1.Name, true);
+                            File.Copy(file1, AppHelper.GetBackupDirectory(Storage) + DateTime.Now.ToString("yyyy／MM／dd HH：mm：ss") + "删除时备份" + del1.Name, true);
                             del1.Delete();
                             rightTree.SelectedNode.Remove();
                             AppHelper.ShowTip(this, "已经删除" + file1, false);
@@ -603,7 +603,7 @@ namespace Manuscript
 
         private void RefreshSelectedFolder(object e, EventArgs k)
         {
-            if (!Directory.Exists(cxa))
+            if (!Directory.Exists(documentFolder))
             {
                 AppHelper.ShowStatus(this, "");
                 return;
@@ -636,11 +636,11 @@ namespace Manuscript
 
         private void SaveDocument(object e, EventArgs k)
         {
-            if (startWithWindows && MainDocument.Tag.ToString() == "" && !SaveUntitled())
+            if (documentChanged && MainDocument.Tag.ToString() == "" && !SaveUntitled())
             {
                 return;
             }
-            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
+            if ((!documentChanged) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
                 if (!AppHelper.IsBusy(this))
                 {
@@ -688,7 +688,7 @@ namespace Manuscript
 
         private void ShowTreeContextMenu(object e, EventArgs k)
         {
-            string category = this.cxi;
+            string category = this.recentFiles;
             if (this.MainDocument.Tag.ToString().Trim().Length> 0)
             {
                 category = category.Replace(this.MainDocument.Tag.ToString() + "|", "");
@@ -725,7 +725,7 @@ namespace Manuscript
 
         private void ShowTextSaveDialog(object e, EventArgs k)
         {
-            if ((!startWithWindows) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
+            if ((!documentChanged) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
                 this.exportDialog.Tag = "txt";
                 this.exportDialog.Filter = "文本文稿(*.txt)|*.txt";
@@ -755,7 +755,7 @@ namespace Manuscript
 
         private void ExitApplication(object e, EventArgs k)
         {
-            if (this.csj != "")
+            if (this.lockMode != "")
             {
                 AppHelper.ShowStatus(this, "");
                 return;
@@ -770,7 +770,7 @@ namespace Manuscript
                 if (this.SaveBeforeExit())
                 {
                     this.RefreshRaceList("BB");
-                    this.crp = true;
+                    this.isExiting = true;
                     base.Close();
                     base.Dispose();
                     Application.Exit();
@@ -788,26 +788,26 @@ namespace Manuscript
                 ArrayList al = new ArrayList();
                 al.Add(this);
                 al.Add("常规设置");
-                this.dcr = new GeneralSettingsForm(al);
-                this.dcr.Owner = this;
-                this.dcr.TopMost = this.KeepOnTop;
-                this.dcr.Show();
-                if (this.dcr.IsHandleCreated)
+                this.settingsWindow = new GeneralSettingsForm(al);
+                this.settingsWindow.Owner = this;
+                this.settingsWindow.TopMost = this.KeepOnTop;
+                this.settingsWindow.Show();
+                if (this.settingsWindow.IsHandleCreated)
                 {
-                    this.PopupHandles = this.PopupHandles + this.dcr.Handle.ToString() + ",";
+                    this.PopupHandles = this.PopupHandles + this.settingsWindow.Handle.ToString() + ",";
                 }
             }
         }
 
         private void OpenSecondaryWindow(object e, EventArgs k)
         {
-            this.settingsStore = new l.SecondaryForm(this);
-            this.settingsStore.Owner = this;
-            this.settingsStore.TopMost = this.KeepOnTop;
-            this.settingsStore.Show();
-            if (this.settingsStore.IsHandleCreated)
+            this.secondaryWindow = new l.SecondaryForm(this);
+            this.secondaryWindow.Owner = this;
+            this.secondaryWindow.TopMost = this.KeepOnTop;
+            this.secondaryWindow.Show();
+            if (this.secondaryWindow.IsHandleCreated)
             {
-                this.PopupHandles = this.PopupHandles + this.settingsStore.Handle.ToString() + ",";
+                this.PopupHandles = this.PopupHandles + this.secondaryWindow.Handle.ToString() + ",";
             }
         }
 
@@ -1039,27 +1039,27 @@ namespace Manuscript
                 return;
             }
             string path = folderBrowser.SelectedPath;
-            if (!Directory.Exists(path) || path.Length < 4 || (path + "\\").IndexOf(AppHelper.GetProgramDirectory(TextProcessor)) == 0)
+            if (!Directory.Exists(path) || path.Length < 4 || (path + "\\").IndexOf(AppHelper.GetProgramDirectory(Storage)) == 0)
             {
                 AppHelper.ShowStatus(this, "");
                 return;
             }
-            cxa = path;
-            AppHelper.WriteSetting(TextProcessor, "fff", "fd", cxa);
+            documentFolder = path;
+            AppHelper.WriteSetting(Storage, "fff", "fd", documentFolder);
             FillDocumentBox();
         }
 
-        //文稿箱：把 cxa 文件夹读进右边的树
+        //文稿箱：把 documentFolder 文件夹读进右边的树
         internal void FillDocumentBox()
         {
             rightTree.Nodes.Clear();
             TreeNode root = new TreeNode("文稿箱");
             root.SelectedImageIndex = 0;
             root.ImageIndex = 0;
-            root.Name = cxa;
+            root.Name = documentFolder;
             root.Tag = "top_Directory";
             rightTree.Nodes.Add(root);
-            AppHelper.FillFolderTree(cxa, root, this, 1);
+            AppHelper.FillFolderTree(documentFolder, root, this, 1);
             root.Expand();
             TreeNode spacer = new TreeNode("");
             spacer.SelectedImageIndex = 2;

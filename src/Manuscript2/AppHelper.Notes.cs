@@ -18,21 +18,21 @@ namespace Manuscript2
 	{
 		internal static void InitInspirationBook(Manuscript.MainForm form)
 		{
-			form.InspirationTitle = form.TextProcessor.InspirationFilePath;
+			form.InspirationTitle = form.Storage.InspirationFilePath;
 			ReadNotes(form.InspirationTitle, form.InspirationEntries);
 		}
 
 		internal static void InitPeopleBook(Manuscript.MainForm form)
 		{
-			form.PeopleTitle = form.TextProcessor.CharacterNotesFilePath;
+			form.PeopleTitle = form.Storage.CharacterNotesFilePath;
 			ReadNotes(form.PeopleTitle, form.PeopleEntries);
 		}
 
 		//故事时间线
 		internal static void InitTimelineBook(Manuscript.MainForm form)
 		{
-			form.cwy = form.TextProcessor.StoryTimelineFilePath;
-			ReadNotes(form.cwy, form.TimelineEntries);
+			form.timelineFile = form.Storage.StoryTimelineFilePath;
+			ReadNotes(form.timelineFile, form.TimelineEntries);
 		}
 
 		private static void ReadNotes(string path, Dictionary<int, string> entries)
@@ -217,7 +217,7 @@ namespace Manuscript2
 		//全部替换后刷新字数，文稿算改过
 		internal static void RefreshCounts(Manuscript.MainForm form)
 		{
-			form.startWithWindows = true;
+			form.documentChanged = true;
 			ShowTip(form, "全文" + CountWords(form, form.GetFullText("")) + "字", false);
 		}
 

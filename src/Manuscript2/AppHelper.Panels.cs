@@ -7,10 +7,10 @@ namespace Manuscript2
 {
 	internal static partial class AppHelper
 	{
-		//cxc 指定的侧边面板
+		//activePanel 指定的侧边面板
 		private static Panel SidePanel(Manuscript.MainForm form)
 		{
-			switch (form.cxc)
+			switch (form.activePanel)
 			{
 				case "3": return form.outlinePanel;
 				case "4": return form.cyr == "" ? form.racePanel : form.raceAltPanel;
@@ -52,7 +52,7 @@ namespace Manuscript2
 		//按窗口大小重新排列
 		internal static void RestoreLayout(Manuscript.MainForm form, int width, int height)
 		{
-			form.rightPanel.Visible = form.csj != "6";
+			form.rightPanel.Visible = form.lockMode != "6";
 			form.rightPanel.Width = Math.Max(200, width / 5);
 			foreach (Panel panel in new Panel[] { form.outlinePanel, form.racePanel, form.raceAltPanel, form.InspirationListPanel, form.peoplePanel, form.materialsPanel, form.readingPanel, form.TimelineListPanel })
 			{
@@ -73,7 +73,7 @@ namespace Manuscript2
 		//章节细纲
 		internal static void InitOutlineBook(Manuscript.MainForm form)
 		{
-			form.cwx = form.TextProcessor.ChapterOutlineFilePath;
+			form.outlineFile = form.Storage.ChapterOutlineFilePath;
 		}
 
 		//打开资料（仅浏览）
@@ -109,7 +109,7 @@ namespace Manuscript2
 
 		internal static bool HasEnoughCoins(Manuscript.MainForm form, int coins)
 		{
-			return form.cuf * 10000 >= coins;
+			return form.wealth * 10000 >= coins;
 		}
 
 		//不是队长

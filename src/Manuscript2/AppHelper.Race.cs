@@ -49,7 +49,7 @@ namespace Manuscript2
 			}
 			File.Move(path, target);
 			form.MainDocument.Tag = form.SecondaryDocument.Tag = target;
-			form.cxi = form.cxi.Replace(path + "|", target + "|");
+			form.recentFiles = form.recentFiles.Replace(path + "|", target + "|");
 			foreach (TreeNode node in form.rightTree.Nodes.Find(path, true))
 			{
 				node.Name = target;
@@ -68,7 +68,7 @@ namespace Manuscript2
 		internal static void ReloadDocument(Manuscript.MainForm form)
 		{
 			form.SecondaryViewLabel.Visible = form.SecondaryDocument.TextLength > 0;
-			form.startWithWindows = true;
+			form.documentChanged = true;
 		}
 
 		internal static void EditArmyNickname(string name, Manuscript.MainForm form)
@@ -116,7 +116,7 @@ namespace Manuscript2
 			}
 			values.Add("uid", form.currentFile);
 			values.Add("name", form.nickname);
-			values.Add("coins", (form.cuf * 10000).ToString("0"));
+			values.Add("coins", (form.wealth * 10000).ToString("0"));
 			try
 			{
 				using (WebClient client = new WebClient())
@@ -153,8 +153,8 @@ namespace Manuscript2
 				switch (key)
 				{
 					case "coins":
-						form.cuf = decimal.Parse(value[0]) / 10000;
-						WriteSetting(form.TextProcessor, "jjj", "jb", form.cuf.ToString());
+						form.wealth = decimal.Parse(value[0]) / 10000;
+						WriteSetting(form.Storage, "jjj", "jb", form.wealth.ToString());
 						break;
 					case "army":
 						form.armyId = value[0];

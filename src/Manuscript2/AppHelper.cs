@@ -31,7 +31,7 @@ namespace Manuscript2
 		{
 			try
 			{
-				File.AppendAllText(form.TextProcessor.DraftsBackupFolder + "error.log", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + error + Environment.NewLine);
+				File.AppendAllText(form.Storage.DraftsBackupFolder + "error.log", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + error + Environment.NewLine);
 			}
 			catch
 			{ }
@@ -60,7 +60,7 @@ namespace Manuscript2
 		//锁定时不能换文稿箱
 		internal static bool IsLocked(Manuscript.MainForm form)
 		{
-			return form.csj != "" && form.csj != "6";
+			return form.lockMode != "" && form.lockMode != "6";
 		}
 
 		internal static string NormalizeNumber(Manuscript.MainForm form, string text)
@@ -108,19 +108,19 @@ namespace Manuscript2
 		//启动时读回设置：金币、写过的字数、好友昵称、自己的昵称、文稿箱
 		internal static void LoadSettings(Manuscript.MainForm form)
 		{
-			decimal.TryParse(ReadSetting(form.TextProcessor, "jjj", "jb"), out form.cuf);
-			int.TryParse(ReadSetting(form.TextProcessor, "jjj", "zs"), out form.csh);
-			form.cxa = ReadSetting(form.TextProcessor, "fff", "fd");
-			if (Directory.Exists(form.cxa))
+			decimal.TryParse(ReadSetting(form.Storage, "jjj", "jb"), out form.wealth);
+			int.TryParse(ReadSetting(form.Storage, "jjj", "zs"), out form.writtenWords);
+			form.documentFolder = ReadSetting(form.Storage, "fff", "fd");
+			if (Directory.Exists(form.documentFolder))
 			{
 				form.FillDocumentBox();
 			}
-			foreach (string pair in ReadSetting(form.TextProcessor, "ppp", "qa").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			foreach (string pair in ReadSetting(form.Storage, "ppp", "qa").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] parts = pair.Split(':');
 				form.friendNicknames[parts[0]] = parts[1];
 			}
-			form.nickname = ReadSetting(form.TextProcessor, "ppp", "nc");
+			form.nickname = ReadSetting(form.Storage, "ppp", "nc");
 		}
 
 		internal static string ReadSetting(WorkspaceStorage storage, string section, string key)
@@ -216,8 +216,8 @@ namespace Manuscript2
 				form.MainDocument.Text = ReadDocument(path);
 				form.MainDocument.Tag = path;
 				form.SecondaryDocument.Tag = path;
-				form.cxi = path + "|" + form.cxi.Replace(path + "|", "");
-				form.startWithWindows = false;
+				form.recentFiles = path + "|" + form.recentFiles.Replace(path + "|", "");
+				form.documentChanged = false;
 				form.Text = GetFileName(path, "", form) + " - 大神码字";
 				form.RefreshChapterTree();
 			}
@@ -248,7 +248,7 @@ namespace Manuscript2
 				{
 					form.MainDocument.Tag = path;
 					form.SecondaryDocument.Tag = path;
-					form.startWithWindows = false;
+					form.documentChanged = false;
 				}
 				ShowTip(form, "已经保存到" + path, false);
 			}
@@ -277,7 +277,7 @@ namespace Manuscript2
 				{
 					WriteWordDocument(path, text);
 				}
-				form.startWithWindows = false;
+				form.documentChanged = false;
 				form.lastSaveTime = DateTime.Now;
 				return "";
 			}
@@ -297,7 +297,7 @@ namespace Manuscript2
 			{
 				return;
 			}
-			File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_备份.txt", text);
+			File.WriteAllText(GetBackupDirectory(form.Storage) + GetFileName(path, "1", form) + "_备份.txt", text);
 			ShowTip(form, "已经保存" + GetFileName(path, "", form), false);
 		}
 
@@ -307,7 +307,7 @@ namespace Manuscript2
 			string path = form.MainDocument.Tag.ToString();
 			if (path != "")
 			{
-				File.WriteAllText(GetBackupDirectory(form.TextProcessor) + GetFileName(path, "1", form) + "_历史" + kind + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt", form.GetFullText(""));
+				File.WriteAllText(GetBackupDirectory(form.Storage) + GetFileName(path, "1", form) + "_历史" + kind + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt", form.GetFullText(""));
 			}
 		}
 
@@ -364,21 +364,21 @@ namespace Manuscript2
 
 		internal static string StartLock(Manuscript.MainForm form, int words, int minutes)
 		{
-			if (form.csj != "")
+			if (form.lockMode != "")
 			{
 				return "已经锁定，解锁后才能再次锁定";
 			}
 			if (words > 0)
 			{
-				form.csj = "1";
-				form.csk = form.csh + words;
+				form.lockMode = "1";
+				form.lockWordsTarget = form.writtenWords + words;
 				ShowTip(form, "已锁定" + words + "字，写满才能解锁", false);
 			}
 			else
 			{
-				form.csj = "2";
-				form.lastRunTime = DateTime.Now.AddMinutes(minutes);
-				ShowTip(form, "已锁定" + minutes + "分钟，" + form.lastRunTime.ToString("HH:mm") + "解锁", false);
+				form.lockMode = "2";
+				form.unlockTime = DateTime.Now.AddMinutes(minutes);
+				ShowTip(form, "已锁定" + minutes + "分钟，" + form.unlockTime.ToString("HH:mm") + "解锁", false);
 			}
 			return "Y";
 		}
@@ -387,26 +387,26 @@ namespace Manuscript2
 		internal static void OnLockTimerTick(Manuscript.MainForm form)
 		{
 			int words = CountWords(form, form.GetFullText(""));
-			if (form.startWithWindows && words > form.lastWordCount)
+			if (form.documentChanged && words > form.lastWordCount)
 			{
-				form.csh += words - form.lastWordCount;
-				WriteSetting(form.TextProcessor, "jjj", "zs", form.csh.ToString());
+				form.writtenWords += words - form.lastWordCount;
+				WriteSetting(form.Storage, "jjj", "zs", form.writtenWords.ToString());
 			}
 			form.lastWordCount = words;
 			if (form.dailyTarget > 0)
 			{
-				form.dailyTargetDone = form.csh - form.dailyTargetStart;
+				form.dailyTargetDone = form.writtenWords - form.dailyTargetStart;
 				UpdateTargetView(form, 1);
 				if (form.dailyTargetDone >= form.dailyTarget)
 				{
 					form.AddCoins(form.dailyTarget * 10 / 10000.0, DateTime.Now.ToString("HH:mm:ss") + " 完成小目标奖励" + form.dailyTarget * 10 + "金币，");
 					form.dailyTarget = 0;
-					form.ddx++;
+					form.targetNumber++;
 				}
 			}
-			if ((form.csj == "1" && form.csh >= form.csk) || (form.csj == "2" && DateTime.Now >= form.lastRunTime))
+			if ((form.lockMode == "1" && form.writtenWords >= form.lockWordsTarget) || (form.lockMode == "2" && DateTime.Now >= form.unlockTime))
 			{
-				form.csj = "";
+				form.lockMode = "";
 				ShowTip(form, "已经解锁", false);
 			}
 		}
@@ -414,7 +414,7 @@ namespace Manuscript2
 		//字数：汉字每字一个，英文和数字每词一个
 		internal static int CountWords(Manuscript.MainForm form, string text)
 		{
-			return form.searchRegex.Matches(text).Count;
+			return form.wordRegex.Matches(text).Count;
 		}
 
 		#endregion

@@ -18,7 +18,7 @@ namespace ixnera.Tests
 		private static MainForm Fresh()
 		{
 			MainForm form = Ui.NewForm();
-			foreach (string path in new[] { form.TextProcessor.InspirationFilePath, form.TextProcessor.CharacterNotesFilePath, form.TextProcessor.StoryTimelineFilePath })
+			foreach (string path in new[] { form.Storage.InspirationFilePath, form.Storage.CharacterNotesFilePath, form.Storage.StoryTimelineFilePath })
 			{
 				File.WriteAllText(path, "");
 			}
@@ -123,7 +123,7 @@ namespace ixnera.Tests
 			Assert.Equal("书籍《1》", again.dialogHintLabel.Text);
 			Ui.Apply(again, "卷一");
 			Assert.Equal("卷一", again.inspirationNameLabelA.Text);
-			Assert.Equal("卷一|书籍《2》|书籍《3》", AppHelper.ReadSetting(again.TextProcessor, "kkk", "aq"));
+			Assert.Equal("卷一|书籍《2》|书籍《3》", AppHelper.ReadSetting(again.Storage, "kkk", "aq"));
 		}
 
 		[Fact]
@@ -165,9 +165,9 @@ namespace ixnera.Tests
 		public void PeopleSearchExportAndDeletes()
 		{
 			MainForm form = Fresh();
-			File.WriteAllLines(form.TextProcessor.CharacterNotesFilePath, new[] { "aa8甲\t\t\t\t一", "aa8乙\t\t\t\t二", "ba8丙\t\t\t\t三" });
+			File.WriteAllLines(form.Storage.CharacterNotesFilePath, new[] { "aa8甲\t\t\t\t一", "aa8乙\t\t\t\t二", "ba8丙\t\t\t\t三" });
 			Ui.Click(form, "TogglePeoplePanel");
-			form.cuf = 20;
+			form.wealth = 20;
 			Ui.Click(form, "OnPeopleSearchClick");
 			Assert.Equal("set_people_sousuo", form.dialogTitleLabel.Tag);
 			Ui.Apply(form, "甲");
@@ -204,7 +204,7 @@ namespace ixnera.Tests
 		public void TimelineNumberSaveExportAndDeletes()
 		{
 			MainForm form = Fresh();
-			File.WriteAllLines(form.TextProcessor.StoryTimelineFilePath, new[] { @"a5	出发	走了\n第二天", "a2	出生	生了", "b1	别书	x" });
+			File.WriteAllLines(form.Storage.StoryTimelineFilePath, new[] { @"a5	出发	走了\n第二天", "a2	出生	生了", "b1	别书	x" });
 			Ui.Click(form, "ToggleTimelinePanel");
 			Assert.Equal("2 出生,5 出发", Listed(form.timelineTypePanel));
 			Ui.Click(form, "OnTimelineLabelClick", Find(form.timelineTypePanel, "lab_timeline1"));
@@ -216,12 +216,12 @@ namespace ixnera.Tests
 			form.TimelineNumberBox.Text = "9";
 			Ui.Click(form, "OnTimelineBookPick", Find(form, "label_timeline_book3"));
 
-			string path = form.cwy;
-			form.cwy = Path.Combine(Ui.TempDir(), "无此目录", "t.txt");
+			string path = form.timelineFile;
+			form.timelineFile = Path.Combine(Ui.TempDir(), "无此目录", "t.txt");
 			Ui.Click(form, "OnTimelineNoteClose");
 			Assert.True(form.TimelineNotePanel.Visible);
 			Assert.Contains("保存失败", form.statusLabel.Text);
-			form.cwy = path;
+			form.timelineFile = path;
 			Ui.Click(form, "OnTimelineNoteSaved");
 			Assert.False(form.TimelineNotePanel.Visible);
 			Assert.Contains(@"c9	出发	走了\n第二天", File.ReadAllLines(path));
@@ -237,7 +237,7 @@ namespace ixnera.Tests
 			form.TimelineContextMenu.Close();
 			Ui.Apply(form, "卷二");
 			Assert.Equal("卷二", form.timelineNameLabelB.Text);
-			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.TextProcessor, "mmm", "ah"));
+			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.Storage, "mmm", "ah"));
 
 			Ui.Press(form.timelineNameLabelB);
 			ShowMenu(form.TimelineContextMenu, form.timelineTypePanel);
@@ -275,7 +275,7 @@ namespace ixnera.Tests
 			Ui.Click(form, "TogglePeoplePanel");
 			Ui.Menu(form.mainMenu, "退出");
 			Assert.True(form.IsDisposed);
-			Assert.StartsWith("aa8王五", File.ReadAllText(form.TextProcessor.CharacterNotesFilePath));
+			Assert.StartsWith("aa8王五", File.ReadAllText(form.Storage.CharacterNotesFilePath));
 			Application.DoEvents();
 		}
 

@@ -19,7 +19,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			string dir = Ui.TempDir();
 			File.WriteAllText(Path.Combine(dir, "一.txt"), "");
-			form.cxa = dir;
+			form.documentFolder = dir;
 			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
 			form.rightTree.Nodes.Add(root);
 			AppHelper.FillFolderTree(dir, root, form, 1);
@@ -39,7 +39,7 @@ namespace ixnera.Tests
 			Assert.Equal(DockStyle.Left, form.outlinePanel.Dock);
 			Assert.True(form.findBar.ClientRectangle.Contains(form.replaceAllButton.Bounds));
 			Assert.NotEmpty(form.outlineContent.Controls);
-			form.cys = "|6|";
+			form.rightSidePanels = "|6|";
 			Ui.Click(form, "ToggleMaterialsPanel");
 			Assert.Equal(DockStyle.Right, form.materialsPanel.Dock);
 			Assert.True(form.outlinePanel.Visible && form.materialsPanel.Visible);
@@ -85,10 +85,10 @@ namespace ixnera.Tests
 			Ui.Click(form, "FocusEditorAndHideSuggest", form.MainDocument);
 			Assert.False(form.suggestList.Visible);
 			form.MainDocument.Text = "春眠不觉晓 hello";
-			Assert.True(form.startWithWindows);
+			Assert.True(form.documentChanged);
 			form.MainDocument.Select(2, 3);
 			Ui.Click(form, "RememberCaretPosition", form.MainDocument);
-			Assert.Equal(2, form.cvd);
+			Assert.Equal(2, form.caretPosition);
 			Ui.Click(form, "UpdateSelectionTooltip", form.MainDocument);
 			Ui.Click(form, "UpdateSelectionTooltip", form.MainDocument);
 			Assert.True(form.ReplaceHint.Visible);
@@ -110,11 +110,11 @@ namespace ixnera.Tests
 			Assert.Equal(1, form.MainDocument.SelectionStart);
 			Ui.Click(form, "FindNextMatch");
 			Assert.Contains("已经到文末", form.statusLabel.Text);
-			form.cvk = 0;
+			form.searchPosition = 0;
 			Ui.Click(form, "FindPreviousMatch");
 			Assert.True(form.SecondaryDocument.Visible);
 			Assert.Equal(0, form.SecondaryDocument.SelectionStart);
-			form.cvk = 1;
+			form.searchPosition = 1;
 			Ui.Click(form, "FindNextMatch");
 			Assert.True(form.MainDocument.Visible);
 
@@ -129,18 +129,18 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("蓝钻级别以上", form.statusLabel.Text);
-			AppHelper.WriteSetting(form.TextProcessor, "jjj", "zs", "350000");
+			AppHelper.WriteSetting(form.Storage, "jjj", "zs", "350000");
 			form = Ui.Restart();
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.Contains("财富不足 1000000", form.statusLabel.Text);
 			Assert.False(form.DialogPanel.Visible);
-			form.cuf = 200;
+			form.wealth = 200;
 			Ui.Click(form, "ShowCreateArmyPopup");
 			Assert.True(form.DialogPanel.Visible);
 			Ui.Apply(form, "雄鹰");
 			Assert.Equal(form.currentFile, form.armyId);
 			Assert.Equal("雄鹰", form.armyName);
-			Assert.Equal(100, form.cuf);
+			Assert.Equal(100, form.wealth);
 
 			Ui.Click(form, "ToggleRacePanel");
 			Ui.Click(form, "ShowSearchArmyPopup");
@@ -154,7 +154,7 @@ namespace ixnera.Tests
 			Ui.Apply(form, "0");
 			Assert.Contains("不能为0", form.statusLabel.Text);
 			Ui.Apply(form, "1234");
-			Assert.Equal(90, form.cuf);
+			Assert.Equal(90, form.wealth);
 			MainForm guest = Ui.NewForm();
 			guest.currentFile = guest.userId = "3";
 			Ui.Click(guest, "ShowSearchArmyPopup");
@@ -166,7 +166,7 @@ namespace ixnera.Tests
 			Assert.Equal(form.armyId, guest.armyId);
 			Ui.Click(form, "UnlockArmyRequest");
 			Ui.Wait(form);
-			Assert.Equal(80, form.cuf);
+			Assert.Equal(80, form.wealth);
 
 			Ui.Click(form, "ShowRenameArmyPopup");
 			Ui.Apply(form, "猛虎");
@@ -190,25 +190,25 @@ namespace ixnera.Tests
 		[Fact]
 		public void TodayTargetNeedsLevelAndLightsAndNightSwitch()
 		{
-			AppHelper.WriteSetting(Ui.NewForm().TextProcessor, "jjj", "zs", "249996");
+			AppHelper.WriteSetting(Ui.NewForm().Storage, "jjj", "zs", "249996");
 			MainForm form = Ui.Restart();
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Assert.False(form.DialogPanel.Visible);
 			form.MainDocument.Text = "写了四字";
 			AppHelper.OnLockTimerTick(form);
-			Assert.Equal("250000", AppHelper.ReadSetting(form.TextProcessor, "jjj", "zs"));
+			Assert.Equal("250000", AppHelper.ReadSetting(form.Storage, "jjj", "zs"));
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Assert.Equal("set_todayTarget", form.dialogTitleLabel.Tag);
 			Assert.True(form.DialogPanel.Visible);
 
 			Ui.Click(form, "ToggleLightsMode");
-			Assert.Equal("6", form.csj);
+			Assert.Equal("6", form.lockMode);
 			Assert.Equal("开灯", form.lightsLabel.Text);
 			Assert.False(form.tabStrip.Visible);
 			Assert.False(form.leftTree.Visible);
 			Assert.True(form.lightsLabel.Visible);
 			Ui.Press(form.lightsLabel);
-			Assert.Equal("", form.csj);
+			Assert.Equal("", form.lockMode);
 			Assert.True(form.tabStrip.Visible);
 			Assert.True(form.leftTree.Visible);
 
@@ -224,18 +224,18 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "OpenToolWindow");
-			Assert.IsType<ToolWindow>(form.ddb);
+			Assert.IsType<ToolWindow>(form.toolWindow);
 			Ui.Click(form, "OpenSecondaryWindow2");
-			Assert.IsType<SecondaryWindow>(form.ddf);
+			Assert.IsType<SecondaryWindow>(form.secondaryWindow2);
 			Ui.Click(form, "OpenUrlWindow");
-			Assert.IsType<PreviewForm>(form.dcs);
-			Assert.Same(form, form.dcs.Owner);
-			Assert.True(form.dcs.Visible);
-			((PreviewForm)form.dcs).CloseButton.PerformClick();
-			Assert.True(form.dcs.IsDisposed);
+			Assert.IsType<PreviewForm>(form.helpWindow);
+			Assert.Same(form, form.helpWindow.Owner);
+			Assert.True(form.helpWindow.Visible);
+			((PreviewForm)form.helpWindow).CloseButton.PerformClick();
+			Assert.True(form.helpWindow.IsDisposed);
 			Ui.Click(form, "OpenUrlWindow");
-			((PreviewForm)form.dcs).ExitMenuItem.PerformClick();
-			Assert.True(form.dcs.IsDisposed);
+			((PreviewForm)form.helpWindow).ExitMenuItem.PerformClick();
+			Assert.True(form.helpWindow.IsDisposed);
 		}
 	}
 }

@@ -16,9 +16,9 @@ namespace ixnera.Tests
 		public void StartMakesTheWorkspaceBesideTheExe()
 		{
 			MainForm form = Ui.NewForm();
-			Assert.True(Directory.Exists(form.TextProcessor.DraftsFolder));
-			Assert.True(File.Exists(form.TextProcessor.ShenIniPath));
-			Assert.True(File.Exists(form.TextProcessor.InspirationFilePath));
+			Assert.True(Directory.Exists(form.Storage.DraftsFolder));
+			Assert.True(File.Exists(form.Storage.ShenIniPath));
+			Assert.True(File.Exists(form.Storage.InspirationFilePath));
 			Assert.True(form.Visible);
 			Assert.Equal("", form.MainDocument.Tag);
 		}
@@ -32,8 +32,8 @@ namespace ixnera.Tests
 			Ui.Open(form, txt);
 			Assert.Equal("第1章 开端\n正文", form.MainDocument.Text);
 			Assert.Equal(txt, form.MainDocument.Tag);
-			Assert.False(form.startWithWindows);
-			Assert.Equal(txt + "|", form.cxi);
+			Assert.False(form.documentChanged);
+			Assert.Equal(txt + "|", form.recentFiles);
 		}
 
 		[Fact]
@@ -44,17 +44,17 @@ namespace ixnera.Tests
 			File.WriteAllText(txt, "旧");
 			Ui.Open(form, txt);
 			form.MainDocument.Text = "新的正文";
-			Assert.True(form.startWithWindows);
+			Assert.True(form.documentChanged);
 			Ui.Click(form, "SaveDocument");
 			Assert.Equal("新的正文", File.ReadAllText(txt));
-			Assert.False(form.startWithWindows);
-			Assert.True(File.Exists(AppHelper.GetBackupDirectory(form.TextProcessor) + "稿_备份.txt"));
+			Assert.False(form.documentChanged);
+			Assert.True(File.Exists(AppHelper.GetBackupDirectory(form.Storage) + "稿_备份.txt"));
 
 			form.MainDocument.Tag = Path.Combine(Ui.TempDir(), "无此目录", "稿.txt");
 			form.MainDocument.Text = "再改";
 			Ui.Click(form, "SaveDocument");
 			Assert.Contains("保存失败", form.statusLabel.Text);
-			Assert.True(form.startWithWindows);
+			Assert.True(form.documentChanged);
 		}
 
 		[Fact]
@@ -82,7 +82,7 @@ namespace ixnera.Tests
 			Directory.CreateDirectory(Path.Combine(dir, "空"));
 			Directory.CreateDirectory(Path.Combine(dir, "卷一"));
 			File.WriteAllText(Path.Combine(dir, "卷一", "章.txt"), "x");
-			form.cxa = dir;
+			form.documentFolder = dir;
 			TreeNode root = new TreeNode("文稿箱") { Name = dir, Tag = "top_Directory" };
 			form.rightTree.Nodes.Add(root);
 			form.rightTree.SelectedNode = root;
@@ -101,7 +101,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "DeleteSelectedNode");
 			Assert.False(File.Exists(Path.Combine(dir, "卷一", "章.txt")));
-			Assert.NotEmpty(Directory.GetFiles(AppHelper.GetBackupDirectory(form.TextProcessor), "*删除时备份章.txt"));
+			Assert.NotEmpty(Directory.GetFiles(AppHelper.GetBackupDirectory(form.Storage), "*删除时备份章.txt"));
 		}
 
 		[Fact]
@@ -113,10 +113,10 @@ namespace ixnera.Tests
 			form.folderBrowser.SelectedPath = dir;
 			Ui.Answer(DialogResult.OK);
 			Ui.Click(form, "ChooseDocumentFolder");
-			Assert.Equal(dir, form.cxa);
+			Assert.Equal(dir, form.documentFolder);
 			Assert.Equal("文稿箱", form.rightTree.Nodes[0].Text);
 			Assert.Equal("章.txt", form.rightTree.Nodes[0].Nodes[0].Text);
-			Assert.Equal(dir, AppHelper.ReadSetting(form.TextProcessor, "fff", "fd"));
+			Assert.Equal(dir, AppHelper.ReadSetting(form.Storage, "fff", "fd"));
 			Assert.Equal("章.txt", new MainForm().rightTree.Nodes[0].Nodes[0].Text);
 		}
 
@@ -137,7 +137,7 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			Ui.Answer(DialogResult.Yes);
 			Ui.Click(form, "Lock500Words");
-			Assert.Equal("1", form.csj);
+			Assert.Equal("1", form.lockMode);
 			Assert.NotEqual("Y", AppHelper.StartLock(form, 0, 30));
 
 			form.Close();
@@ -147,13 +147,13 @@ namespace ixnera.Tests
 			File.WriteAllText(txt, new string('字', 600));
 			Ui.Open(form, txt);
 			AppHelper.OnLockTimerTick(form);
-			Assert.Equal("1", form.csj);
+			Assert.Equal("1", form.lockMode);
 			form.MainDocument.Text += new string('字', 500);
 			AppHelper.OnLockTimerTick(form);
-			Assert.Equal("", form.csj);
+			Assert.Equal("", form.lockMode);
 
 			Assert.Equal("Y", AppHelper.StartLock(form, 0, 30));
-			Assert.Equal("2", form.csj);
+			Assert.Equal("2", form.lockMode);
 
 			form.lockWordsBox.Text = "五百";
 			Assert.Equal("", form.lockWordsBox.Text);
@@ -211,11 +211,11 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Ui.Click(form, "OpenGeneralSettings");
-			Assert.IsType<GeneralSettingsForm>(form.dcr);
-			Assert.Same(form, form.dcr.Owner);
+			Assert.IsType<GeneralSettingsForm>(form.settingsWindow);
+			Assert.Same(form, form.settingsWindow.Owner);
 			Ui.Click(form, "OpenSecondaryWindow");
-			Assert.IsType<l.SecondaryForm>(form.settingsStore);
-			Assert.Same(form, form.settingsStore.Owner);
+			Assert.IsType<l.SecondaryForm>(form.secondaryWindow);
+			Assert.Same(form, form.secondaryWindow.Owner);
 		}
 
 		[Fact]

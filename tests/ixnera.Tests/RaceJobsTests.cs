@@ -57,7 +57,7 @@ namespace ixnera.Tests
 		[Fact]
 		public void DailyTargetNeedsANumberAndRewardsWhenDone()
 		{
-			AppHelper.WriteSetting(Ui.NewForm().TextProcessor, "jjj", "zs", "250000");
+			AppHelper.WriteSetting(Ui.NewForm().Storage, "jjj", "zs", "250000");
 			MainForm form = Ui.Restart();
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Ui.Apply(form, "一百");
@@ -71,10 +71,10 @@ namespace ixnera.Tests
 			File.WriteAllText(txt, "打开的十个字不算写的");
 			Ui.Open(form, txt);
 			AppHelper.OnLockTimerTick(form);
-			Assert.Equal(0, form.cuf);
+			Assert.Equal(0, form.wealth);
 			form.MainDocument.Text += "三个字";
 			AppHelper.OnLockTimerTick(form);
-			Assert.Equal(0.003m, form.cuf);
+			Assert.Equal(0.003m, form.wealth);
 			Ui.Click(form, "ShowTodayTargetPopup");
 			Assert.Equal("设置第②个小目标字数", form.dialogHintLabel.Text);
 		}
@@ -85,13 +85,13 @@ namespace ixnera.Tests
 			MainForm form = Ui.NewForm();
 			Label row = Friend(form, "42", "老友");
 			Assert.Equal("老友（0字）", row.Text);
-			form.cuf = 15;
+			form.wealth = 15;
 			Ui.Menu(row.ContextMenuStrip, "备注昵称");
 			Ui.Apply(form, "很长的老朋友昵称");
 			Assert.Equal("很长的老朋友", form.friendNicknames["42"]);
 			Assert.Equal("很长的老朋友（0字）", form.userListPanel.Controls[0].Text);
-			Assert.Equal(5, form.cuf);
-			Assert.Equal("42:很长的老朋友|", AppHelper.ReadSetting(form.TextProcessor, "ppp", "qa"));
+			Assert.Equal(5, form.wealth);
+			Assert.Equal("42:很长的老朋友|", AppHelper.ReadSetting(form.Storage, "ppp", "qa"));
 			Assert.Equal("很长的老朋友", new MainForm().friendNicknames["42"]);
 		}
 
@@ -103,8 +103,8 @@ namespace ixnera.Tests
 			Ui.Press(form.outlineNameLabelB);
 			Ui.Apply(form, "卷二");
 			Assert.Equal("卷二", form.outlineNameLabelB.Text);
-			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.TextProcessor, "kkk", "ap"));
-			AppHelper.WriteSetting(form.TextProcessor, "kkk", "ap", "");
+			Assert.Equal("书籍《1》|卷二|书籍《3》", AppHelper.ReadSetting(form.Storage, "kkk", "ap"));
+			AppHelper.WriteSetting(form.Storage, "kkk", "ap", "");
 		}
 
 		[Fact]
@@ -118,7 +118,7 @@ namespace ixnera.Tests
 			Ui.Answer(DialogResult.Yes);
 			Ui.Apply(form, "3");
 			Assert.Equal("第一章 起\n甲乙丙\n\n第二章 \n丁戊己\n\n第三章 \n庚\n", File.ReadAllText(path));
-			Assert.NotEmpty(Directory.GetFiles(AppHelper.GetBackupDirectory(form.TextProcessor), "noDel_备份_批量分章时备份*书.txt"));
+			Assert.NotEmpty(Directory.GetFiles(AppHelper.GetBackupDirectory(form.Storage), "noDel_备份_批量分章时备份*书.txt"));
 			Assert.Equal("第三章", form.leftTree.Nodes[2].Text);
 
 			File.WriteAllText(path, "楔子\n甲乙丙丁");
@@ -138,7 +138,7 @@ namespace ixnera.Tests
 		{
 			MainForm owner = Ui.NewForm();
 			owner.currentFile = owner.userId = "1";
-			owner.cuf = 200;
+			owner.wealth = 200;
 			Ui.Click(owner, "ShowCreateHousePopup");
 			Ui.Apply(owner, "书房");
 			Ui.Click(owner, "ShowLockHousePopup");
@@ -149,7 +149,7 @@ namespace ixnera.Tests
 
 			MainForm guest = Ui.NewForm();
 			guest.currentFile = guest.userId = "2";
-			guest.cuf = 20;
+			guest.wealth = 20;
 			Ui.Click(guest, "ShowSearchHousePopup");
 			Ui.Apply(guest, "书");
 			Ui.Press(guest.houseListPanel.Controls[0]);
@@ -170,20 +170,20 @@ namespace ixnera.Tests
 		{
 			MainForm form = Ui.NewForm();
 			Label row = Friend(form, "9", "对手");
-			form.cuf = 100;
+			form.wealth = 100;
 			Ui.Click(form, "ShowPlanPopup");
 			Ui.Apply(form, "3050");
-			Assert.Equal(100, form.cuf);
+			Assert.Equal(100, form.wealth);
 			Ui.Apply(form, "2000");
 			Assert.Contains("最少3000", form.statusLabel.Text);
 			form.RefreshRaceList("");
 			Ui.Apply(form, "3000");
-			Assert.Equal(93.9m, form.cuf);
+			Assert.Equal(93.9m, form.wealth);
 
 			Ui.Menu(row.ContextMenuStrip, "PK");
 			form.RefreshRaceList("");
 			Ui.Apply(form, "5000");
-			Assert.Equal(92.9m, form.cuf);
+			Assert.Equal(92.9m, form.wealth);
 			Ui.Menu(row.ContextMenuStrip, "PK金币");
 			form.RefreshRaceList("");
 			Ui.Apply(form, "20000");
@@ -191,11 +191,11 @@ namespace ixnera.Tests
 
 			Ui.Menu(row.ContextMenuStrip, "打赏");
 			Ui.Apply(form, "50000");
-			Assert.Equal(90.9m, form.cuf);
+			Assert.Equal(90.9m, form.wealth);
 			form.RefreshRaceList("");
 			Ui.Apply(form, "100000");
 			Assert.Equal(100000, form.todayRewardTotal);
-			Assert.Equal(80.9m, form.cuf);
+			Assert.Equal(80.9m, form.wealth);
 		}
 	}
 }
