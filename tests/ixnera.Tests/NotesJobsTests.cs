@@ -11,7 +11,7 @@ using MainForm = Manuscript.MainForm;
 
 namespace ixnera.Tests
 {
-	// The jobs whose handlers stand in src/Manuscript/MainForm.2.cs: replace all and the notes.
+	// The jobs whose handlers stand in src/Manuscript/MainForm.NoteHandlers.cs: replace all and the notes.
 	public class NotesJobsTests
 	{
 		// A window whose three notes files start empty.

@@ -6,7 +6,7 @@ using MainForm = Manuscript.MainForm;
 
 namespace ixnera.Tests
 {
-	// The dialog's actions of src/Manuscript/MainForm.3.cs, the race with its server stand-in among them.
+	// The dialog's actions of src/Manuscript/MainForm.DialogActions.cs, the race with its server stand-in among them.
 	public class RaceJobsTests
 	{
 		// Another user, known to the server by the nickname set in that user's window, found by the window's user search.

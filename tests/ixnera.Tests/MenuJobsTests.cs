@@ -9,8 +9,8 @@ using MainForm = Manuscript.MainForm;
 
 namespace ixnera.Tests
 {
-	// The jobs whose handlers stand in src/Manuscript/Program.cs.
-	public class ProgramJobsTests
+	// The jobs whose handlers stand in src/Manuscript/MainForm.Menu.cs.
+	public class MenuJobsTests
 	{
 		[Fact]
 		public void StartMakesTheWorkspaceBesideTheExe()
