@@ -19,8 +19,8 @@ namespace Manuscript
             }
             else
             {
-                string _text1, _keyName, _oldXYName;
-                string[] _edit;
+                string _targetId, _nicknames;
+                string[] _request;
                 if ((dialogTitleLabel.Tag as string) == "set_leftpinzi_nicheng")
                 {
                     if (!AppHelper.HasEnoughCoins(this, 100000))
@@ -29,34 +29,33 @@ namespace Manuscript
                         return;
                     }
                     #region 
-                    _text1 = dialogHintLabel.Tag.ToString();
-                    if (!(_text1 == ""))
+                    _targetId = dialogHintLabel.Tag.ToString();
+                    if (!(_targetId == ""))
                     {
                         try
                         {
-                            if (dialogInput.Text == "") friendNicknames[_text1] = "";
-                            else if (friendNicknames.ContainsKey(_text1)) friendNicknames[_text1] = dialogInput.Text.Length > 6 ? dialogInput.Text.Substring(0, 6) : dialogInput.Text;
-                            else friendNicknames.Add(_text1, dialogInput.Text.Length > 6 ? dialogInput.Text.Substring(0, 6) : dialogInput.Text);
+                            if (dialogInput.Text == "") friendNicknames[_targetId] = "";
+                            else if (friendNicknames.ContainsKey(_targetId)) friendNicknames[_targetId] = dialogInput.Text.Length > 6 ? dialogInput.Text.Substring(0, 6) : dialogInput.Text;
+                            else friendNicknames.Add(_targetId, dialogInput.Text.Length > 6 ? dialogInput.Text.Substring(0, 6) : dialogInput.Text);
                         }
                         catch
                         {
                         }
-                        _oldXYName = "";
+                        _nicknames = "";
 
                         try
                         {
                             foreach (string _key in friendNicknames.Keys)
                             {
-                                _keyName = _key;
-                                if (friendNicknames[_keyName] != "")
-                                    _oldXYName = _oldXYName + _keyName + ":" + friendNicknames[_keyName] + "|";
+                                if (friendNicknames[_key] != "")
+                                    _nicknames = _nicknames + _key + ":" + friendNicknames[_key] + "|";
                             }
                         }
                         catch
                         {
                         }
 
-                        AppHelper.WriteSetting(Storage, "ppp", "qa", _oldXYName);
+                        AppHelper.WriteSetting(Storage, "ppp", "qa", _nicknames);
                         AddCoins(-10, DateTime.Now.ToString("HH:mm:ss") + " 备注好友昵称消耗100000金币，");
                         RefreshRaceList("");
                     }
@@ -70,11 +69,7 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    string _ath;
-                    string _edit1;
-                    _ath = dialogHintLabel.Tag.ToString();
-                    _edit1 = dialogInput.Text;
-                    AppHelper.RenameOpenFolder(_edit1, _ath, this);
+                    AppHelper.RenameOpenFolder(dialogInput.Text, dialogHintLabel.Tag.ToString(), this);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_todayTarget")
@@ -93,18 +88,17 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _int3;
-                    _int3 = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _int3))
+                    int _target;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _target))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    if (_int3 > 5000 && System.Windows.Forms.MessageBox.Show("小目标已经大于5000字，你确定设定此小目标？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
+                    if (_target > 5000 && System.Windows.Forms.MessageBox.Show("小目标已经大于5000字，你确定设定此小目标？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
                     {
                         return;
                     }
-                    dailyTarget = _int3;
+                    dailyTarget = _target;
                     dailyTargetDone = 0;
                     StartProgress(5);
                     AppHelper.UpdateTargetView(this, 1);
@@ -173,51 +167,45 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _int4, _int13, _int14;
-                    _int4 = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _int4))
+                    int _amount, _dayTotal, _tax;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _amount))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    if (_int4 < 100000)
+                    if (_amount < 100000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    _int13 = todayRewardTotal;
-                    _int13 = _int13 + _int4;
+                    _dayTotal = todayRewardTotal + _amount;
 
-                    _int14 = 0;
-                    if (_int13 > 20000000)
+                    _tax = 0;
+                    if (_dayTotal > 20000000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    else if (_int13 > 10000000) _int14 = _int4;
-                    else if (_int13 > 5000000) _int14 = (int)(_int4 * (0.5));
-                    else if (_int13 > 4000000) _int14 = (int)(_int4 * (0.4));
-                    else if (_int13 > 3000000) _int14 = (int)(_int4 * (0.3));
-                    else if (_int13 > 2000000) _int14 = (int)(_int4 * (0.2));
-                    if (_int13 > 2000000 && System.Windows.Forms.MessageBox.Show("日打赏金额大于200万将扣税，本次打赏将扣税" + _int14 + "金币，您确认继续打赏吗？", "确认打赏", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No)
+                    else if (_dayTotal > 10000000) _tax = _amount;
+                    else if (_dayTotal > 5000000) _tax = (int)(_amount * (0.5));
+                    else if (_dayTotal > 4000000) _tax = (int)(_amount * (0.4));
+                    else if (_dayTotal > 3000000) _tax = (int)(_amount * (0.3));
+                    else if (_dayTotal > 2000000) _tax = (int)(_amount * (0.2));
+                    if (_dayTotal > 2000000 && System.Windows.Forms.MessageBox.Show("日打赏金额大于200万将扣税，本次打赏将扣税" + _tax + "金币，您确认继续打赏吗？", "确认打赏", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No)
                     {
                         return;
                     }
-                    if (!AppHelper.HasEnoughCoins(this, _int4 + _int14))
+                    if (!AppHelper.HasEnoughCoins(this, _amount + _tax))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    _text1 = dialogHintLabel.Tag.ToString();
-                    if (!(_text1 == "") && _int4 > 0)
+                    _targetId = dialogHintLabel.Tag.ToString();
+                    if (!(_targetId == "") && _amount > 0)
                     {
-                        string _bookName;
-                        string _edit5;
-                        _bookName = dialogHintLabel.Text;
-                        _edit5 = "pinzi_dashang_" + _int4.ToString() + "_" + _bookName;
-                        _edit = new string[] { _edit5, currentFile, "dashang_" + _int4.ToString(), _text1, userId, "" };
-                        AppHelper.Send(this, _edit);
+                        _request = new string[] { "pinzi_dashang_" + _amount.ToString() + "_" + dialogHintLabel.Text, currentFile, "dashang_" + _amount.ToString(), _targetId, userId, "" };
+                        AppHelper.Send(this, _request);
                     }
                     #endregion
                 }
@@ -230,20 +218,18 @@ namespace Manuscript
                         return;
                     }
 
-                    int _int17 = peopleListPanel.Controls.Count;
-                    for (int i = 0; i < _int17; i++)
+                    for (int i = 0; i < peopleListPanel.Controls.Count; i++)
                     {
                         try
                         {
-                            Panel btnPanel1 = (Panel)peopleListPanel.Controls[i];
-                            int _int18 = btnPanel1.Controls.Count;
-                            for (int j = 0; j < _int18; j++)
+                            Panel row = (Panel)peopleListPanel.Controls[i];
+                            for (int j = 0; j < row.Controls.Count; j++)
                             {
-                                Label label64 = (Label)btnPanel1.Controls[j];
-                                if (label64.Text.IndexOf(temp) >= 0)
-                                    label64.BackColor = Color.Red;
+                                Label label = (Label)row.Controls[j];
+                                if (label.Text.IndexOf(temp) >= 0)
+                                    label.BackColor = Color.Red;
                                 else
-                                    label64.BackColor = Color.Transparent;
+                                    label.BackColor = Color.Transparent;
                             }
                         }
                         catch { }
@@ -258,8 +244,8 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    _edit = new string[] { "pinzi_army_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
-                    AppHelper.Send(this, _edit);
+                    _request = new string[] { "pinzi_army_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
+                    AppHelper.Send(this, _request);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "add_house_name")
@@ -270,8 +256,8 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    _edit = new string[] { "pinzi_house_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
-                    AppHelper.Send(this, _edit);
+                    _request = new string[] { "pinzi_house_add_" + currentFile + "|" + dialogInput.Text, currentFile, dialogInput.Text, userId, currentFile, "0" };
+                    AppHelper.Send(this, _request);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftpinzi_pk_add_")
@@ -282,35 +268,31 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _int26;
-                    int _int27;
-                    _int26 = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _int26))
+                    int _words;
+                    int _fee;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _words))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    if (_int26 < 1000)
+                    if (_words < 1000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    _int27 = 10000;
-                    if (_int26 > 10000) _int27 = 200000;
-                    if (!AppHelper.HasEnoughCoins(this, _int27))
+                    _fee = 10000;
+                    if (_words > 10000) _fee = 200000;
+                    if (!AppHelper.HasEnoughCoins(this, _fee))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    string _ath;
-                    _ath = dialogHintLabel.Tag as string;
-                    string[] _goldTag;
-                    _goldTag = _ath.Split(new char[] { '*' });
-                    if (_goldTag.Length > 1)
+                    string[] _pkParts = (dialogHintLabel.Tag as string).Split(new char[] { '*' });
+                    if (_pkParts.Length > 1)
                     {
-                        _edit = new string[] { "pinzi_pk_add_" + _goldTag[1] + "_" + _int26, currentFile, userId, _goldTag[0], _goldTag[1], _int26.ToString() };
-                        AppHelper.Send(this, _edit);
+                        _request = new string[] { "pinzi_pk_add_" + _pkParts[1] + "_" + _words, currentFile, userId, _pkParts[0], _pkParts[1], _words.ToString() };
+                        AppHelper.Send(this, _request);
                     }
                     #endregion
                 }
@@ -322,45 +304,41 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _int31;
-                    _int31 = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _int31))
+                    int _coins;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _coins))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    if (_int31 > 1000000)
+                    if (_coins > 1000000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    if (_int31 < 1000)
+                    if (_coins < 1000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    if ((todayPkTotal + _int31) > 50000000)
+                    if ((todayPkTotal + _coins) > 50000000)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    if (!AppHelper.HasEnoughCoins(this, _int31))
+                    if (!AppHelper.HasEnoughCoins(this, _coins))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    string _ath;
-                    _ath = dialogHintLabel.Tag as string;
-                    string[] _goldTag;
-                    _goldTag = _ath.Split(new char[] { '*' });
-                    if (_goldTag.Length > 4)
+                    string[] _pkParts = (dialogHintLabel.Tag as string).Split(new char[] { '*' });
+                    if (_pkParts.Length > 4)
                     {
-                        _edit = new string[] { "pinzi_pk_jinbi_" + _int31 + "_" + _goldTag[2], currentFile, userId, _goldTag[1], _goldTag[3], _int31.ToString() };
-                        AppHelper.Send(this, _edit);
+                        _request = new string[] { "pinzi_pk_jinbi_" + _coins + "_" + _pkParts[2], currentFile, userId, _pkParts[1], _pkParts[3], _coins.ToString() };
+                        AppHelper.Send(this, _request);
                     }
                     #endregion
                 }
@@ -372,49 +350,43 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _int39;
-                    _int39 = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _int39))
+                    int _planWords;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _planWords))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    if ((_int39 % 100) != 0)
+                    if ((_planWords % 100) != 0)
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
 
-                    if (_int39 < 3000)
+                    if (_planWords < 3000)
                     {
                         AppHelper.ShowStatus(this, dialogPromptLabel.Text + "最少3000！");
                         return;
                     }
 
-                    if (_int39 > 100000)
+                    if (_planWords > 100000)
                     {
                         AppHelper.ShowStatus(this, dialogPromptLabel.Text + "最多10万！");
                         return;
                     }
 
-                    if (!AppHelper.HasEnoughCoins(this, _int39 * (20) + 1000))
+                    if (!AppHelper.HasEnoughCoins(this, _planWords * (20) + 1000))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
                     }
-                    string _planTag;
-                    _planTag = dialogHintLabel.Tag as string;
-                    _edit = new string[] { "pinzi_plan_add_" + _int39.ToString(), currentFile, userId, _planTag, _int39.ToString(), "" };
-                    AppHelper.Send(this, _edit);
+                    _request = new string[] { "pinzi_plan_add_" + _planWords.ToString(), currentFile, userId, dialogHintLabel.Tag as string, _planWords.ToString(), "" };
+                    AppHelper.Send(this, _request);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "leftpinzi_armymima_into")
                 {
                     #region
-                    string _planTag1;
-                    _planTag1 = dialogHintLabel.Tag as string;
-                    string[] _armyParts;
-                    _armyParts = _planTag1.Split(new char[] { '*' });
+                    string[] _armyParts = (dialogHintLabel.Tag as string).Split(new char[] { '*' });
                     if (_armyParts.Length == 2)
                     {
                         if (dialogInput.Text != _armyParts[0])
@@ -445,15 +417,14 @@ namespace Manuscript
                         AppHelper.ShowStatus(this, dialogPromptLabel.Text + "不能为空！");
                         return;
                     }
-                    _edit = new string[] { "pinzi_army_lock_" + dialogInput.Text, armyId, armyName, userId, currentFile, dialogInput.Text };
-                    AppHelper.Send(this, _edit);
+                    _request = new string[] { "pinzi_army_lock_" + dialogInput.Text, armyId, armyName, userId, currentFile, dialogInput.Text };
+                    AppHelper.Send(this, _request);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "leftpinzi_housemima_into")
                 {
                     #region
-                    string[] _houseParts;
-                    _houseParts = dialogHintLabel.Tag as string[];
+                    string[] _houseParts = dialogHintLabel.Tag as string[];
                     if (_houseParts.Length == 4)
                     {
                         if (dialogInput.Text != _houseParts[2])
@@ -504,8 +475,8 @@ namespace Manuscript
                         AppHelper.ShowStatus(this, dialogPromptLabel.Text + "不能为空！");
                         return;
                     }
-                    _edit = new string[] { "pinzi_house_lock_" + dialogInput.Text, houseId, houseName, userId, currentFile, dialogInput.Text };
-                    AppHelper.Send(this, _edit);
+                    _request = new string[] { "pinzi_house_lock_" + dialogInput.Text, houseId, houseName, userId, currentFile, dialogInput.Text };
+                    AppHelper.Send(this, _request);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftXigang_bookName")
@@ -516,84 +487,76 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    string gString;
-                    string n1;
-                    string n2;
-                    string n3;
-                    string n4;
-                    gString = dialogHintLabel.Tag as string;
-                    n1 = "";
-                    n2 = "";
-                    n3 = "";
-                    n4 = "";
-                    if (gString == "panel_left_xigang_top_label1")
+                    string _label = dialogHintLabel.Tag as string;
+                    string _outlineBooks = "", _timelineBooks = "", _inspirationBooks = "", _peopleBooks = "";
+                    if (_label == "panel_left_xigang_top_label1")
                     {
-                        n1 = dialogInput.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                        _outlineBooks = dialogInput.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         outlineNameLabelA.Text = dialogInput.Text;
                         if (inspirationNameLabelA.Text == "书籍《1》")
                         {
                             inspirationNameLabelA.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelA.Text == "书籍《1》")
                         {
                             peopleNameLabelA.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelA.Text == "书籍《1》")
                         {
                             timelineNameLabelA.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
 
                     }
-                    else if (gString == "panel_left_xigang_top_label2")
+                    else if (_label == "panel_left_xigang_top_label2")
                     {
-                        n1 = outlineNameLabelA.Text + "|" + dialogInput.Text + "|" + outlineNameLabelC.Text;
+                        _outlineBooks = outlineNameLabelA.Text + "|" + dialogInput.Text + "|" + outlineNameLabelC.Text;
                         outlineNameLabelB.Text = dialogInput.Text;
                         if (inspirationNameLabelB.Text == "书籍《2》")
                         {
                             inspirationNameLabelB.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelB.Text == "书籍《2》")
                         {
                             peopleNameLabelB.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelB.Text == "书籍《2》")
                         {
                             timelineNameLabelB.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    else if (gString == "panel_left_xigang_top_label3")
+                    else if (_label == "panel_left_xigang_top_label3")
                     {
-                        n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + dialogInput.Text;
+                        _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + dialogInput.Text;
                         outlineNameLabelC.Text = dialogInput.Text;
                         if (inspirationNameLabelC.Text == "书籍《3》")
                         {
                             inspirationNameLabelC.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelC.Text == "书籍《3》")
                         {
                             peopleNameLabelC.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelC.Text == "书籍《3》")
                         {
                             timelineNameLabelC.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
-                    if (n3 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
-                    if (n4 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
-                    if (n2 != "")
-                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
+                    AppHelper.WriteSetting(Storage, "kkk", "ap", _outlineBooks);
+                    if (_inspirationBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", _inspirationBooks);
+                    if (_peopleBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", _peopleBooks);
+                    if (_timelineBooks != "")
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", _timelineBooks);
 
                     #endregion
                 }
@@ -605,83 +568,75 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    string _infoEquip;
-                    string n1;
-                    string n2;
-                    string n3;
-                    string n4;
-                    _infoEquip = dialogHintLabel.Tag as string;
-                    n2 = "";
-                    n1 = "";
-                    n3 = "";
-                    n4 = "";
-                    if (_infoEquip == "panel_left_timeline_top_label1")
+                    string _label = dialogHintLabel.Tag as string;
+                    string _outlineBooks = "", _timelineBooks = "", _inspirationBooks = "", _peopleBooks = "";
+                    if (_label == "panel_left_timeline_top_label1")
                     {
-                        n2 = dialogInput.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                        _timelineBooks = dialogInput.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         timelineNameLabelA.Text = dialogInput.Text;
                         if (inspirationNameLabelA.Text == "书籍《1》")
                         {
                             inspirationNameLabelA.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelA.Text == "书籍《1》")
                         {
                             peopleNameLabelA.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (outlineNameLabelA.Text == "书籍《1》")
                         {
                             outlineNameLabelA.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                     }
-                    else if (_infoEquip == "panel_left_timeline_top_label2")
+                    else if (_label == "panel_left_timeline_top_label2")
                     {
-                        n2 = timelineNameLabelA.Text + "|" + dialogInput.Text + "|" + timelineNameLabelC.Text;
+                        _timelineBooks = timelineNameLabelA.Text + "|" + dialogInput.Text + "|" + timelineNameLabelC.Text;
                         timelineNameLabelB.Text = dialogInput.Text;
                         if (inspirationNameLabelB.Text == "书籍《2》")
                         {
                             inspirationNameLabelB.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelB.Text == "书籍《2》")
                         {
                             peopleNameLabelB.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (outlineNameLabelB.Text == "书籍《2》")
                         {
                             outlineNameLabelB.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                     }
-                    else if (_infoEquip == "panel_left_timeline_top_label3")
+                    else if (_label == "panel_left_timeline_top_label3")
                     {
-                        n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + dialogInput.Text;
+                        _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + dialogInput.Text;
                         timelineNameLabelC.Text = dialogInput.Text;
                         if (inspirationNameLabelC.Text == "书籍《3》")
                         {
                             inspirationNameLabelC.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (peopleNameLabelC.Text == "书籍《3》")
                         {
                             peopleNameLabelC.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (outlineNameLabelC.Text == "书籍《3》")
                         {
                             outlineNameLabelC.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
-                    if (n3 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
-                    if (n4 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
-                    if (n1 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
+                    AppHelper.WriteSetting(Storage, "mmm", "ah", _timelineBooks);
+                    if (_inspirationBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", _inspirationBooks);
+                    if (_peopleBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", _peopleBooks);
+                    if (_outlineBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", _outlineBooks);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftLinggan_bookName")
@@ -692,84 +647,76 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    string _goodsType;
-                    string n1;
-                    string n2;
-                    string n3;
-                    string n4;
-                    _goodsType = dialogHintLabel.Tag as string;
-                    n3 = "";
-                    n2 = "";
-                    n4 = "";
-                    n1 = "";
-                    if (_goodsType == "panel_left_linggan_top_label1")
+                    string _label = dialogHintLabel.Tag as string;
+                    string _outlineBooks = "", _timelineBooks = "", _inspirationBooks = "", _peopleBooks = "";
+                    if (_label == "panel_left_linggan_top_label1")
                     {
-                        n3 = dialogInput.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                        _inspirationBooks = dialogInput.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         inspirationNameLabelA.Text = dialogInput.Text;
                         if (outlineNameLabelA.Text == "书籍《1》")
                         {
                             outlineNameLabelA.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (peopleNameLabelA.Text == "书籍《1》")
                         {
                             peopleNameLabelA.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelA.Text == "书籍《1》")
                         {
                             timelineNameLabelA.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
 
                     }
-                    else if (_goodsType == "panel_left_linggan_top_label2")
+                    else if (_label == "panel_left_linggan_top_label2")
                     {
-                        n3 = inspirationNameLabelA.Text + "|" + dialogInput.Text + "|" + inspirationNameLabelC.Text;
+                        _inspirationBooks = inspirationNameLabelA.Text + "|" + dialogInput.Text + "|" + inspirationNameLabelC.Text;
                         inspirationNameLabelB.Text = dialogInput.Text;
                         if (outlineNameLabelB.Text == "书籍《2》")
                         {
                             outlineNameLabelB.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (peopleNameLabelB.Text == "书籍《2》")
                         {
                             peopleNameLabelB.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelB.Text == "书籍《2》")
                         {
                             timelineNameLabelB.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    else if (_goodsType == "panel_left_linggan_top_label3")
+                    else if (_label == "panel_left_linggan_top_label3")
                     {
-                        n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + dialogInput.Text;
+                        _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + dialogInput.Text;
                         inspirationNameLabelC.Text = dialogInput.Text;
                         if (outlineNameLabelC.Text == "书籍《3》")
                         {
                             outlineNameLabelC.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (peopleNameLabelC.Text == "书籍《3》")
                         {
                             peopleNameLabelC.Text = dialogInput.Text;
-                            n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                            _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         }
                         if (timelineNameLabelC.Text == "书籍《3》")
                         {
                             timelineNameLabelC.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
-                    if (n1 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
-                    if (n4 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
-                    if (n2 != "")
-                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
+                    AppHelper.WriteSetting(Storage, "kkk", "aq", _inspirationBooks);
+                    if (_outlineBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", _outlineBooks);
+                    if (_peopleBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ar", _peopleBooks);
+                    if (_timelineBooks != "")
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", _timelineBooks);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "set_leftPeople_bookName")
@@ -780,82 +727,78 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    string _manuscriptInfo, n1, n2, n3, n4;
-                    _manuscriptInfo = dialogHintLabel.Tag as string;
-                    n4 = "";
-                    n2 = "";
-                    n3 = "";
-                    n1 = "";
-                    if (_manuscriptInfo == "panel_left_people_top_label1")
+                    string _label = dialogHintLabel.Tag as string;
+                    string _outlineBooks = "", _timelineBooks = "", _inspirationBooks = "", _peopleBooks = "";
+                    if (_label == "panel_left_people_top_label1")
                     {
-                        n4 = dialogInput.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
+                        _peopleBooks = dialogInput.Text + "|" + peopleNameLabelB.Text + "|" + peopleNameLabelC.Text;
                         peopleNameLabelA.Text = dialogInput.Text;
                         if (outlineNameLabelA.Text == "书籍《1》")
                         {
                             outlineNameLabelA.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (inspirationNameLabelA.Text == "书籍《1》")
                         {
                             inspirationNameLabelA.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (timelineNameLabelA.Text == "书籍《1》")
                         {
                             timelineNameLabelA.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
 
 
 
                     }
-                    else if (_manuscriptInfo == "panel_left_people_top_label2")
+                    else if (_label == "panel_left_people_top_label2")
                     {
-                        n4 = peopleNameLabelA.Text + "|" + dialogInput.Text + "|" + peopleNameLabelC.Text;
+                        _peopleBooks = peopleNameLabelA.Text + "|" + dialogInput.Text + "|" + peopleNameLabelC.Text;
                         peopleNameLabelB.Text = dialogInput.Text;
                         if (outlineNameLabelB.Text == "书籍《2》")
                         {
                             outlineNameLabelB.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (inspirationNameLabelB.Text == "书籍《2》")
                         {
                             inspirationNameLabelB.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (timelineNameLabelB.Text == "书籍《2》")
                         {
                             timelineNameLabelB.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    else if (_manuscriptInfo == "panel_left_people_top_label3")
+                    else if (_label == "panel_left_people_top_label3")
                     {
-                        n4 = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + dialogInput.Text;
+                        _peopleBooks = peopleNameLabelA.Text + "|" + peopleNameLabelB.Text + "|" + dialogInput.Text;
                         peopleNameLabelC.Text = dialogInput.Text;
                         if (outlineNameLabelC.Text == "书籍《3》")
                         {
                             outlineNameLabelC.Text = dialogInput.Text;
-                            n1 = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
+                            _outlineBooks = outlineNameLabelA.Text + "|" + outlineNameLabelB.Text + "|" + outlineNameLabelC.Text;
                         }
                         if (inspirationNameLabelC.Text == "书籍《3》")
                         {
                             inspirationNameLabelC.Text = dialogInput.Text;
-                            n3 = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
+                            _inspirationBooks = inspirationNameLabelA.Text + "|" + inspirationNameLabelB.Text + "|" + inspirationNameLabelC.Text;
                         }
                         if (timelineNameLabelC.Text == "书籍《3》")
                         {
                             timelineNameLabelC.Text = dialogInput.Text;
-                            n2 = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
+                            _timelineBooks = timelineNameLabelA.Text + "|" + timelineNameLabelB.Text + "|" + timelineNameLabelC.Text;
                         }
                     }
-                    AppHelper.WriteSetting(Storage, "kkk", "ar", n4);
-                    if (n1 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "ap", n1);
-                    if (n3 != "")
-                        AppHelper.WriteSetting(Storage, "kkk", "aq", n3);
-                    if (n2 != "")
-                        AppHelper.WriteSetting(Storage, "mmm", "ah", n2);
+                    AppHelper.WriteSetting(Storage, "kkk", "ar", _peopleBooks);
+                    if (_outlineBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "ap", _outlineBooks);
+                    if (_inspirationBooks != "")
+                        AppHelper.WriteSetting(Storage, "kkk", "aq", _inspirationBooks);
+                    if (_timelineBooks != "")
+                        AppHelper.WriteSetting(Storage, "mmm", "ah", _timelineBooks);
                     #endregion
                 }
                 else if ((dialogTitleLabel.Tag as string) == "add_zhangjie_batch")
@@ -866,8 +809,8 @@ namespace Manuscript
                         return;
                     }
                     #region
-                    int _zishu = 0;
-                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _zishu))
+                    int _wordsPerChapter = 0;
+                    if (!int.TryParse(AppHelper.NormalizeNumber(this, dialogInput.Text), out _wordsPerChapter))
                     {
                         AppHelper.ShowStatus(this, "");
                         return;
@@ -875,11 +818,11 @@ namespace Manuscript
                     if (AppHelper.IsBusy(this)) return;
                     BusyState = 5;
                     AppHelper.ShowStatus(this, "");
-                    bool shengyuanValue = false;
+                    bool rightPanelWasShown = false;
                     if (rightPanel.Visible)
                     {
                         rightPanel.Visible = false;
-                        shengyuanValue = true;
+                        rightPanelWasShown = true;
                     }
                     try
                     {
@@ -891,12 +834,8 @@ namespace Manuscript
                         }
                         AppHelper.ShowStatus(this, "");
                         Application.DoEvents();
-                        string _diskName, _fileInfo, _suffix, _saveDir, _oldFile;
-                        _diskName = MainDocument.Tag.ToString();
-                        _suffix = "";
-                        _fileInfo = AppHelper.GetFileName(_diskName, _suffix, this);
-                        _saveDir = AppHelper.GetBackupDirectory(Storage);
-                        _oldFile = _saveDir + "noDel_备份_" + "批量分章时备份" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + _fileInfo;
+                        string _saveDir = AppHelper.GetBackupDirectory(Storage);
+                        string _oldFile = _saveDir + "noDel_备份_" + "批量分章时备份" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + AppHelper.GetFileName(MainDocument.Tag.ToString(), "", this);
                         try
                         {
                             //创建主目录
@@ -989,7 +928,7 @@ namespace Manuscript
                                 return;
                             }
 
-                            if (System.Windows.Forms.MessageBox.Show("您确定从 \r\n\r\n" + _chapterName + "\r\n\r\n开始继续往下按  " + _zishu.ToString() +
+                            if (System.Windows.Forms.MessageBox.Show("您确定从 \r\n\r\n" + _chapterName + "\r\n\r\n开始继续往下按  " + _wordsPerChapter.ToString() +
                                 "  字一章自动插入新章节序号吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
                                  MessageBoxDefaultButton.Button1) == DialogResult.No)
                             {
@@ -999,7 +938,7 @@ namespace Manuscript
 
                             SuppressMainTextSync = true;
                             string _segment = "";
-                            _searchPos = _count + _zishu;
+                            _searchPos = _count + _wordsPerChapter;
                             if ("2" == _docId)
                             {
                                 while (_searchPos < _mainText.Length)
@@ -1008,14 +947,14 @@ namespace Manuscript
                                     if (_lineEnd == -1) _lineEnd = _mainText.Length - 1;
                                     _segment = _mainText.Substring(_count, _lineEnd - _count);
                                     int _words = AppHelper.CountWords(this, _segment);
-                                    if (_words < _zishu)
+                                    if (_words < _wordsPerChapter)
                                         _searchPos = _lineEnd + 1;
                                     else
                                     {
                                         _chapterName = getNextChapterName(_chapterName, 0);
                                         _mainText = _mainText.Insert(_lineEnd + 1, "\n" + _chapterName + "\n");
                                         _count = _lineEnd + _chapterName.Length + 3;
-                                        _searchPos = _count + _zishu;
+                                        _searchPos = _count + _wordsPerChapter;
                                         AppHelper.ShowStatus(this, "已经插入" + _chapterName + "！");
                                         Application.DoEvents();
                                     }
@@ -1030,37 +969,36 @@ namespace Manuscript
                                     if (_lineEnd == -1) _lineEnd = _secondText.Length - 1;
                                     _segment = _secondText.Substring(_count, _lineEnd - _count);
                                     int _words = AppHelper.CountWords(this, _segment);
-                                    if (_words < _zishu)
+                                    if (_words < _wordsPerChapter)
                                         _searchPos = _lineEnd + 1;
                                     else
                                     {
                                         _chapterName = getNextChapterName(_chapterName, 0);
                                         _secondText = _secondText.Insert(_lineEnd + 1, "\n" + _chapterName + "\n");
                                         _count = _lineEnd + _chapterName.Length + 3;
-                                        _searchPos = _count + _zishu;
+                                        _searchPos = _count + _wordsPerChapter;
                                         AppHelper.ShowStatus(this, "已经插入" + _chapterName + "！");
                                         Application.DoEvents();
                                     }
                                 }
 
                                 _segment = _secondText.Substring(_count);
-                                int _chapterBytesValue6 = AppHelper.CountWords(this, _segment);
-                                _chapterBytesValue6 = _zishu - _chapterBytesValue6;
-                                _searchPos = _chapterBytesValue6;
+                                int _remainingWords = _wordsPerChapter - AppHelper.CountWords(this, _segment);
+                                _searchPos = _remainingWords;
                                 while (_searchPos < _mainText.Length)
                                 {
                                     int _lineEnd = _mainText.IndexOf("\n", _searchPos);
                                     if (_lineEnd == -1) _lineEnd = _mainText.Length - 1;
                                     _segment = _mainText.Substring(0, _lineEnd);
                                     int _words = AppHelper.CountWords(this, _segment);
-                                    if (_words < _chapterBytesValue6)
+                                    if (_words < _remainingWords)
                                         _searchPos = _lineEnd + 1;
                                     else
                                     {
                                         _chapterName = getNextChapterName(_chapterName, 0);
                                         _mainText = _mainText.Insert(_lineEnd + 1, "\n" + _chapterName + "\n");
                                         _count = _lineEnd + _chapterName.Length + 3;
-                                        _searchPos = _count + _zishu;
+                                        _searchPos = _count + _wordsPerChapter;
                                         AppHelper.ShowStatus(this, "已经插入" + _chapterName + "！");
                                         Application.DoEvents();
                                         break;
@@ -1073,14 +1011,14 @@ namespace Manuscript
                                     if (_lineEnd == -1) _lineEnd = _mainText.Length - 1;
                                     _segment = _mainText.Substring(_count, _lineEnd - _count);
                                     int _words = AppHelper.CountWords(this, _segment);
-                                    if (_words < _zishu)
+                                    if (_words < _wordsPerChapter)
                                         _searchPos = _lineEnd + 1;
                                     else
                                     {
                                         _chapterName = getNextChapterName(_chapterName, 0);
                                         _mainText = _mainText.Insert(_lineEnd + 1, "\n" + _chapterName + "\n");
                                         _count = _lineEnd + _chapterName.Length + 3;
-                                        _searchPos = _count + _zishu;
+                                        _searchPos = _count + _wordsPerChapter;
                                         AppHelper.ShowStatus(this, "已经插入" + _chapterName + "！");
                                         Application.DoEvents();
                                     }
@@ -1104,7 +1042,7 @@ namespace Manuscript
                     finally
                     {
                         //提前返回时（BusyState 已归零）也恢复右侧面板
-                        if (BusyState == 0 && shengyuanValue && !rightPanel.Visible)
+                        if (BusyState == 0 && rightPanelWasShown && !rightPanel.Visible)
                             AppHelper.RestoreLayout(this, Size.Width, Size.Height);
                     }
                     SuppressMainTextSync = false;
@@ -1120,7 +1058,7 @@ namespace Manuscript
                     AppHelper.SaveDocument(this);
                     AppHelper.ShowStatus(this, "");
                     Application.DoEvents();
-                    if (shengyuanValue && !rightPanel.Visible)
+                    if (rightPanelWasShown && !rightPanel.Visible)
                         AppHelper.RestoreLayout(this, Size.Width, Size.Height);
                     Application.DoEvents();
                     #endregion
