@@ -146,8 +146,7 @@ namespace Manuscript
             cus = 0;
             statusText = "";
             cuu = 0;
-            DateTime t1 = Convert.ToDateTime("1980/9/01 17:22:34");
-            lastSaveTime = t1.ToLocalTime();
+            lastSaveTime = Convert.ToDateTime("1980/9/01 17:22:34").ToLocalTime();
 
             BusyState = 0;
             cux = 0;
@@ -613,22 +612,20 @@ namespace Manuscript
                 AppHelper.ShowStatus(this, "");
                 return;
             }
-            string kk = "";
+            string selectedFile = "";
             if (rightTree.SelectedNode.Tag.ToString() == "File")
             {
-                kk = rightTree.SelectedNode.Name;
+                selectedFile = rightTree.SelectedNode.Name;
                 rightTree.SelectedNode = rightTree.SelectedNode.Parent;
             }
             if (rightTree.SelectedNode.Tag.ToString().IndexOf("Directory") >= 0)
             {
                 rightTree.SelectedNode.Nodes.Clear();
-                TreeNode tn = rightTree.SelectedNode;
-                string path = rightTree.SelectedNode.Name;
-                AppHelper.FillFolderTree(path, tn, this, 2);
-                TreeNode tn1 = AppHelper.FindNode(this, rightTree.SelectedNode, kk);
-                if (tn1 != null)
+                AppHelper.FillFolderTree(rightTree.SelectedNode.Name, rightTree.SelectedNode, this, 2);
+                TreeNode node = AppHelper.FindNode(this, rightTree.SelectedNode, selectedFile);
+                if (node != null)
                 {
-                    rightTree.SelectedNode = tn1;
+                    rightTree.SelectedNode = node;
                 }
             }
 
@@ -647,8 +644,7 @@ namespace Manuscript
                     BusyState = 3;
                     try
                     {
-                        string t = GetFullText("");
-                        AppHelper.SaveBackupCopy(this, t);
+                        AppHelper.SaveBackupCopy(this, GetFullText(""));
                     }
                     catch
                     { }
@@ -673,7 +669,7 @@ namespace Manuscript
         private void ShowRenameBox(object e, EventArgs k)   //改名
         {
 
-            string md = (this.MainDocument.Tag.ToString());
+            string md = this.MainDocument.Tag.ToString();
             Point pos = this.PointToClient(Control.MousePosition);
             this.DialogPanel.Location = new Point(pos.X + this.DialogPanel.Width > Size.Width ? Size.Width - this.DialogPanel.Width : pos.X, pos.Y + this.DialogPanel.Height > Size.Height ? Size.Height - this.DialogPanel.Height : pos.Y);
             this.dialogTitleLabel.Tag = "set_leftopenfolder_name";
@@ -746,10 +742,7 @@ namespace Manuscript
             }
             this.exportDialog.Tag = "word";
             this.exportDialog.Filter = "word文稿(*.doc)|*.doc;*.docx";
-            SaveFileDialog saveFileDialog = this.exportDialog;
-            string fileName = this.MainDocument.Tag.ToString();
-            string v = "y";
-            saveFileDialog.FileName = AppHelper.GetFileName(fileName, v, this);
+            this.exportDialog.FileName = AppHelper.GetFileName(this.MainDocument.Tag.ToString(), "y", this);
             this.exportDialog.ShowDialog();
         }
 
@@ -778,7 +771,7 @@ namespace Manuscript
             }
         }
 
-        #region "7.0_com_setting_func"
+        #region "设置"
         //配置窗体
 
         private void OpenGeneralSettings(object e, EventArgs k)
@@ -813,7 +806,7 @@ namespace Manuscript
 
         #endregion
 
-        #region "6.1_Locking"
+        #region "锁定"
 
         private void LockRandomWordCount(object e, EventArgs k)
         {

@@ -786,7 +786,7 @@ namespace Manuscript
 			if (AppHelper.CheckLogin(this))
 			{
 				toolWindow = new ToolWindow(this);
-				toolWindow.Owner = (Form)this;
+				toolWindow.Owner = this;
 				toolWindow.TopMost = KeepOnTop;
 				toolWindow.Show();
 				if (toolWindow.IsHandleCreated)
@@ -801,7 +801,7 @@ namespace Manuscript
 			if (AppHelper.CheckLogin(this))
 			{
 				secondaryWindow2 = new SecondaryWindow(this);
-				secondaryWindow2.Owner = (Form)this;
+				secondaryWindow2.Owner = this;
 				secondaryWindow2.TopMost = KeepOnTop;
 				secondaryWindow2.Show();
 				if (secondaryWindow2.IsHandleCreated)
@@ -886,7 +886,7 @@ namespace Manuscript
 					arrayList.Add(this);
 					arrayList.Add("" + dan + "&time=" + currentFile);
 					helpWindow = new PreviewForm(arrayList);
-					helpWindow.Owner = (Form)this;
+					helpWindow.Owner = this;
 					helpWindow.TopMost = KeepOnTop;
 					helpWindow.Show();
 					if (helpWindow.IsHandleCreated)
