@@ -9,7 +9,7 @@ namespace Manuscript
 {
     sealed partial class MainForm : Form
     {
-        private void OnActionButtonClick(object e, EventArgs k)
+        private void OnActionButtonClick(object sender, EventArgs args)
         {
             DialogPanel.Visible = false;
             if (dialogInput.Text.IndexOfAny(AppHelper.GetInvalidChars(Storage)) >= 0)
@@ -395,7 +395,7 @@ namespace Manuscript
                             return;
                         }
                         AppHelper.EnterArmy(this, _armyParts[1]);
-                        OnArmyLabelClick(e, k);
+                        OnArmyLabelClick(sender, args);
                     }
                     #endregion
                 }
@@ -446,12 +446,12 @@ namespace Manuscript
                         if (secondaryFile == "")
                         {
                             mainRoomLabel.Text = roomNumber + "号房间";
-                            OnMainRoomLabelClick(e, k);
+                            OnMainRoomLabelClick(sender, args);
                         }
                         else
                         {
                             secondaryRoomLabel.Text = roomNumber + "号房间";
-                            OnSecondaryRoomLabelClick(e, k);
+                            OnSecondaryRoomLabelClick(sender, args);
                         }
 
                     }
@@ -1063,7 +1063,7 @@ namespace Manuscript
                     Application.DoEvents();
                     #endregion
                 }
-                OnDialogCloseClick(e, k);
+                OnDialogCloseClick(sender, args);
             }
         }
     }

@@ -540,7 +540,7 @@ namespace Manuscript
         }
 
 
-        private void DeleteSelectedNode(object e, EventArgs k)
+        private void DeleteSelectedNode(object sender, EventArgs args)
         {
             if (rightTree.SelectedNode == null)
             {
@@ -600,7 +600,7 @@ namespace Manuscript
             }
         }
 
-        private void RefreshSelectedFolder(object e, EventArgs k)
+        private void RefreshSelectedFolder(object sender, EventArgs args)
         {
             if (!Directory.Exists(documentFolder))
             {
@@ -631,7 +631,7 @@ namespace Manuscript
 
         }
 
-        private void SaveDocument(object e, EventArgs k)
+        private void SaveDocument(object sender, EventArgs args)
         {
             if (documentChanged && MainDocument.Tag.ToString() == "" && !SaveUntitled())
             {
@@ -656,7 +656,7 @@ namespace Manuscript
 
         }
 
-        private void ShowOpenFileDialog(object e, EventArgs k)
+        private void ShowOpenFileDialog(object sender, EventArgs args)
         {
             if (SaveChanges())
             {
@@ -666,7 +666,7 @@ namespace Manuscript
             }
         }
 
-        private void ShowRenameBox(object e, EventArgs k)   //改名
+        private void ShowRenameBox(object sender, EventArgs args)   //改名
         {
 
             string md = this.MainDocument.Tag.ToString();
@@ -682,7 +682,7 @@ namespace Manuscript
             this.DialogPanel.BringToFront();
         }
 
-        private void ShowTreeContextMenu(object e, EventArgs k)
+        private void ShowTreeContextMenu(object sender, EventArgs args)
         {
             string category = this.recentFiles;
             if (this.MainDocument.Tag.ToString().Trim().Length> 0)
@@ -694,17 +694,17 @@ namespace Manuscript
             recentMenu.Show(recentButton, new Point(0, 0));
         }
 
-        private void CloseTreeContextMenu(object e, EventArgs k)
+        private void CloseTreeContextMenu(object sender, EventArgs args)
         {
             this.recentMenu.Close();
         }
 
-        private void ShowPopupMenu(object e, EventArgs k)
+        private void ShowPopupMenu(object sender, EventArgs args)
         {
             mainMenu.Show(this, new Point(0, toolbar.Height));
         }
 
-        private void SaveTextFile(object e, EventArgs k)
+        private void SaveTextFile(object sender, EventArgs args)
         {
             if (SecondaryDocument.Tag.ToString() == "")
             {
@@ -719,7 +719,7 @@ namespace Manuscript
             }
         }
 
-        private void ShowTextSaveDialog(object e, EventArgs k)
+        private void ShowTextSaveDialog(object sender, EventArgs args)
         {
             if ((!documentChanged) || (AppHelper.SaveDocument(this) != "error_save_mzds"))
             {
@@ -729,7 +729,7 @@ namespace Manuscript
             }
         }
 
-        private void SaveAsDocument(object e, EventArgs k)
+        private void SaveAsDocument(object sender, EventArgs args)
         {
             if (this.MainDocument.Tag.ToString() == "")
             {
@@ -746,7 +746,7 @@ namespace Manuscript
             this.exportDialog.ShowDialog();
         }
 
-        private void ExitApplication(object e, EventArgs k)
+        private void ExitApplication(object sender, EventArgs args)
         {
             if (this.lockMode != "")
             {
@@ -774,7 +774,7 @@ namespace Manuscript
         #region "设置"
         //配置窗体
 
-        private void OpenGeneralSettings(object e, EventArgs k)
+        private void OpenGeneralSettings(object sender, EventArgs args)
         {
             if (AppHelper.CheckLogin(this))
             {
@@ -792,7 +792,7 @@ namespace Manuscript
             }
         }
 
-        private void OpenSecondaryWindow(object e, EventArgs k)
+        private void OpenSecondaryWindow(object sender, EventArgs args)
         {
             this.secondaryWindow = new l.SecondaryForm(this);
             this.secondaryWindow.Owner = this;
@@ -808,7 +808,7 @@ namespace Manuscript
 
         #region "锁定"
 
-        private void LockRandomWordCount(object e, EventArgs k)
+        private void LockRandomWordCount(object sender, EventArgs args)
         {
             string prompt = "乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n系统将在1-6000范围内随机抽取一个字数进行锁定"
                 + Environment.NewLine + Environment.NewLine
@@ -842,7 +842,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock500Words(object e, EventArgs k)
+        private void Lock500Words(object sender, EventArgs args)
         {
             if (MessageBox.Show("乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n您确定要锁定500字吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -855,7 +855,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock1000Words(object e, EventArgs k)
+        private void Lock1000Words(object sender, EventArgs args)
         {
             if (MessageBox.Show("乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n您确定要锁定1000字吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -868,7 +868,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock2500Words(object e, EventArgs k)
+        private void Lock2500Words(object sender, EventArgs args)
         {
             if (MessageBox.Show("乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n您确定要锁定2500字吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -881,7 +881,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock3000Words(object e, EventArgs k)
+        private void Lock3000Words(object sender, EventArgs args)
         {
             if (MessageBox.Show("乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n您确定要锁定3000字吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -894,7 +894,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock2000Words(object e, EventArgs k)
+        private void Lock2000Words(object sender, EventArgs args)
         {
             if (MessageBox.Show("乱打胡打、水文不仅不增加字数，还会扣字数！请谨慎锁定量力而行，以免耽误发稿！\r\n\r\n------------------------------\r\n\r\n您确定要锁定2000字吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -907,7 +907,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock30Minutes(object e, EventArgs k)
+        private void Lock30Minutes(object sender, EventArgs args)
         {
             if (MessageBox.Show("您确定要锁定30分钟吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -920,7 +920,7 @@ namespace Manuscript
             }
         }
 
-        private void Lock60Minutes(object e, EventArgs k)
+        private void Lock60Minutes(object sender, EventArgs args)
         {
             if (MessageBox.Show("您确定要锁定60分钟吗？", "确认 - 大神码字", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -933,7 +933,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockWordsEnter(object e, EventArgs k)
+        private void OnLockWordsEnter(object sender, EventArgs args)
         {
             if (lockWordsBox.Text == "输入锁定字数")
             {
@@ -941,7 +941,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockWordsLeave(object e, EventArgs k)
+        private void OnLockWordsLeave(object sender, EventArgs args)
         {
             if (lockWordsBox.Text == "")
             {
@@ -949,12 +949,12 @@ namespace Manuscript
             }
         }
 
-        private void FocusLockWords(object e, EventArgs k)
+        private void FocusLockWords(object sender, EventArgs args)
         {
             lockWordsBox.Focus();
         }
 
-        private void OnLockWordsGotFocus(object e, EventArgs k)
+        private void OnLockWordsGotFocus(object sender, EventArgs args)
         {
             if (lockWordsBox.Text == "输入锁定字数")
             {
@@ -962,7 +962,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockWordsChanged(object e, EventArgs k)
+        private void OnLockWordsChanged(object sender, EventArgs args)
         {
             if (lockWordsBox.Text == "" || lockWordsBox.Text == "输入锁定字数")
             {
@@ -988,7 +988,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockTimeLeave(object e, EventArgs k)
+        private void OnLockTimeLeave(object sender, EventArgs args)
         {
             if (lockTimeBox.Text == "")
             {
@@ -996,7 +996,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockTimeEnter(object e, EventArgs k)
+        private void OnLockTimeEnter(object sender, EventArgs args)
         {
             if (lockTimeBox.Text == "输入锁定时间")
             {
@@ -1004,7 +1004,7 @@ namespace Manuscript
             }
         }
 
-        private void OnLockTimeGotFocus(object e, EventArgs k)
+        private void OnLockTimeGotFocus(object sender, EventArgs args)
         {
             if (lockTimeBox.Text == "输入锁定时间")
             {
@@ -1012,14 +1012,14 @@ namespace Manuscript
             }
         }
 
-        private void FocusLockTime(object e, EventArgs k)
+        private void FocusLockTime(object sender, EventArgs args)
         {
             lockTimeBox.Focus();
         }
 
         #endregion
 
-        private void ChooseDocumentFolder(object e, EventArgs k)
+        private void ChooseDocumentFolder(object sender, EventArgs args)
         {
             if (AppHelper.IsLocked(this))
             {

@@ -10,7 +10,7 @@ namespace Manuscript
 {
 	internal sealed partial class MainForm : Form
 	{
-		void LoadSelectedFolder(object e, EventArgs k)
+		void LoadSelectedFolder(object sender, EventArgs args)
 		{
 			if (!System.IO.Directory.Exists(documentFolder))
 			{
@@ -40,7 +40,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleOutlinePanel(object e, EventArgs k)
+		void ToggleOutlinePanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -76,47 +76,47 @@ namespace Manuscript
 			}
 		}
 
-		void FocusMaterialsScroll(object e, EventArgs k)
+		void FocusMaterialsScroll(object sender, EventArgs args)
 		{
 			materialsScroll.Focus();
 		}
 
-		void FocusReadingScroll(object e, EventArgs k)
+		void FocusReadingScroll(object sender, EventArgs args)
 		{
 			readingScroll.Focus();
 		}
 
-		void FocusRaceScroll(object e, EventArgs k)
+		void FocusRaceScroll(object sender, EventArgs args)
 		{
 			raceScroll.Focus();
 		}
 
-		void FocusRaceAltScroll(object e, EventArgs k)
+		void FocusRaceAltScroll(object sender, EventArgs args)
 		{
 			raceAltScroll.Focus();
 		}
 
-		void FocusOutlineScroll(object e, EventArgs k)
+		void FocusOutlineScroll(object sender, EventArgs args)
 		{
 			outlineScroll.Focus();
 		}
 
-		void FocusInspirationScroll(object e, EventArgs k)
+		void FocusInspirationScroll(object sender, EventArgs args)
 		{
 			inspirationScroll.Focus();
 		}
 
-		void FocusPeopleScroll(object e, EventArgs k)
+		void FocusPeopleScroll(object sender, EventArgs args)
 		{
 			peopleScroll.Focus();
 		}
 
-		void FocusTimelineScroll(object e, EventArgs k)
+		void FocusTimelineScroll(object sender, EventArgs args)
 		{
 			timelineScroll.Focus();
 		}
 
-		void ToggleRacePanel(object e, EventArgs k)
+		void ToggleRacePanel(object sender, EventArgs args)
 		{
 			if (cyr == "")
 			{
@@ -170,7 +170,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleInspirationPanel(object e, EventArgs k)
+		void ToggleInspirationPanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -206,7 +206,7 @@ namespace Manuscript
 			}
 		}
 
-		void TogglePeoplePanel(object e, EventArgs k)
+		void TogglePeoplePanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -242,7 +242,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleMaterialsPanel(object e, EventArgs k)
+		void ToggleMaterialsPanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -269,7 +269,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleReadingPanel(object e, EventArgs k)
+		void ToggleReadingPanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -304,7 +304,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleTimelinePanel(object e, EventArgs k)
+		void ToggleTimelinePanel(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -340,7 +340,7 @@ namespace Manuscript
 			}
 		}
 
-		void HighlightChaptersTab(object e, EventArgs k)
+		void HighlightChaptersTab(object sender, EventArgs args)
 		{
 			chaptersTab.BackColor = Color.Red;
 			draftsTab.BackColor = Color.Transparent;
@@ -362,13 +362,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearChaptersHighlight(object e, EventArgs k)
+		void ClearChaptersHighlight(object sender, EventArgs args)
 		{
 			chaptersTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightDraftsTab(object e, EventArgs k)
+		void HighlightDraftsTab(object sender, EventArgs args)
 		{
 			draftsTab.BackColor = Color.Red;
 			chaptersTab.BackColor = Color.Transparent;
@@ -390,13 +390,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearDraftsHighlight(object e, EventArgs k)
+		void ClearDraftsHighlight(object sender, EventArgs args)
 		{
 			draftsTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightMaterialsTab(object e, EventArgs k)
+		void HighlightMaterialsTab(object sender, EventArgs args)
 		{
 			materialsTab.BackColor = Color.Red;
 			chaptersTab.BackColor = Color.Transparent;
@@ -418,13 +418,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearMaterialsHighlight(object e, EventArgs k)
+		void ClearMaterialsHighlight(object sender, EventArgs args)
 		{
 			materialsTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightReadingTab(object e, EventArgs k)
+		void HighlightReadingTab(object sender, EventArgs args)
 		{
 			readingTab.BackColor = Color.Red;
 			chaptersTab.BackColor = Color.Transparent;
@@ -446,13 +446,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearReadingHighlight(object e, EventArgs k)
+		void ClearReadingHighlight(object sender, EventArgs args)
 		{
 			readingTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightTimelineTab(object e, EventArgs k)
+		void HighlightTimelineTab(object sender, EventArgs args)
 		{
 			timelineTab.BackColor = Color.Red;
 			readingTab.BackColor = Color.Transparent;
@@ -474,13 +474,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearTimelineHighlight(object e, EventArgs k)
+		void ClearTimelineHighlight(object sender, EventArgs args)
 		{
 			timelineTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightOutlineTab(object e, EventArgs k)
+		void HighlightOutlineTab(object sender, EventArgs args)
 		{
 			outlineTab.BackColor = Color.Red;
 			chaptersTab.BackColor = Color.Transparent;
@@ -502,13 +502,13 @@ namespace Manuscript
 			}
 		}
 
-		void ClearOutlineHighlight(object e, EventArgs k)
+		void ClearOutlineHighlight(object sender, EventArgs args)
 		{
 			outlineTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
-		void HighlightRaceTab(object e, EventArgs k)
+		void HighlightRaceTab(object sender, EventArgs args)
 		{
 			raceTab.BackColor = Color.Red;
 			draftsTab.BackColor = Color.Transparent;
@@ -530,14 +530,14 @@ namespace Manuscript
 			}
 		}
 
-		void ClearRaceHighlight(object e, EventArgs k)
+		void ClearRaceHighlight(object sender, EventArgs args)
 		{
 			raceTab.BackColor = Color.Transparent;
-			HideTabTip(e ,k);
+			HideTabTip(sender ,args);
 		}
 
 
-		void ShowPlanPopup(object e, EventArgs k)
+		void ShowPlanPopup(object sender, EventArgs args)
 		{
 			Point point = PointToClient(Control.MousePosition);
 			DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);
@@ -551,7 +551,7 @@ namespace Manuscript
 			DialogPanel.BringToFront();
 		}
 
-		void ShowRenameArmyPopup(object e, EventArgs k)
+		void ShowRenameArmyPopup(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -568,7 +568,7 @@ namespace Manuscript
 			}
 		}
 
-		void ShowLockArmyPopup(object e, EventArgs k)
+		void ShowLockArmyPopup(object sender, EventArgs args)
 		{
 			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
@@ -589,7 +589,7 @@ namespace Manuscript
 			}
 		}
 
-		void UnlockArmyRequest(object e, EventArgs k)
+		void UnlockArmyRequest(object sender, EventArgs args)
 		{
 			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
@@ -605,7 +605,7 @@ namespace Manuscript
 			}
 		}
 
-		void DisbandArmyRequest(object e, EventArgs k)
+		void DisbandArmyRequest(object sender, EventArgs args)
 		{
 			if (MessageBox.Show("您确定要解散战队吗？" ,"确认 - 大神码字" ,MessageBoxButtons.YesNo ,MessageBoxIcon.Question ,MessageBoxDefaultButton.Button1) == DialogResult.No)
 			{
@@ -625,7 +625,7 @@ namespace Manuscript
 			}
 		}
 
-		void ShowSearchArmyPopup(object e, EventArgs k)
+		void ShowSearchArmyPopup(object sender, EventArgs args)
 		{
 			Point point = PointToClient(Control.MousePosition);
 			DialogPanel.Location = new Point((point.X + DialogPanel.Width > Size.Width) ? (Size.Width - DialogPanel.Width) : point.X ,(point.Y + DialogPanel.Height > Size.Height) ? (Size.Height - DialogPanel.Height) : point.Y);
@@ -639,7 +639,7 @@ namespace Manuscript
 			DialogPanel.BringToFront();
 		}
 
-		void ShowCreateArmyPopup(object e, EventArgs k)
+		void ShowCreateArmyPopup(object sender, EventArgs args)
 		{
 			if (writtenWords + cse < 350000)
 			{
@@ -663,7 +663,7 @@ namespace Manuscript
 			DialogPanel.BringToFront();
 		}
 
-		void ShowRenameHousePopup(object e, EventArgs k)
+		void ShowRenameHousePopup(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -680,7 +680,7 @@ namespace Manuscript
 			}
 		}
 
-		void DemolishHouseRequest(object e, EventArgs k)
+		void DemolishHouseRequest(object sender, EventArgs args)
 		{
 			if (MessageBox.Show("您确定要拆除房间吗？" ,"确认 - 大神码字" ,MessageBoxButtons.YesNo ,MessageBoxIcon.Question ,MessageBoxDefaultButton.Button1) == DialogResult.No)
 			{
@@ -700,7 +700,7 @@ namespace Manuscript
 			}
 		}
 
-		void UnlockHouseRequest(object e, EventArgs k)
+		void UnlockHouseRequest(object sender, EventArgs args)
 		{
 			if (houseId == currentFile)
 			{
@@ -712,7 +712,7 @@ namespace Manuscript
 			}
 		}
 
-		void ShowLockHousePopup(object e, EventArgs k)
+		void ShowLockHousePopup(object sender, EventArgs args)
 		{
 			if (!AppHelper.HasEnoughCoins(this ,100000))
 			{
@@ -733,7 +733,7 @@ namespace Manuscript
 			}
 		}
 
-		void ShowSearchHousePopup(object e, EventArgs k)
+		void ShowSearchHousePopup(object sender, EventArgs args)
 		{
 			if (!(tooltipText == "2") && !AppHelper.HasEnoughCoins(this ,200000))
 			{
@@ -752,7 +752,7 @@ namespace Manuscript
 			DialogPanel.BringToFront();
 		}
 
-		void ShowCreateHousePopup(object e, EventArgs k)
+		void ShowCreateHousePopup(object sender, EventArgs args)
 		{
 			if (!AppHelper.HasEnoughCoins(this ,1000000))
 			{
@@ -771,17 +771,17 @@ namespace Manuscript
 			DialogPanel.BringToFront();
 		}
 
-		void FocusRaceTopBar(object e, EventArgs k)
+		void FocusRaceTopBar(object sender, EventArgs args)
 		{
 			raceTopBar.Focus();
 		}
 
-		void FocusRaceAltTopBar(object e, EventArgs k)
+		void FocusRaceAltTopBar(object sender, EventArgs args)
 		{
 			raceAltTopBar.Focus();
 		}
 
-		void OpenToolWindow(object e, EventArgs k)
+		void OpenToolWindow(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -796,7 +796,7 @@ namespace Manuscript
 			}
 		}
 
-		void OpenSecondaryWindow2(object e, EventArgs k)
+		void OpenSecondaryWindow2(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this))
 			{
@@ -811,7 +811,7 @@ namespace Manuscript
 			}
 		}
 
-		void ShowTodayTargetPopup(object e, EventArgs k)
+		void ShowTodayTargetPopup(object sender, EventArgs args)
 		{
 			if (AppHelper.CheckLogin(this) && CheckLevel("5"))
 			{
@@ -831,7 +831,7 @@ namespace Manuscript
 			}
 		}
 
-		void ToggleLightsMode(object e, EventArgs k)
+		void ToggleLightsMode(object sender, EventArgs args)
 		{
 			if (!(lockMode == "") && !(lockMode == "6"))
 			{
@@ -860,7 +860,7 @@ namespace Manuscript
 			SetLightsMode("6");
 		}
 
-		void ToggleDayNightMode(object e, EventArgs k)
+		void ToggleDayNightMode(object sender, EventArgs args)
 		{
 			if (!nightMode)
 			{
@@ -876,7 +876,7 @@ namespace Manuscript
 			}
 		}
 
-		void OpenUrlWindow(object e, EventArgs k)
+		void OpenUrlWindow(object sender, EventArgs args)
 		{
 			try
 			{
@@ -901,18 +901,18 @@ namespace Manuscript
 			}
 		}
 
-		void FocusEditorAndHideSuggest(object e, EventArgs k)
+		void FocusEditorAndHideSuggest(object sender, EventArgs args)
 		{
-			((DocumentView)e).Focus();
+			((DocumentView)sender).Focus();
 			suggestList.Visible = false;
 		}
 
-		void RememberCaretPosition(object e, EventArgs k)
+		void RememberCaretPosition(object sender, EventArgs args)
 		{
-			caretPosition = ((DocumentView)e).SelectionStart;
+			caretPosition = ((DocumentView)sender).SelectionStart;
 		}
 
-		void ApplyPendingFont(object e, EventArgs k)
+		void ApplyPendingFont(object sender, EventArgs args)
 		{
 			if (!SuppressMainTextSync)
 			{
@@ -921,7 +921,7 @@ namespace Manuscript
 					isLoaded = false;
 					try
 					{
-						((DocumentView)e).SelectionFont = displayFont;
+						((DocumentView)sender).SelectionFont = displayFont;
 					}
 					catch
 					{
@@ -931,18 +931,18 @@ namespace Manuscript
 			}
 		}
 
-		void UpdateSelectionTooltip(object e, EventArgs k)
+		void UpdateSelectionTooltip(object sender, EventArgs args)
 		{
-			if (lastTextLength == ((DocumentView)e).TextLength)
+			if (lastTextLength == ((DocumentView)sender).TextLength)
 			{
 				if (czc == "")
 				{
-					if (((DocumentView)e).SelectedText == "")
+					if (((DocumentView)sender).SelectedText == "")
 					{
 						ReplaceHint.Visible = false;
 						return;
 					}
-					ReplaceHint.Text = AppHelper.CountWords(this ,((DocumentView)e).SelectedText).ToString();
+					ReplaceHint.Text = AppHelper.CountWords(this ,((DocumentView)sender).SelectedText).ToString();
 					ReplaceHint.Location = new Point(PointToClient(Control.MousePosition).X + 10 ,PointToClient(Control.MousePosition).Y + 10);
 					ReplaceHint.Visible = true;
 					ReplaceHint.BringToFront();
@@ -950,16 +950,16 @@ namespace Manuscript
 			}
 			else
 			{
-				lastTextLength = ((DocumentView)e).TextLength;
+				lastTextLength = ((DocumentView)sender).TextLength;
 			}
 		}
 
-		void RememberSearchStart(object e, EventArgs k)
+		void RememberSearchStart(object sender, EventArgs args)
 		{
-			searchPosition = ((DocumentView)e).SelectionStart;
+			searchPosition = ((DocumentView)sender).SelectionStart;
 		}
 
-		void FindNextMatch(object e, EventArgs k)
+		void FindNextMatch(object sender, EventArgs args)
 		{
 			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
@@ -989,10 +989,10 @@ namespace Manuscript
 			}
 			SwitchDocumentPart(nextPartLabel ,new EventArgs());
 			searchPosition = 0;
-			FindNextMatch(e ,k);
+			FindNextMatch(sender ,args);
 		}
 
-		void FindPreviousMatch(object e, EventArgs k)
+		void FindPreviousMatch(object sender, EventArgs args)
 		{
 			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
@@ -1018,14 +1018,14 @@ namespace Manuscript
 			{
 				SwitchDocumentPart(SecondaryViewLabel ,new EventArgs());
 				searchPosition = SecondaryDocument.TextLength - 1;
-				FindPreviousMatch(e ,k);
+				FindPreviousMatch(sender ,args);
 				return;
 			}
 			searchPosition = 0;
 			AppHelper.ShowStatus(this ,"已经到开头，找不到" + text);
 		}
 
-		void ReplaceAndFindNext(object e, EventArgs k)
+		void ReplaceAndFindNext(object sender, EventArgs args)
 		{
 			DocumentView view = AppHelper.GetSearchDocument(this);
 			view.Focus();
@@ -1063,7 +1063,7 @@ namespace Manuscript
 				{
 					SwitchDocumentPart(nextPartLabel ,new EventArgs());
 					searchPosition = 0;
-					FindNextMatch(e ,k);
+					FindNextMatch(sender ,args);
 				}
 				AppHelper.RecordHistory(this ,1);
 			}
