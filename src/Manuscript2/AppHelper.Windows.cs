@@ -53,7 +53,7 @@ namespace Manuscript2
 			form.Controls.AddRange(new Control[] { form.BodyPanel, form.ToolbarPanel, form.HeaderPanel, form.FooterPanel });
 		}
 
-		//内容编辑界面的控件；标签上的字是占位的（原来的字不详）
+		//内容编辑界面的控件；标签上的字是占位的
 		internal static void InitializeComponent(Manuscript2.MainForm form)
 		{
 			Label L(string text) => new Label { Text = text, AutoSize = true };
